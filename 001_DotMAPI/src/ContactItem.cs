@@ -1,0 +1,919 @@
+using System;
+
+namespace DotMAPI
+{
+    /// <summary>
+    /// Typed view over a contact item. Every property reads and writes a property tag through
+    /// ItemPlus, and getters cast the stored object directly to the declared type.
+    /// </summary>
+    public class ContactItem : ItemPlus
+    {
+        public ContactItem(Store store, System.IntPtr hItem)
+            : base(store, hItem, ItemType.Contact)
+        {
+        }
+
+        /// <summary>
+        /// Sets or gets the Time that the ContactItem was received by the MessageStore that contains it (UTC).
+        /// </summary>
+        public DateTime DeliveryTime
+        {
+            // The cast to DateTime unboxes, so it throws when GetProperty returns null for a
+            // property that is not set.
+            get { return (DateTime)GetProperty(0x0E060040); }
+            set { SetProperty(0x0E060040, value); }
+        }
+
+
+        /// <summary>
+        /// Sets or gets the full name for a recipient
+        /// </summary>
+        public string FullName
+        {
+            // Uses the same tag as DisplayName, so setting either property changes both.
+            get { return (string)GetProperty(0x3001001F); }
+            set { SetProperty(0x3001001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the display name of this ContactItem.
+        /// </summary>
+        public string DisplayName
+        {
+            get { return (string)GetProperty(0x3001001F); }
+            set { SetProperty(0x3001001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the SMTP email address for a messaging user. MAPI can convert a user's backslash - backslash - server - backslash - mailbox address into an SMTP address, which it returns in this property.
+        /// </summary>
+        public string SmtpEmail
+        {
+            get { return (string)GetProperty(0x39FE001F); }
+            set { SetProperty(0x39FE001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the job title of the intended recipient of this ContactItem.
+        /// </summary>
+        public string Title
+        {
+            get { return (string)GetProperty(0x3A17001F); }
+            set { SetProperty(0x3A17001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the name of the company in which the recipient of this ContactItem works.
+        /// </summary>
+        public string CompanyName
+        {
+            get { return (string)GetProperty(0x3A16001F); }
+            set { SetProperty(0x3A16001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the prefix shown before the recipient's display name.
+        /// </summary>
+        public string NamePrefix
+        {
+            // Tags ending in 001E are 8-bit strings and tags ending in 001F are Unicode strings;
+            // this class mixes the two.
+            get { return (string)GetProperty(0x3A45001E); }
+            set { SetProperty(0x3A45001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's surname.
+        /// </summary>
+        public string Surname
+        {
+            get { return (string)GetProperty(0x3A11001E); }
+            set { SetProperty(0x3A11001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's middle name.
+        /// </summary>
+        public string MiddleName
+        {
+            get { return (string)GetProperty(0x3A44001F); }
+            set { SetProperty(0x3A44001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's first name.
+        /// </summary>
+        public string GivenName
+        {
+            get { return (string)GetProperty(0x3A06001F); }
+            set { SetProperty(0x3A06001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the suffix applied to the recipient's name - such as Jr. or III.
+        /// </summary>
+        public string Generation
+        {
+            get { return (string)GetProperty(0x3A05001E); }
+            set { SetProperty(0x3A05001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the URL of the business home page of this ContactItem.
+        /// </summary>
+        public string BusinessHomePage
+        {
+            get { return (string)GetProperty(0x3A51001F); }
+            set { SetProperty(0x3A51001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the URL of the personal home page of this ContactItem.
+        /// </summary>
+        public string PersonalHomePage
+        {
+            get { return (string)GetProperty(0x3A50001F); }
+            set { SetProperty(0x3A50001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the URL of the FTP site where the intended recipient of this ContactItem stores documents.
+        /// </summary>
+        public string FtpSite
+        {
+            get { return (string)GetProperty(0x3A4C001E); }
+            set { SetProperty(0x3A4C001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's first, middle, and last initials, separated by periods.
+        /// </summary>
+        public string Initials
+        {
+            get { return (string)GetProperty(0x3A0A001E); }
+            set { SetProperty(0x3A0A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the URL of the business web site of this ContactItem.
+        /// </summary>
+        public string WebPage
+        {
+            get { return (string)GetProperty(ContactProps.WebPage); }
+            set { SetProperty(ContactProps.WebPage, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the name that the MAPI subsystem uses when determining the collation order for this ContactItem.
+        /// </summary>
+        public string FileUnder
+        {
+            get { return (string)GetProperty(ContactProps.FileUnder); }
+            set { SetProperty(ContactProps.FileUnder, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the first SMTP e-mail address of the intended recipient of this ContactItem.
+        /// </summary>
+        public string EmailAddress
+        {
+            get { return (string)GetProperty(ContactProps.EmailEmailAddress); }
+            set { SetProperty(ContactProps.EmailEmailAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the second SMTP e-mail address of the intended recipient of this ContactItem.
+        /// </summary>
+        public string Email2Address
+        {
+            get { return (string)GetProperty(ContactProps.Email2OriginalAddress); }
+            set { SetProperty(ContactProps.Email2OriginalAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the third SMTP e-mail address of the intended recipient of this ContactItem.
+        /// </summary>
+        public string Email3Address
+        {
+            get { return (string)GetProperty(ContactProps.Email3OriginalAddress); }
+            set { SetProperty(ContactProps.Email3OriginalAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the type of the first e-mail address value.
+        /// </summary>
+        public string EmailAddressType
+        {
+            get { return (string)GetProperty(ContactProps.EmailAddrType); }
+            set { SetProperty(ContactProps.EmailAddrType, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the type of the second e-mail address value.
+        /// </summary>
+        public string Email2AddressType
+        {
+            get { return (string)GetProperty(ContactProps.Email2AddrType); }
+            set { SetProperty(ContactProps.Email2AddrType, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the type of the third e-mail address value.
+        /// </summary>
+        public string Email3AddressType
+        {
+            get { return (string)GetProperty(ContactProps.Email3AddrType); }
+            set { SetProperty(ContactProps.Email3AddrType, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the display name of the first e-mail address in this ContactItem.
+        /// </summary>
+        public string EmailDisplayName
+        {
+            get { return (string)GetProperty(ContactProps.EmailOriginalDisplayName); }
+            set { SetProperty(ContactProps.EmailOriginalDisplayName, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the display name of the second e-mail address in this ContactItem.
+        /// </summary>
+        public string Email2DisplayName
+        {
+            get { return (string)GetProperty(ContactProps.Email2OriginalDisplayName); }
+            set { SetProperty(ContactProps.Email2OriginalDisplayName, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the display name of the third e-mail address in this ContactItem.
+        /// </summary>
+        public string Email3DisplayName
+        {
+            get { return (string)GetProperty(ContactProps.Email3OriginalDisplayName); }
+            set { SetProperty(ContactProps.Email3OriginalDisplayName, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the original entry ID of the first e-mail address in this ContactItem.
+        /// </summary>
+        public string EmailEntryID
+        {
+            get { return (string)GetProperty(ContactProps.EmailOriginalEntryID); }
+            set { SetProperty(ContactProps.EmailOriginalEntryID, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the original entry ID of the second e-mail address in this ContactItem.
+        /// </summary>
+        public string Email2EntryID
+        {
+            get { return (string)GetProperty(ContactProps.Email2OriginalEntryID); }
+            set { SetProperty(ContactProps.Email2OriginalEntryID, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the original entry ID of the third e-mail address in this ContactItem.
+        /// </summary>
+        public string Email3EntryID
+        {
+            get { return (string)GetProperty(ContactProps.Email3OriginalEntryID); }
+            set { SetProperty(ContactProps.Email3OriginalEntryID, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the first instant messaging address in this ContactItem.
+        /// </summary>
+        public string IMAddress
+        {
+            get { return (string)GetProperty(ContactProps.IMAddress); }
+            set { SetProperty(ContactProps.IMAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets a value that indicates which of the three e-mail addresses is the default e-mail address to use when sending e-mail to the recipient of this ContactItem.
+        /// </summary>
+        public SelectedAddressType SelectedAddress
+        {
+            get { return (SelectedAddressType)GetProperty(ContactProps.SelectedAddress); }
+            set { SetProperty(ContactProps.SelectedAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the telephone number of the recipient's administrative assistant.
+        /// </summary>
+        public string AssistantPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A2E001F); }
+            set { SetProperty(0x3A2E001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the business telephone number.
+        /// </summary>
+        public string BusinessPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A08001F); }
+            set { SetProperty(0x3A08001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the second business telephone number.
+        /// </summary>
+        public string Business2PHoneNumber
+        {
+            get { return (string)GetProperty(0x3A1B001F); }
+            set { SetProperty(0x3A1B001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the business fax number.
+        /// </summary>
+        public string BusinessFaxNumber
+        {
+            get { return (string)GetProperty(0x3A24001F); }
+            set { SetProperty(0x3A24001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the callback telephone number.
+        /// </summary>
+        public string CallbackPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A02001F); }
+            set { SetProperty(0x3A02001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's car phone number.
+        /// </summary>
+        public string CarPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A1E001F); }
+            set { SetProperty(0x3A1E001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's ISDN telephone number.
+        /// </summary>
+        public string ISDNNumber
+        {
+            get { return (string)GetProperty(0x3A2D001F); }
+            set { SetProperty(0x3A2D001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's cellular telephone number.
+        /// </summary>
+        public string MobilePhoneNumber
+        {
+            get { return (string)GetProperty(0x3A1C001F); }
+            set { SetProperty(0x3A1C001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's other telephone number.
+        /// </summary>
+        public string OtherPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A1F001F); }
+            set { SetProperty(0x3A1F001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's primary fax number.
+        /// </summary>
+        public string PrimaryFaxNumber
+        {
+            get { return (string)GetProperty(0x3A23001F); }
+            set { SetProperty(0x3A23001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's pager number.
+        /// </summary>
+        public string PagerPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A21001F); }
+            set { SetProperty(0x3A21001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's primary telephone number.
+        /// </summary>
+        public string PrimaryPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A1A001F); }
+            set { SetProperty(0x3A1A001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's radio phone number.
+        /// </summary>
+        public string RadioPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A1D001F); }
+            set { SetProperty(0x3A1D001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's telex number.
+        /// </summary>
+        public string TelexNumber
+        {
+            get { return (string)GetProperty(0x3A2C001F); }
+            set { SetProperty(0x3A2C001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's TTY/TDD telephone number.
+        /// </summary>
+        public string TtyTddPhoneNumber
+        {
+            get { return (string)GetProperty(0x3A4B001F); }
+            set { SetProperty(0x3A4B001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the mailing address for this ContactItem.
+        /// </summary>
+        public string PostalAddress
+        {
+            get { return (string)GetProperty(0x3A15001F); }
+            set { SetProperty(0x3A15001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's locality.
+        /// </summary>
+        public string Locality
+        {
+            get { return (string)GetProperty(0x3A27001F); }
+            set { SetProperty(0x3A27001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's postal code.
+        /// </summary>
+        public string PostalCode
+        {
+            get { return (string)GetProperty(0x3A2A001E); }
+            set { SetProperty(0x3A2A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's state or province.
+        /// </summary>
+        public string State
+        {
+            get { return (string)GetProperty(0x3A28001E); }
+            set { SetProperty(0x3A28001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's street number and name.
+        /// </summary>
+        public string StreetAddress
+        {
+            get { return (string)GetProperty(0x3A29001E); }
+            set { SetProperty(0x3A29001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's home city.
+        /// </summary>
+        public string HomeCity
+        {
+            get { return (string)GetProperty(0x3A59001E); }
+            set { SetProperty(0x3A59001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's home street address.
+        /// </summary>
+        public string HomeStreet
+        {
+            get { return (string)GetProperty(0x3A5D001E); }
+            set { SetProperty(0x3A5D001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's home state.
+        /// </summary>
+        public string HomeState
+        {
+            get { return (string)GetProperty(0x3A5C001E); }
+            set { SetProperty(0x3A5C001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's home country.
+        /// </summary>
+        public string HomeCountry
+        {
+            get { return (string)GetProperty(0x3A5A001E); }
+            set { SetProperty(0x3A5A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's home post office box.
+        /// </summary>
+        public string HomePOBox
+        {
+            get { return (string)GetProperty(0x3A5E001E); }
+            set { SetProperty(0x3A5E001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's home postal code.
+        /// </summary>
+        public string HomePostalCode
+        {
+            get { return (string)GetProperty(0x3A5B001E); }
+            set { SetProperty(0x3A5B001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the second office city of the recipient of this ContactItem.
+        /// </summary>
+        public string OtherCity
+        {
+            get { return (string)GetProperty(0x3A5F001E); }
+            set { SetProperty(0x3A5F001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the second office street address of the recipient of this ContactItem.
+        /// </summary>
+        public string OtherStreet
+        {
+            get { return (string)GetProperty(0x3A63001E); }
+            set { SetProperty(0x3A63001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the second office state of the recipient of this ContactItem.
+        /// </summary>
+        public string OtherState
+        {
+            get { return (string)GetProperty(0x3A62001E); }
+            set { SetProperty(0x3A62001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the second office country of the recipient of this ContactItem.
+        /// </summary>
+        public string OtherCountry
+        {
+            get { return (string)GetProperty(0x3A60001E); }
+            set { SetProperty(0x3A60001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the second office postal code of the recipient of this ContactItem.
+        /// </summary>
+        public string OtherPostalCode
+        {
+            get { return (string)GetProperty(0x3A61001E); }
+            set { SetProperty(0x3A61001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the second office post office box number of the recipient of this ContactItem.
+        /// </summary>
+        public string OtherPOBox
+        {
+            get { return (string)GetProperty(0x3A64001E); }
+            set { SetProperty(0x3A64001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the full address of the intended recipient's home, specified in one line using the format defined in PidTagAddressType. This property is calculated from the value of the PidTagHomeAddressStreet, PidTagHomeAddressCity, PidTagHomeAddressStateOrProvince, PidTagHomeAddressPostalCode, and PidTagHomeAddressCountry properties
+        /// </summary>
+        public string HomeAddress
+        {
+            get { return (string)GetProperty(ContactProps.HomeAddress); }
+            set { SetProperty(ContactProps.HomeAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the full address of the intended recipient's workplace, specified in one line using the format defined in PidTagAddressType. This property is calculated from the value of the PidTagBusinessAddressStreet, PidTagBusinessAddressCity, PidTagBusinessAddressStateOrProvince, PidTagBusinessAddressPostalCode, and PidTagBusinessAddressCountry properties.
+        /// </summary>
+        public string BusinessAddress
+        {
+            get { return (string)GetProperty(ContactProps.BusinessAddress); }
+            set { SetProperty(ContactProps.BusinessAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the full address of the recipient's second office, specified in one line using the format defined in PidTagAddressType. This property is calculated from the value of the PidTagOtherAddressStreet, PidTagOtherAddressCity, PidTagOtherAddressStateOrProvince, PidTagOtherAddressPostalCode, and PidTagOtherAddressCountry properties
+        /// </summary>
+        public string OtherAddress
+        {
+            get { return (string)GetProperty(ContactProps.OtherAddress); }
+            set { SetProperty(ContactProps.OtherAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's work city.
+        /// </summary>
+        public string BusinessCity
+        {
+            get { return (string)GetProperty(ContactProps.BusinessCity); }
+            set { SetProperty(ContactProps.BusinessCity, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's work street address.
+        /// </summary>
+        public string BusinessStreet
+        {
+            get { return (string)GetProperty(ContactProps.BusinessStreet); }
+            set { SetProperty(ContactProps.BusinessStreet, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's work state.
+        /// </summary>
+        public string BusinessState
+        {
+            get { return (string)GetProperty(ContactProps.BusinessState); }
+            set { SetProperty(ContactProps.BusinessState, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's work country.
+        /// </summary>
+        public string BusinessCountry
+        {
+            get { return (string)GetProperty(ContactProps.BusinessCountry); }
+            set { SetProperty(ContactProps.BusinessCountry, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's work postal code.
+        /// </summary>
+        public string BusinessPostalCode
+        {
+            get { return (string)GetProperty(ContactProps.BusinessPostalCode); }
+            set { SetProperty(ContactProps.BusinessPostalCode, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's work post office box.
+        /// </summary>
+        public string BusinessPOBox
+        {
+            get { return (string)GetProperty(ContactProps.BusinessPOBox); }
+            set { SetProperty(ContactProps.BusinessPOBox, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the department of the intended recipient of this ContactItem.
+        /// </summary>
+        public string DepartmentName
+        {
+            get { return (string)GetProperty(0x3A18001F); }
+            set { SetProperty(0x3A18001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the name of the intended recipient's manager.
+        /// </summary>
+        public string ManagerName
+        {
+            get { return (string)GetProperty(0x3A4E001F); }
+            set { SetProperty(0x3A4E001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the name of teh intended recipient's office location.
+        /// </summary>
+        public string OfficeLocation
+        {
+            get { return (string)GetProperty(0x3A19001F); }
+            set { SetProperty(0x3A19001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the name of the intended recipient's administrative assistant.
+        /// </summary>
+        public string Assistant
+        {
+            get { return (string)GetProperty(0x3A30001F); }
+            set { SetProperty(0x3A30001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's occupation.
+        /// </summary>
+        public string Profession
+        {
+            get { return (string)GetProperty(0x3A46001F); }
+            set { SetProperty(0x3A46001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's nickname.
+        /// </summary>
+        public string NickName
+        {
+            get { return (string)GetProperty(0x3A4F001F); }
+            set { SetProperty(0x3A4F001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the birth date of the recipient of this ContactItem.
+        /// </summary>
+        public DateTime Birthday
+        {
+            get { return (DateTime)GetProperty(0x3A420040); }
+            set { SetProperty(0x3A420040, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's spouse's name.
+        /// </summary>
+        public string SpouseName
+        {
+            get { return (string)GetProperty(0x3A48001F); }
+            set { SetProperty(0x3A48001F, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's wedding anniversary.
+        /// </summary>
+        public DateTime WeddingAnniversary
+        {
+            get { return (DateTime)GetProperty(0x03410040); }
+            set { SetProperty(0x03410040, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the account identified by the recipient of the ContactItem.
+        /// </summary>
+        public string Account
+        {
+            get { return (string)GetProperty(0x3A00001E); }
+            set { SetProperty(0x3A00001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the network name of the intended recipient's computer
+        /// </summary>
+        public string ComputerNetworkName
+        {
+            get { return (string)GetProperty(0x3A49001E); }
+            set { SetProperty(0x3A49001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the name of the intended recipient's children.
+        /// </summary>
+        public String[] ChildNames
+        {
+            // A tag ending in 101E is a multi-valued 8-bit string, which is read back as a string
+            // array.
+            get { return (String[])GetProperty(0x3A58101E); }
+            set { SetProperty(0x3A58101E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the customer ID of the intended recipient of this ContactItem.
+        /// </summary>
+        public string CustomerId
+        {
+            get { return (string)GetProperty(0x3A4A001E); }
+            set { SetProperty(0x3A4A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's gender.
+        /// </summary>
+        public Gender Gender
+        {
+            // This tag ends in 0002, a 16-bit integer type, and the result is cast to the Gender
+            // enum.
+            get { return (Gender)GetProperty(0x3A4D0002); }
+            set { SetProperty(0x3A4D0002, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's social security number.
+        /// </summary>
+        public string GovermentIDNumber
+        {
+            // This shares its tag with Initials, Language, Location, OrgIDNumber and ReferredBy,
+            // so writing any one of them overwrites the others.
+            get { return (string)GetProperty(0x3A0A001E); }
+            set { SetProperty(0x3A0A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the recipient's hobbies
+        /// </summary>
+        public String[] Hobbies
+        {
+            get { return (String[])GetProperty(0x3A0A101E); }
+            set { SetProperty(0x3A0A101E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's language.
+        /// </summary>
+        public string Language
+        {
+            get { return (string)GetProperty(0x3A0A001E); }
+            set { SetProperty(0x3A0A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the name of the recipient's location.
+        /// </summary>
+        public string Location
+        {
+            get { return (string)GetProperty(0x3A0A001E); }
+            set { SetProperty(0x3A0A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the intended recipient's organization Identity Card
+        /// </summary>
+        public string OrgIDNumber
+        {
+            get { return (string)GetProperty(0x3A0A001E); }
+            set { SetProperty(0x3A0A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the name by which the recipient of this ContactItem was referred
+        /// </summary>
+        public string ReferredBy
+        {
+            get { return (string)GetProperty(0x3A0A001E); }
+            set { SetProperty(0x3A0A001E, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the billing information associated with the recipient of this ContactItem.
+        /// </summary>
+        public string BillingInformation
+        {
+            get { return (string)GetProperty(ItemPlusProps.BillingInfo); }
+            set { SetProperty(ItemPlusProps.BillingInfo, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the date and time at which the Microsoft Outlook client will issue a reminder for the ContactItem.
+        /// </summary>
+        public DateTime ReminderTime
+        {
+            get { return (DateTime)GetProperty(ContactProps.ReminderTime); }
+            set { SetProperty(ContactProps.ReminderTime, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the SMTP e-mail address that is to be used when requesting Calendaring free - busy information from this ContactItem.
+        /// </summary>
+        public string FreeBusyAddress
+        {
+            get { return (string)GetProperty(ContactProps.FreeBusyAddress); }
+            set { SetProperty(ContactProps.FreeBusyAddress, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the user-defined field for the business telephone number of the recipient of this ContactItem.
+        /// </summary>
+        public string UserField1
+        {
+            get { return (string)GetProperty(ContactProps.UserField1); }
+            set { SetProperty(ContactProps.UserField1, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets the user-defined field for the business fax number of the recipient of this ContactItem.
+        /// </summary>
+        public string UserField2
+        {
+            get { return (string)GetProperty(ContactProps.UserField2); }
+            set { SetProperty(ContactProps.UserField2, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets a user-defined field value that is used by the Microsoft Outlook ContactItem view.
+        /// </summary>
+        public string UserField3
+        {
+            get { return (string)GetProperty(ContactProps.UserField3); }
+            set { SetProperty(ContactProps.UserField3, value); }
+        }
+
+        /// <summary>
+        /// Sets or gets a user-defined value that is used by the Microsoft Outlook ContactItem view.
+        /// </summary>
+        public string UserField4
+        {
+            get { return (string)GetProperty(ContactProps.UserField4); }
+            set { SetProperty(ContactProps.UserField4, value); }
+        }
+    }
+}

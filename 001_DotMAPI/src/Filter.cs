@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace DotMAPI
+{
+  /// <summary>
+  /// Builds native restriction trees. The top-level filter owns every block allocated for the tree
+  /// and frees them all on Dispose.
+  /// </summary>
+  public class Filter : IDisposable
+  {
+    protected const int IntSize = 4;
+    /// <summary>
+    /// Layout with 4-byte ints and 4-byte pointers: type at 0, two int fields at 4 and 8, pointer
+    /// at 12, 16 bytes in total.
+    /// </summary>
+    protected const int SRestrictionSize = 16;
+
+    protected List<nint> masterAllocations = null;
+    public FilterType filterType;
+
+    protected Filter(FilterType filterType)
+    {
+      this.filterType = filterType;
+    }
+
+    [DllImport("kernel32.dll", EntryPoint = "CopyMemory", CharSet = CharSet.Ansi)]
+    public static extern void CopyMemory(nint hDest, nint hSrc, int lenInBytes);
+
+    protected void FreeAllocatons()
+    {
+      if (masterAllocations != null)
+      {
+        foreach (nint hAlloc in masterAllocations)
+        {
+          Marshal.FreeHGlobal(hAlloc);
+        }
+        masterAllocations = null;
+      }
+    }
+
+    public void Dispose()
+    {
+      FreeAllocatons();
+    }
+
+    public static Filter And(params Filter[] filters)
+    {
+      Filter f = new AndFilter(filters);
+      return f;
+    }
+
+    public static Filter Or(params Filter[] filters)
+    {
+      Filter f = new OrFilter(filters);
+      return f;
+    }
+
+    public static Filter Not(Filter target)
+    {
+      Filter f = new NotFilter(target);
+      return f;
+    }
+
+    public static Filter Exists(uint propId)
+    {
+      Filter f = new ExistsFilter(propId);
+      return f;
+    }
+
+    public static Filter Text(uint propId, TextMatch match, AnsiFlags flags, object value)
+    {
+      Filter f = new TextFilter(propId, match, flags, value);
+      return f;
+    }
+
+    public static Filter Value(uint propId1, PropOp op, object value)
+    {
+      Filter f = new ValueFilter(propId1, op, value);
+      return f;
+    }
+
+    public static Filter Prop(uint propId1, PropOp op, uint propId2)
+    {
+      Filter f = new PropFilter(propId1, op, propId2);
+      return f;
+    }
+
+    public virtual nint MarshalToNative(List<nint> allocations)
+    {
+      return IntPtr.Zero;
+    }
+
+    /// <summary>
+    /// Only the top call, made with null, creates the list; nested filters add to their parent's
+    /// list, so each block is freed once. Marshalling the top filter again frees the previous tree
+    /// first.
+    /// </summary>
+    protected void PrepAllocations(ref List<nint> allocations)
+    {
+      // We're assuming that if caller passes null that means this filter
+      // is the Top Dawg filter and the caller is expecting this guy to free
+      // up the memory it allocates.
+      if (allocations == null)
+      {
+        allocations = new List<nint>();
+        if (masterAllocations != null)
+        {
+          FreeAllocatons();
+        }
+
+        masterAllocations = allocations;
+      }
+    }
+  }
+}

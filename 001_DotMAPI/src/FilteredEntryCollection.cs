@@ -1,0 +1,122 @@
+using System;
+using System.Collections;
+
+namespace DotMAPI
+{
+  /// <summary>
+  /// Owns an address entry table; the enumerator receives the same handle, so disposing either one
+  /// closes the table for both.
+  /// </summary>
+  public class FilteredEntryCollection : IEnumerable, IDisposable
+  {
+    protected Store store;
+    protected nint hAddressItemTable;
+
+    public FilteredEntryCollection(Store store, nint hAddressItemTable)
+    {
+      this.hAddressItemTable = hAddressItemTable;
+      this.store = store;
+    }
+
+    public int Count
+    {
+      get
+      {
+        return GetCount();
+      }
+    }
+
+    public Session Session
+    {
+      get
+      {
+        return store.session;
+      }
+    }
+
+    public Entry this[int index]
+    {
+
+      get
+      {
+        return GetEntry(index);
+      }
+    }
+
+    public Entry this[string name]
+    {
+
+      get
+      {
+        return Find(name);
+      }
+    }
+
+    public void Dispose()
+    {
+      if (hAddressItemTable != IntPtr.Zero)
+      {
+        int hr = FlatMAPI.CloseTable(hAddressItemTable);
+        PropertyBag.HrCheck(hr, "Closing addr items");
+        hAddressItemTable = IntPtr.Zero;
+      }
+    }
+
+    public IEnumerator GetEnumerator()
+    {
+      return new AddrItemEnumerator(store, hAddressItemTable);
+    }
+
+    private int GetCount()
+    {
+      int count = 0;
+      int hr = FlatMAPI.GetItemCount(hAddressItemTable, out count);
+      PropertyBag.HrCheck(hr, "Getting addritem count");
+
+      return count;
+    }
+
+    private Entry GetEntry(int index)
+    {
+      nint hAddrItem;
+      int hr = FlatMAPI.GetItemByIndex(hAddressItemTable, index, out hAddrItem);
+      PropertyBag.HrCheck(hr, "Getting addritem by index=" + index);
+      Entry addrItem = Entry.CreateEntryWrapper(store, hAddrItem);
+      return addrItem;
+    }
+
+    public Entry Find(string name)
+    {
+      int hr = FlatMAPI.ResetTable(hAddressItemTable);
+      PropertyBag.HrCheck(hr, "Resetting addritems");
+      while (true)
+      {
+        nint hEntry;
+        hr = FlatMAPI.GetNextItem(hAddressItemTable, out hEntry);
+        if (hr != MapiError.S_OK)
+        {
+          if (hr == MapiError.MAPI_E_NOT_FOUND)
+          {
+            return null;
+          }
+          break;
+        }
+        object value;
+        // The name is read from the raw handle, and a wrapper is built only for a match. Entries
+        // that lack a string display name are skipped, not treated as errors.
+        hr = PropValReader.GetProperty(hEntry, 0x3001001Fu, out value);
+        if ((hr == MapiError.S_OK) && (value != null) && (value is string))
+        {
+          string valName = (string)value;
+          if (valName == name)
+          {
+            Entry entry = Entry.CreateEntryWrapper(store, hEntry);
+            return entry;
+          }
+        }
+
+      }
+      throw MapiException.Create("Item '" + name + "' not found", hr);
+    }
+  }
+}

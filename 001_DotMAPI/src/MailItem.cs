@@ -1,0 +1,270 @@
+using System;
+
+namespace DotMAPI
+{
+	/// <summary>
+	/// Mail item.
+	/// </summary>
+	public class MailItem : ItemPlus
+	{
+		/// <summary>
+		/// The item type is fixed to Mail here, so the base class handles this handle as a mail
+		/// message whatever the underlying object is.
+		/// </summary>
+		public MailItem(Store store, IntPtr hItem) : base(store, hItem, ItemType.Mail)
+		{}
+
+		/// <summary>
+		/// Recipients addresses
+		/// </summary>
+		public string Bcc
+		{
+			// The value comes back as an object and is cast directly, so a property of another
+			// type throws InvalidCastException instead of converting.
+			get { return (string) GetProperty((uint) PropId.PR_DISPLAY_BCC); }
+			set { SetProperty((uint) PropId.PR_DISPLAY_BCC, value); }
+		}
+
+		/// <summary>
+		/// Recipients addresses
+		/// </summary>
+		public string Cc
+		{
+			get { return (string) GetProperty((uint)PropId.PR_DISPLAY_CC); }
+			set { SetProperty((uint) PropId.PR_DISPLAY_CC, value);}
+		}
+
+		/// <summary>
+		/// When reminder is due.
+		/// </summary>
+		public DateTime FlagDueBy {
+			// The tag comes from MailProps instead of PropId, so its id is not fixed here; a null
+			// result makes this DateTime cast throw.
+			get { return (DateTime) GetProperty(MailProps.FlagDueBy); }
+			set { SetProperty(MailProps.FlagDueBy, value); }
+		}
+
+		/// <summary>
+		/// Flag text.
+		/// </summary>
+		public string FlagRequest {
+			get { return (string) GetProperty(MailProps.FlagRequest); }
+			set { SetProperty(MailProps.FlagRequest, value); }
+		}
+
+		/// <summary>
+		/// Mail flag status (FlagStatus)
+		/// </summary>
+		public int FlagStatus
+		{
+			get { return (int) GetProperty((uint) PropId.PR_FLAG_STATUS); }
+			set { SetProperty((uint) PropId.PR_FLAG_STATUS, value); }
+		}
+
+		/// <summary>
+		/// Sender's display name.
+		/// </summary>
+		public string From {
+			// Same tag as SenderName, so setting either one changes both.
+			get { return (string) GetProperty(0x0C1A001Eu); }
+			set {SetProperty(0x0C1A001Eu, value);}
+		}
+
+		/// <summary>
+		/// HTML formatted body.
+		/// </summary>
+		public string HTMLBody {
+			get {
+				// The stored body is read as raw bytes and decoded as ASCII, so any byte above
+				// 0x7F becomes '?' and the source charset is lost.
+				byte[] array = (byte[])GetProperty((uint)PropId.PR_HTML);
+				return System.Text.Encoding.ASCII.GetString(array);
+			}
+			set {
+				// Encoding as ASCII replaces every non-ASCII character with '?', so "café" is
+				// saved as "caf?"; a null value throws before anything is written.
+				SetProperty((uint)PropId.PR_HTML, System.Text.Encoding.ASCII.GetBytes(value));
+			}
+		}
+
+		/// <summary>
+		/// HasAttachment.
+		/// </summary>
+		public bool HasAttachment
+		{
+			get	{return (bool)GetProperty((uint)PropId.PR_HASATTACH);}
+			set	{SetProperty((uint) PropId.PR_HASATTACH, value);}
+		}
+
+		/// <summary>
+		/// ReadReceiptRequested.
+		/// </summary>
+		public bool ReadReceiptRequested {
+			get { return (bool)GetProperty((uint)PropId.PR_READ_RECEIPT_REQUESTED); }
+			set { SetProperty((uint)PropId.PR_READ_RECEIPT_REQUESTED, value); }
+		}
+
+		/// <summary>
+		/// Targetted person for the mail message.
+		/// </summary>
+		public string ReceivedBy {
+			get {return (string) GetProperty((uint) PropId.PR_RECEIVED_BY_NAME_A);}
+			set {SetProperty((uint) PropId.PR_RECEIVED_BY_NAME_A, value);}
+		}
+
+		/// <summary>
+		/// ReplyRequested.
+		/// </summary>
+		public bool ReplyRequested {
+			get{return (bool) GetProperty((uint)PropId.PR_REPLY_REQUESTED);}
+			set{SetProperty((uint )PropId.PR_REPLY_REQUESTED, value);}
+		}
+
+		/// <summary>
+		/// Is a reminder required for mail ?
+		/// </summary>
+		public bool ReminderSet {
+			get { return (bool) GetProperty(MailProps.ReminderSet); }
+			set { SetProperty(MailProps.ReminderSet, value); }
+		}
+
+		/// <summary>
+		/// Gets or sets a value which indicates the time in minutes between the reminder time and the start time of an appointment.
+		/// </summary>
+		public int ReminderMinsBeforeStart {
+			get { return (int) GetProperty(MailProps.ReminderMinsBeforeStart); }
+			set { SetProperty(MailProps.ReminderMinsBeforeStart, value); }
+		}
+
+		/// <summary>
+		/// Gets or sets a value which contains the due by date/time of the reminder.
+		/// </summary>
+		public DateTime ReminderTime {
+			get { return (DateTime) GetProperty(MailProps.ReminderTime); }
+			set { SetProperty(MailProps.ReminderTime, value); }
+		}
+
+		/// <summary>
+		/// Indicate by which time a user has to reply to a mail, before a reminder switches on.
+		/// </summary>
+		public DateTime ReplyTime {
+			get { return (DateTime) GetProperty(MailProps.ReplyTime); }
+			set { SetProperty(MailProps.ReplyTime, value); }
+		}
+
+		/// <summary>
+		/// Original author's email address.
+		/// </summary>
+		public string SenderEmailAddress {
+			get {return (string) GetProperty((uint) PropId.PR_SENDER_EMAIL_ADDRESS_A);}
+			set {SetProperty((uint) PropId.PR_SENDER_EMAIL_ADDRESS_A, value);}
+		}
+
+		/// <summary>
+		/// Sender's address type.
+		/// </summary>
+		public string SenderEmailType {
+			get { return (string) GetProperty(0x0C1E001Eu); }
+			set { SetProperty(0x0C1E001Eu, value); }
+		}
+
+		/// <summary>
+		/// Original sender's visible name.
+		/// </summary>
+		public string SenderName {
+			get {return (string) GetProperty(0x0C1A001Eu);}
+			set {SetProperty(0x0C1A001Eu, value);}
+		}
+
+		/// <summary>
+		/// Single entry ID that represent the sender of this mail message.
+		/// </summary>
+		public byte[] SenderEntryId {
+			get { return (byte[]) GetProperty(0x0C190102u);}
+		}
+
+		/// <summary>
+		/// Indicates if the mail has been actually sent
+		/// </summary>
+		public bool Sent
+		{
+			// Sent and Submitted run the same test, so they always return the same value.
+			get { return !MsgFlagTest(MsgFlag.Unmodified); }
+		}
+
+		/// <summary>
+		/// Date the mail has been sent
+		/// </summary>
+		public DateTime SentOn
+		{
+			get { return (DateTime) GetProperty((uint) PropId.PR_CLIENT_SUBMIT_TIME); }
+			set { SetProperty((uint) PropId.PR_CLIENT_SUBMIT_TIME, value); }
+		}
+
+		/// <summary>
+		/// Name of the user on whose behalf the mail was sent
+		/// </summary>
+		public string SentOnBehalfOf
+		{
+			get { return (string) GetProperty((uint) PropId.PR_SENT_REPRESENTING_NAME_A); }
+			set { SetProperty((uint) PropId.PR_SENT_REPRESENTING_NAME_A, value); }
+		}
+
+		/// <summary>
+		/// Indicates if the mail has been submitted.
+		/// </summary>
+		public bool Submitted
+		{
+			// Same test as Sent; the two names cannot differ.
+			get { return !MsgFlagTest(MsgFlag.Unmodified); }
+		}
+
+		/// <summary>
+		/// Main send-to recipient (RecipientType.TO)
+		/// </summary>
+		public string To {
+			get { return (string) GetProperty((uint) PropId.PR_DISPLAY_TO);}
+			set {SetProperty((uint) PropId.PR_DISPLAY_TO, value);}
+		}
+
+		/// <summary>
+		/// Mail's SMTP headers.
+		/// </summary>
+		public string TransportMessageHeaders {
+			get { return (string) GetProperty((uint) PropId.PR_TRANSPORT_MESSAGE_HEADERS_A);}
+		}
+
+		/// <summary>
+		/// Response that the recipient of an e-mail message has sent to the intial request to vote.
+		/// </summary>
+		public string VotingResponse
+		{
+			get { return (string) GetProperty(MailProps.VotingResponse); }
+			set { SetProperty(MailProps.VotingResponse, value); }
+		}
+
+		/// <summary>
+		/// Both read and write go through the same tag, so the byte array is stored exactly as
+		/// given.
+		/// </summary>
+		public byte[] SentMailEntryId
+		{
+			get { return (byte[]) GetProperty((uint) PropId.PR_SENTMAIL_ENTRYID); }
+			set {SetProperty((uint) PropId.PR_SENTMAIL_ENTRYID, value);}
+		}
+
+		#region MailItem Methods
+		/// <summary>
+		/// Send a mail
+		/// </summary>
+		public void Send()
+		{
+			// The call goes through hItem, the handle passed to the constructor; a nonzero HRESULT
+			// becomes a typed exception through HrCheck.
+			int hr = FlatMAPI.SendItem(hItem);
+			HrCheck(hr, "Sending mail item");
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Text;
+
+namespace DotMAPI
+{
+	public class PostItem : ItemPlus
+	{
+		public PostItem(Store store, IntPtr hItem)
+			: base(store, hItem, ItemType.Post)
+		{
+		}
+
+		public DateTime ExpiryTime
+		{
+			get { return (DateTime)GetProperty(0x00150040u); }
+			set { SetProperty(0x00150040u, value); }
+		}
+
+		public String HTMLBody
+		{
+			// The body is stored as bytes and decoded as ASCII, so characters outside ASCII do not
+			// survive a round trip.
+			get { return ASCIIEncoding.ASCII.GetString((byte[])GetProperty(0x10130102u)); }
+			set { SetProperty(0x10130102u, ASCIIEncoding.ASCII.GetBytes(value)); }
+		}
+
+		public String SenderEmailAddress
+		{
+			get { return (String)GetProperty(0x0C1F001Eu); }
+			set { SetProperty(0x0C1F001Eu, value); }
+		}
+
+		public String SenderEmailType
+		{
+			get { return (String)GetProperty(0x0C1E001Eu); }
+			set { SetProperty(0x0C1E001Eu, value); }
+		}
+
+		public String SenderName
+		{
+			get { return (String)GetProperty(0x0C1A001Eu); }
+			set { SetProperty(0x0C1A001Eu, value); }
+		}
+
+		public DateTime SentOn
+		{
+			get { return ((DateTime)GetProperty(PostProps.SentOn)); }
+			set { SetProperty(PostProps.SentOn, value); }
+		}
+	}
+}
