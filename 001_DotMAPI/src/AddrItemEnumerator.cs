@@ -56,7 +56,7 @@ namespace DotMAPI
       bool result = false;
       nint hEntry;
       int hr = FlatMAPI.GetNextItem(hAddressItemTable, out hEntry);
-      if (hr == MapiError.S_OK)
+      if (hr == NSMapi.S_OK)
       {
         hCurrentEntry = hEntry;
         result = (hCurrentEntry != IntPtr.Zero);

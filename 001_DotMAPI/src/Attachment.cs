@@ -63,8 +63,8 @@ namespace DotMAPI
 		/// </summary>
 		public byte[] Contents
 		{
-			get { return (byte[]) GetProperty((uint)PropId.PR_ATTACH_DATA_BIN); }
-			set { SetProperty((uint)PropId.PR_ATTACH_DATA_BIN, value); }
+			get { return (byte[]) GetProperty((uint)AttachmentProps.Contents); }
+			set { SetProperty((uint)AttachmentProps.Contents, value); }
 		}
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace DotMAPI
 		/// </summary>
 		public int Size
 		{
-			get { return (int) GetProperty((uint)PropId.PR_ATTACH_SIZE); }
+			get { return (int) GetProperty((uint)AttachmentProps.Size); }
 		}
 
 		#endregion

@@ -52,7 +52,7 @@ namespace DotMAPI
       hCurrentAttachment = IntPtr.Zero;
       nint hAttach;
       int hr = FlatMAPI.GetNextItem(hAttachTable, out hAttach);
-      if (hr == MapiError.S_OK)
+      if (hr == NSMapi.S_OK)
       {
         hCurrentAttachment = hAttach;
       }

@@ -744,8 +744,8 @@ namespace DotMAPI
         /// </summary>
         public DateTime WeddingAnniversary
         {
-            get { return (DateTime)GetProperty(0x03410040); }
-            set { SetProperty(0x03410040, value); }
+            get { return (DateTime)GetProperty(0x3A410040); }
+            set { SetProperty(0x3A410040, value); }
         }
 
         /// <summary>
@@ -791,10 +791,9 @@ namespace DotMAPI
         /// </summary>
         public Gender Gender
         {
-            // This tag ends in 0002, a 16-bit integer type, and the result is cast to the Gender
-            // enum.
-            get { return (Gender)GetProperty(0x3A4D0002); }
-            set { SetProperty(0x3A4D0002, value); }
+            // This tag ends in 0002, a 16-bit integer type, so the value travels as a short.
+            get { return (Gender)(short)GetProperty(0x3A4D0002); }
+            set { SetProperty(0x3A4D0002, (short)value); }
         }
 
         /// <summary>
@@ -802,10 +801,8 @@ namespace DotMAPI
         /// </summary>
         public string GovermentIDNumber
         {
-            // This shares its tag with Initials, Language, Location, OrgIDNumber and ReferredBy,
-            // so writing any one of them overwrites the others.
-            get { return (string)GetProperty(0x3A0A001E); }
-            set { SetProperty(0x3A0A001E, value); }
+            get { return (string)GetProperty(0x3A07001E); }
+            set { SetProperty(0x3A07001E, value); }
         }
 
         /// <summary>
@@ -813,8 +810,8 @@ namespace DotMAPI
         /// </summary>
         public String[] Hobbies
         {
-            get { return (String[])GetProperty(0x3A0A101E); }
-            set { SetProperty(0x3A0A101E, value); }
+            get { return (String[])GetProperty(0x3A43101E); }
+            set { SetProperty(0x3A43101E, value); }
         }
 
         /// <summary>
@@ -822,8 +819,8 @@ namespace DotMAPI
         /// </summary>
         public string Language
         {
-            get { return (string)GetProperty(0x3A0A001E); }
-            set { SetProperty(0x3A0A001E, value); }
+            get { return (string)GetProperty(0x3A0C001E); }
+            set { SetProperty(0x3A0C001E, value); }
         }
 
         /// <summary>
@@ -831,8 +828,8 @@ namespace DotMAPI
         /// </summary>
         public string Location
         {
-            get { return (string)GetProperty(0x3A0A001E); }
-            set { SetProperty(0x3A0A001E, value); }
+            get { return (string)GetProperty(0x3A0D001E); }
+            set { SetProperty(0x3A0D001E, value); }
         }
 
         /// <summary>
@@ -840,8 +837,8 @@ namespace DotMAPI
         /// </summary>
         public string OrgIDNumber
         {
-            get { return (string)GetProperty(0x3A0A001E); }
-            set { SetProperty(0x3A0A001E, value); }
+            get { return (string)GetProperty(0x3A10001E); }
+            set { SetProperty(0x3A10001E, value); }
         }
 
         /// <summary>
@@ -849,8 +846,8 @@ namespace DotMAPI
         /// </summary>
         public string ReferredBy
         {
-            get { return (string)GetProperty(0x3A0A001E); }
-            set { SetProperty(0x3A0A001E, value); }
+            get { return (string)GetProperty(0x3A47001E); }
+            set { SetProperty(0x3A47001E, value); }
         }
 
         /// <summary>

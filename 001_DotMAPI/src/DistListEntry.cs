@@ -17,8 +17,8 @@ namespace DotMAPI
 		/// </summary>
 		public string EmailAddress
 		{
-			get { return (string) this.GetProperty((uint) PropId.PR_EMAIL_ADDRESS_A); }
-			set { this.SetProperty((uint) PropId.PR_EMAIL_ADDRESS_A, value); }
+			get { return (string) this.GetProperty((uint) RecipientProps.EmailAddress); }
+			set { this.SetProperty((uint) RecipientProps.EmailAddress, value); }
 		}
 
 		/// <summary>
@@ -26,8 +26,8 @@ namespace DotMAPI
 		/// </summary>
 		public string AddressType
 		{
-			get { return (string) this.GetProperty((uint) PropId.PR_ADDRTYPE_A); }
-			set { this.SetProperty((uint) PropId.PR_ADDRTYPE_A, value); }
+			get { return (string) this.GetProperty((uint) RecipientProps.AddressType); }
+			set { this.SetProperty((uint) RecipientProps.AddressType, value); }
 		}
 
 		/// <summary>
@@ -36,8 +36,8 @@ namespace DotMAPI
 		public int ObjectType
 		{
 			// Unboxing to int throws when the property is missing and the result is null.
-			get { return ((int) this.GetProperty((uint) PropId.PR_OBJECT_TYPE)); }
-			set { this.SetProperty((uint) PropId.PR_OBJECT_TYPE, value);}
+			get { return ((int) this.GetProperty((uint) RecipientProps.ObjectType)); }
+			set { this.SetProperty((uint) RecipientProps.ObjectType, value);}
 		}
 
 		/// <summary>
@@ -45,8 +45,8 @@ namespace DotMAPI
 		/// </summary>
 		public string AccountName
 		{
-			get { return (string) this.GetProperty((uint)PropId.PR_ACCOUNT_A); }
-			set { this.SetProperty((uint)PropId.PR_ACCOUNT_A, value); }
+			get { return (string) this.GetProperty((uint)ContactProps.Account); }
+			set { this.SetProperty((uint)ContactProps.Account, value); }
 		}
 	}
 }

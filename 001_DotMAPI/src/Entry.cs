@@ -39,7 +39,7 @@ namespace DotMAPI
 		{
 			Entry entry = null;
 			object objectType;
-			int hr = PropValReader.GetProperty(hEntry, PR.OBJECT_TYPE, out objectType);
+			int hr = PropValReader.GetProperty(hEntry, RecipientProps.ObjectType, out objectType);
 			HrCheck(hr, "Reading ObjectType Property");
 			// The object type decides the wrapper subclass; any other type gets a plain Entry.
 			EntryType et = (EntryType)(int)objectType;

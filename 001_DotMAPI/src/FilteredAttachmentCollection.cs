@@ -122,9 +122,9 @@ namespace DotMAPI
       {
         nint hAttach;
         hr = FlatMAPI.GetNextItem(hAttachTable, out hAttach);
-        if (hr != MapiError.S_OK)
+        if (hr != NSMapi.S_OK)
         {
-          if (hr == MapiError.MAPI_E_NOT_FOUND)
+          if (hr == NSMapi.MAPI_E_NOT_FOUND)
           {
             return null;
           }

@@ -93,9 +93,9 @@ namespace DotMAPI
       {
         nint hEntry;
         hr = FlatMAPI.GetNextItem(hAddressItemTable, out hEntry);
-        if (hr != MapiError.S_OK)
+        if (hr != NSMapi.S_OK)
         {
-          if (hr == MapiError.MAPI_E_NOT_FOUND)
+          if (hr == NSMapi.MAPI_E_NOT_FOUND)
           {
             return null;
           }
@@ -105,7 +105,7 @@ namespace DotMAPI
         // The name is read from the raw handle, and a wrapper is built only for a match. Entries
         // that lack a string display name are skipped, not treated as errors.
         hr = PropValReader.GetProperty(hEntry, 0x3001001Fu, out value);
-        if ((hr == MapiError.S_OK) && (value != null) && (value is string))
+        if ((hr == NSMapi.S_OK) && (value != null) && (value is string))
         {
           string valName = (string)value;
           if (valName == name)

@@ -120,9 +120,9 @@ namespace DotMAPI
       {
         nint hItem;
         hr = FlatMAPI.GetNextItem(hItemTable, out hItem);
-        if (hr != MapiError.S_OK)
+        if (hr != NSMapi.S_OK)
         {
-          if (hr == MapiError.MAPI_E_NOT_FOUND)
+          if (hr == NSMapi.MAPI_E_NOT_FOUND)
           {
             return null;
           }

@@ -88,8 +88,8 @@ namespace DotMAPI
         /// Number of unread items in this folder.   (Read/Write)
         /// </summary>
         public int UnreadItemCount {
-            get { return (int)GetProperty(SystemProperties.PR_CONTENT_UNREAD); }
-            set { SetProperty(SystemProperties.PR_CONTENT_UNREAD, value); }
+            get { return (int)GetProperty(FolderProps.UnreadItemCount); }
+            set { SetProperty(FolderProps.UnreadItemCount, value); }
         }
 
 		/// <summary>
@@ -99,11 +99,11 @@ namespace DotMAPI
 		{
 			get
 			{
-                return (bool)GetProperty(SystemProperties.PR_SUBFOLDERS);
+                return (bool)GetProperty(FolderProps.HasSubFolders);
 			}
 			set
 			{
-                SetProperty(SystemProperties.PR_SUBFOLDERS, value);
+                SetProperty(FolderProps.HasSubFolders, value);
 			}
 		}
 
@@ -112,8 +112,8 @@ namespace DotMAPI
 		/// </summary>
 		public byte[] EntryId
 		{
-			get { return (byte[]) GetProperty(SystemProperties.PR_ENTRYID);	}
-			set { SetProperty(SystemProperties.PR_ENTRYID, value);	}
+			get { return (byte[]) GetProperty(FolderProps.EntryId);	}
+			set { SetProperty(FolderProps.EntryId, value);	}
 		}
 
 		/// <summary>
@@ -398,25 +398,25 @@ namespace DotMAPI
                     uint idpt = id & 0xffff;
                     string strValue = xe.InnerText;
                     switch (idpt) {
-                        case (uint)PropertyType.PT_LONG:
+                        case (uint)PropType.IntProp:
                             int intValue = int.Parse(strValue);
                             SetProperty(id, intValue);
                             break;
-                        case (uint)PropertyType.PT_BOOLEAN:
+                        case (uint)PropType.BooleanProp:
                             bool boolValue = bool.Parse(strValue);
                             SetProperty(id, boolValue);
                             break;
-                        case (uint)PropertyType.PT_STRING8:
+                        case (uint)PropType.StringProp:
                             SetProperty(id, strValue);
                             break;
-                        case (uint)PropertyType.PT_UNICODE:
+                        case (uint)PropType.UnicodeProp:
                            SetProperty(id, strValue);
                             break;
-                        case (uint)PropertyType.PT_SYSTIME:
+                        case (uint)PropType.DateTimeProp:
                             DateTime dtValue =  ParseDate(strValue);
                             SetProperty(id, dtValue);
                             break;
-                        case (uint)PropertyType.PT_BINARY:
+                        case (uint)PropType.BinaryProp:
                             // Binary values carry their byte count in a separate len attribute. A
                             // missing attribute throws here and the property is skipped.
                             int len = int.Parse(xe.Attributes["len"].Value);

@@ -229,18 +229,6 @@ namespace DotMAPI
         Cc          =NSMapi.MAPI_CC,			// Carbon Copied to
         Bcc         =NSMapi.MAPI_BCC			// Blind Carbon Copied to
     }
-    public enum RecurrenceType
-    {
-        /// <summary>
-        /// These numbers are stored, so they must not be renumbered.
-        /// </summary>
-        Daily            = 0,
-        Weekly           = 1,
-        MonthlyDayNumber = 2,	// day of the month
-        MonthlyDayOfWeek = 3,	// Nth day of the month
-        YearlyDayNumber  = 4, // month/day of the year
-        YearlyDayOfWeek  = 5	// Monthly week's day of the month
-    }
     public enum SelectedAddressType
     {
         None,

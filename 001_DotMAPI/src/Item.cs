@@ -28,8 +28,8 @@ namespace DotMAPI
 
 		public string Body
 		{
-			get { return (string)GetProperty(PropTags.PR_BODY); }
-			set { this.SetProperty(PropTags.PR_BODY, value); }
+			get { return (string)GetProperty(ItemProps.Body); }
+			set { this.SetProperty(ItemProps.Body, value); }
 		}
 
 		public string[] Categories
@@ -38,8 +38,8 @@ namespace DotMAPI
 			set { this.SetProperty(ItemProps.Categories, value); }
 		}
 
-		public DateTime CreationTime => (DateTime)GetProperty(PropTags.PR_CREATION_TIME);
-		public DateTime LastModificationTime => (DateTime)GetProperty(PropTags.PR_LAST_MODIFICATION_TIME);
+		public DateTime CreationTime => (DateTime)GetProperty(ItemProps.CreationTime);
+		public DateTime LastModificationTime => (DateTime)GetProperty(ItemProps.LastModificationTime);
 
 		public int MarkForDownload
 		{
@@ -49,14 +49,14 @@ namespace DotMAPI
 
 		public int MsgFlags
 		{
-			get { return (int)GetProperty(PropTags.PR_MESSAGE_FLAGS); }
-			set { this.SetProperty(PropTags.PR_MESSAGE_FLAGS, value); }
+			get { return (int)GetProperty(ItemProps.MsgFlags); }
+			set { this.SetProperty(ItemProps.MsgFlags, value); }
 		}
 
 		public string MsgClass
 		{
-			get { return (string)GetProperty(PropTags.PR_MESSAGE_CLASS); }
-			set { this.SetProperty(PropTags.PR_MESSAGE_CLASS, value); }
+			get { return (string)GetProperty(ItemProps.MsgClass); }
+			set { this.SetProperty(ItemProps.MsgClass, value); }
 		}
 
 		public Folder Parent => GetItemParent();
@@ -69,14 +69,14 @@ namespace DotMAPI
 
 		public Store Store => store;
 
-		public int Size => (int)GetProperty(PropTags.PR_MESSAGE_SIZE);
+		public int Size => (int)GetProperty(ItemProps.Size);
 
 		//---
 
 		public string Subject
 		{
-			get { return (string)GetProperty(PropTags.PR_SUBJECT); }
-			set { this.SetProperty(PropTags.PR_SUBJECT, value); }
+			get { return (string)GetProperty(ItemProps.Subject); }
+			set { this.SetProperty(ItemProps.Subject, value); }
 		}
 		#endregion
 
@@ -118,7 +118,7 @@ namespace DotMAPI
 			ItemType itemType = ItemType.Unknown;
 
 			object obj;
-			int hr = PropValReader.GetProperty(hItem, PropTags.PR_MESSAGE_CLASS, out obj);
+			int hr = PropValReader.GetProperty(hItem, ItemProps.MsgClass, out obj);
 			// A failed read of the message class leaves the type as Unknown.
 			if (hr == 0)
 				itemType = Item.GetItemTypeFromMC((string)obj);

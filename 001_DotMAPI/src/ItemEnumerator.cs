@@ -53,7 +53,7 @@ namespace DotMAPI
       hCurrentItem = IntPtr.Zero;
       nint hItem;
       int hr = FlatMAPI.GetNextItem(hItemTable, out hItem);
-      if (hr == MapiError.S_OK)
+      if (hr == NSMapi.S_OK)
       {
         hCurrentItem = hItem;
       }

@@ -59,24 +59,24 @@ namespace DotMAPI
 
 		public string ConversationTopic
 		{
-			get { return (string)GetProperty(PropTags.PR_CONVERSATION_TOPIC); }
-			set { this.SetProperty(PropTags.PR_CONVERSATION_TOPIC, value); }
+			get { return (string)GetProperty(ItemPlusProps.ConversationTopic); }
+			set { this.SetProperty(ItemPlusProps.ConversationTopic, value); }
 		}
 
 		//---
 
 		public byte[] ConversationIndex
 		{
-			get { return (byte[])GetProperty(PropTags.PR_CONVERSATION_INDEX); }
-			set { this.SetProperty(PropTags.PR_CONVERSATION_INDEX, value); }
+			get { return (byte[])GetProperty(ItemPlusProps.ConversationIndex); }
+			set { this.SetProperty(ItemPlusProps.ConversationIndex, value); }
 		}
 
 		//---
 
 		public Importance Importance
 		{
-			get { return (Importance)GetProperty(PropTags.PR_IMPORTANCE); }
-			set { this.SetProperty(PropTags.PR_IMPORTANCE, value); }
+			get { return (Importance)GetProperty(ItemPlusProps.Importance); }
+			set { this.SetProperty(ItemPlusProps.Importance, value); }
 		}
 
 		//---
@@ -99,8 +99,8 @@ namespace DotMAPI
 
 		public int Sensitivity
 		{
-			get { return (int)GetProperty(PropTags.PR_SENSITIVITY); }
-			set { this.SetProperty(PropTags.PR_SENSITIVITY, value); }
+			get { return (int)GetProperty(ItemPlusProps.Sensitivity); }
+			set { this.SetProperty(ItemPlusProps.Sensitivity, value); }
 		}
 
 		//---

@@ -12,9 +12,8 @@ namespace DotMAPI
 
 		public string[] ContactNames
 		{
-			// A fixed property tag used directly instead of going through a named-property lookup.
-			get { return (string[])GetProperty(0x0E04001Eu); }
-			set { this.SetProperty(0x0E04001Eu, value); }
+			get { return (string[])GetProperty(JournalProps.ContactNames); }
+			set { this.SetProperty(JournalProps.ContactNames, value); }
 		}
 		public int Duration
 		{

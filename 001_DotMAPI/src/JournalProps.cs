@@ -28,12 +28,12 @@ namespace DotMAPI {
         /// All journal descriptors use GUID index 7; the base code and type together pick the named
         /// property.
         /// </summary>
-        static PB duration=new PB(7,0x00008707,PropType.Long);
-        static PB start		=new PB(7,0x00008706,PropType.SystemTime);
-        static PB end=new PB(7,0x00008708,PropType.SystemTime);
-        static PB docPrinted=new PB(7,0x0000870E,PropType.Boolean);
-        static PB docSaved=new PB(7,0x0000870F,PropType.Boolean);
-        static PB docRouted=new PB(7,0x00008710,PropType.Boolean);
-        static PB docPosted=new PB(7,0x00008711,PropType.Boolean);
+        static PB duration=new PB(7,0x00008707,PropType.IntProp);
+        static PB start		=new PB(7,0x00008706,PropType.DateTimeProp);
+        static PB end=new PB(7,0x00008708,PropType.DateTimeProp);
+        static PB docPrinted=new PB(7,0x0000870E,PropType.BooleanProp);
+        static PB docSaved=new PB(7,0x0000870F,PropType.BooleanProp);
+        static PB docRouted=new PB(7,0x00008710,PropType.BooleanProp);
+        static PB docPosted=new PB(7,0x00008711,PropType.BooleanProp);
 	}
 }

@@ -21,8 +21,8 @@ namespace DotMAPI
 		{
 			// The value comes back as an object and is cast directly, so a property of another
 			// type throws InvalidCastException instead of converting.
-			get { return (string) GetProperty((uint) PropId.PR_DISPLAY_BCC); }
-			set { SetProperty((uint) PropId.PR_DISPLAY_BCC, value); }
+			get { return (string) GetProperty((uint) MailProps.Bcc); }
+			set { SetProperty((uint) MailProps.Bcc, value); }
 		}
 
 		/// <summary>
@@ -30,8 +30,8 @@ namespace DotMAPI
 		/// </summary>
 		public string Cc
 		{
-			get { return (string) GetProperty((uint)PropId.PR_DISPLAY_CC); }
-			set { SetProperty((uint) PropId.PR_DISPLAY_CC, value);}
+			get { return (string) GetProperty((uint)MailProps.Cc); }
+			set { SetProperty((uint) MailProps.Cc, value);}
 		}
 
 		/// <summary>
@@ -57,8 +57,8 @@ namespace DotMAPI
 		/// </summary>
 		public int FlagStatus
 		{
-			get { return (int) GetProperty((uint) PropId.PR_FLAG_STATUS); }
-			set { SetProperty((uint) PropId.PR_FLAG_STATUS, value); }
+			get { return (int) GetProperty((uint) MailProps.FlagStatus); }
+			set { SetProperty((uint) MailProps.FlagStatus, value); }
 		}
 
 		/// <summary>
@@ -77,13 +77,13 @@ namespace DotMAPI
 			get {
 				// The stored body is read as raw bytes and decoded as ASCII, so any byte above
 				// 0x7F becomes '?' and the source charset is lost.
-				byte[] array = (byte[])GetProperty((uint)PropId.PR_HTML);
+				byte[] array = (byte[])GetProperty((uint)MailProps.HTMLBody);
 				return System.Text.Encoding.ASCII.GetString(array);
 			}
 			set {
 				// Encoding as ASCII replaces every non-ASCII character with '?', so "café" is
 				// saved as "caf?"; a null value throws before anything is written.
-				SetProperty((uint)PropId.PR_HTML, System.Text.Encoding.ASCII.GetBytes(value));
+				SetProperty((uint)MailProps.HTMLBody, System.Text.Encoding.ASCII.GetBytes(value));
 			}
 		}
 
@@ -92,32 +92,32 @@ namespace DotMAPI
 		/// </summary>
 		public bool HasAttachment
 		{
-			get	{return (bool)GetProperty((uint)PropId.PR_HASATTACH);}
-			set	{SetProperty((uint) PropId.PR_HASATTACH, value);}
+			get	{return (bool)GetProperty((uint)MailProps.HasAttachment);}
+			set	{SetProperty((uint) MailProps.HasAttachment, value);}
 		}
 
 		/// <summary>
 		/// ReadReceiptRequested.
 		/// </summary>
 		public bool ReadReceiptRequested {
-			get { return (bool)GetProperty((uint)PropId.PR_READ_RECEIPT_REQUESTED); }
-			set { SetProperty((uint)PropId.PR_READ_RECEIPT_REQUESTED, value); }
+			get { return (bool)GetProperty((uint)MailProps.ReadReceiptRequested); }
+			set { SetProperty((uint)MailProps.ReadReceiptRequested, value); }
 		}
 
 		/// <summary>
 		/// Targetted person for the mail message.
 		/// </summary>
 		public string ReceivedBy {
-			get {return (string) GetProperty((uint) PropId.PR_RECEIVED_BY_NAME_A);}
-			set {SetProperty((uint) PropId.PR_RECEIVED_BY_NAME_A, value);}
+			get {return (string) GetProperty((uint) MailProps.ReceivedBy);}
+			set {SetProperty((uint) MailProps.ReceivedBy, value);}
 		}
 
 		/// <summary>
 		/// ReplyRequested.
 		/// </summary>
 		public bool ReplyRequested {
-			get{return (bool) GetProperty((uint)PropId.PR_REPLY_REQUESTED);}
-			set{SetProperty((uint )PropId.PR_REPLY_REQUESTED, value);}
+			get{return (bool) GetProperty((uint)MailProps.ReplyRequested);}
+			set{SetProperty((uint )MailProps.ReplyRequested, value);}
 		}
 
 		/// <summary>
@@ -156,8 +156,8 @@ namespace DotMAPI
 		/// Original author's email address.
 		/// </summary>
 		public string SenderEmailAddress {
-			get {return (string) GetProperty((uint) PropId.PR_SENDER_EMAIL_ADDRESS_A);}
-			set {SetProperty((uint) PropId.PR_SENDER_EMAIL_ADDRESS_A, value);}
+			get {return (string) GetProperty((uint) MailProps.SenderEmailAddress);}
+			set {SetProperty((uint) MailProps.SenderEmailAddress, value);}
 		}
 
 		/// <summary>
@@ -188,8 +188,7 @@ namespace DotMAPI
 		/// </summary>
 		public bool Sent
 		{
-			// Sent and Submitted run the same test, so they always return the same value.
-			get { return !MsgFlagTest(MsgFlag.Unmodified); }
+			get { return !MsgFlagTest(MsgFlag.Unsent); }
 		}
 
 		/// <summary>
@@ -197,8 +196,8 @@ namespace DotMAPI
 		/// </summary>
 		public DateTime SentOn
 		{
-			get { return (DateTime) GetProperty((uint) PropId.PR_CLIENT_SUBMIT_TIME); }
-			set { SetProperty((uint) PropId.PR_CLIENT_SUBMIT_TIME, value); }
+			get { return (DateTime) GetProperty((uint) MailProps.SentOn); }
+			set { SetProperty((uint) MailProps.SentOn, value); }
 		}
 
 		/// <summary>
@@ -206,8 +205,8 @@ namespace DotMAPI
 		/// </summary>
 		public string SentOnBehalfOf
 		{
-			get { return (string) GetProperty((uint) PropId.PR_SENT_REPRESENTING_NAME_A); }
-			set { SetProperty((uint) PropId.PR_SENT_REPRESENTING_NAME_A, value); }
+			get { return (string) GetProperty((uint) MailProps.SentOnBehalfOf); }
+			set { SetProperty((uint) MailProps.SentOnBehalfOf, value); }
 		}
 
 		/// <summary>
@@ -215,23 +214,22 @@ namespace DotMAPI
 		/// </summary>
 		public bool Submitted
 		{
-			// Same test as Sent; the two names cannot differ.
-			get { return !MsgFlagTest(MsgFlag.Unmodified); }
+			get { return MsgFlagTest(MsgFlag.Submit); }
 		}
 
 		/// <summary>
 		/// Main send-to recipient (RecipientType.TO)
 		/// </summary>
 		public string To {
-			get { return (string) GetProperty((uint) PropId.PR_DISPLAY_TO);}
-			set {SetProperty((uint) PropId.PR_DISPLAY_TO, value);}
+			get { return (string) GetProperty((uint) MailProps.To);}
+			set {SetProperty((uint) MailProps.To, value);}
 		}
 
 		/// <summary>
 		/// Mail's SMTP headers.
 		/// </summary>
 		public string TransportMessageHeaders {
-			get { return (string) GetProperty((uint) PropId.PR_TRANSPORT_MESSAGE_HEADERS_A);}
+			get { return (string) GetProperty((uint) MailProps.TransportMessageHeaders);}
 		}
 
 		/// <summary>
@@ -249,8 +247,8 @@ namespace DotMAPI
 		/// </summary>
 		public byte[] SentMailEntryId
 		{
-			get { return (byte[]) GetProperty((uint) PropId.PR_SENTMAIL_ENTRYID); }
-			set {SetProperty((uint) PropId.PR_SENTMAIL_ENTRYID, value);}
+			get { return (byte[]) GetProperty((uint) MailProps.SentMailEntryId); }
+			set {SetProperty((uint) MailProps.SentMailEntryId, value);}
 		}
 
 		#region MailItem Methods

@@ -3,22 +3,6 @@ using System;
 namespace DotMAPI
 {
 	/// <summary>
-	/// Color values
-	/// </summary>
-	public enum NoteColor
-	{
-		/// <summary>
-		/// These values are written to the store as plain ints, so their numbers must stay as they
-		/// are or notes already saved will read back as other colors.
-		/// </summary>
-		Blue	= 0,
-		Green	= 1,
-		Pink	= 2,
-		Yellow	= 3,
-		White	= 4
-	}
-
-	/// <summary>
 	/// Note item.
 	/// </summary>
 	public class NoteItem : Item

@@ -20,6 +20,6 @@ namespace DotMAPI
         /// SentOn is resolved from this named property in GUID set 1, not from the fixed tag
         /// 0x00390040.
         /// </summary>
-        static PB sentOn=new PB(1,0x00008236,PropType.SystemTime); // overrides 0x00390040
+        static PB sentOn=new PB(1,0x00008236,PropType.DateTimeProp); // overrides 0x00390040
     }
 }

@@ -834,7 +834,7 @@ namespace DotMAPI
 		///<summary>
 		/// Specifies the contact's wedding anniversary.
 		///</summary>
-		public const uint WeddingAnniversary = 0x03410040;
+		public const uint WeddingAnniversary = 0x3A410040;
 		///<summary>
 		/// Specifies the contact's account name.
 		///</summary>
@@ -858,27 +858,27 @@ namespace DotMAPI
 		///<summary>
 		/// Specifies the contact's government identification number.
 		///</summary>
-		public const uint GovermentIDNumber = 0x3A0A001E;
+		public const uint GovermentIDNumber = 0x3A07001E;
 		///<summary>
 		/// Specifies the contact's hobbies.
 		///</summary>
-		public const uint Hobbies = 0x3A0A101E;
+		public const uint Hobbies = 0x3A43101E;
 		///<summary>
 		/// Specifies the contact's language.
 		///</summary>
-		public const uint Language = 0x3A0A001E;
+		public const uint Language = 0x3A0C001E;
 		///<summary>
 		/// Specifies location information for the contact.
 		///</summary>
-		public const uint Location = 0x3A0A001E;
+		public const uint Location = 0x3A0D001E;
 		///<summary>
 		/// Specifies an organization ID number.
 		///</summary>
-		public const uint OrgIDNumber = 0x3A0A001E;
+		public const uint OrgIDNumber = 0x3A10001E;
 		///<summary>
 		/// Specifies who referred the contact.
 		///</summary>
-		public const uint ReferredBy = 0x3A0A001E;
+		public const uint ReferredBy = 0x3A47001E;
 
 		///<summary>
 		/// The web page with which the contact is associated.

@@ -42,7 +42,7 @@ namespace DotMAPI
 
 		//---
 
-		public byte[] EntryId => (byte[])GetProperty(PropTags.PR_ENTRYID);
+		public byte[] EntryId => (byte[])GetProperty(ItemProps.EntryId);
 
 		//-----------------------------------------------------------------
 		// Basic Properties methods
@@ -53,7 +53,7 @@ namespace DotMAPI
 
 		public static void HrCheck(int hr, string msg)
 		{
-			if (hr != FlatMAPI.S_OK)
+			if (hr != NSMapi.S_OK)
 			{
 				// Lower-cases the first letter so the text reads as "Error closing item
 				// (hr=0x...)". An empty msg would throw here, so callers must pass a non-empty
@@ -229,7 +229,7 @@ namespace DotMAPI
 			CustomPropInfo propInfo = null;
 
 			int hr = FlatMAPI.GetCustomPropInfo(handle, propId, out hP);
-			if (hr == FlatMAPI.S_OK)
+			if (hr == NSMapi.S_OK)
 			{
 				// Native layout: the returned pointer points to a block of three 4-byte fields
 				// (guid pointer, kind, id or name pointer). ReadInt32 assumes 32-bit pointers.

@@ -30,13 +30,13 @@ namespace DotMAPI
 
 		//---
 
-		public RecipientType RecipientType => (RecipientType)GetProperty(PropTags.PR_RECIPIENT_TYPE);
+		public RecipientType RecipientType => (RecipientType)GetProperty(RecipientProps.RecipientType);
 
 		//---
 
-		public string AddressType => (string)GetProperty(PropTags.PR_ADDRTYPE);
-		public string DisplayName => (string)GetProperty(PropTags.PR_DISPLAY_NAME);
-		public string EmailAddress => (string)GetProperty(PropTags.PR_EMAIL_ADDRESS);
+		public string AddressType => (string)GetProperty(RecipientProps.AddressType);
+		public string DisplayName => (string)GetProperty(RecipientProps.DisplayName);
+		public string EmailAddress => (string)GetProperty(RecipientProps.EmailAddress);
 
 		//---
 
@@ -44,7 +44,7 @@ namespace DotMAPI
 
 		//---
 
-		public byte[] EntryId => (byte[])GetProperty(PropTags.PR_ENTRYID);
+		public byte[] EntryId => (byte[])GetProperty(RecipientProps.EntryId);
 
 		//---
 
@@ -110,7 +110,7 @@ namespace DotMAPI
 
 		public static void HrCheck(int hr, string msg)
 		{
-			if (hr != FlatMAPI.S_OK)
+			if (hr != NSMapi.S_OK)
 			{
 				msg = Char.ToLower(msg[0]) + msg.Substring(1);
 				msg = "Error " + msg + " (hr=0x" + hr.ToString("x") + ")";

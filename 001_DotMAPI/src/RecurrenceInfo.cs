@@ -15,13 +15,6 @@ namespace DotMAPI
 		YearlyDayOfWeek,
 	};
 
-	public enum TerminationType
-	{
-		Never,
-		Count,
-		Date,
-	};
-
 	// Class to parse recurrence data in the RecurrenceState Property
 	public class RecurrenceInfo
 	{
@@ -653,7 +646,7 @@ namespace DotMAPI
 				day = day.AddDays(1);
 				// If we've reached a Sunday, we must have done the interval week so skip
 				// over the next "interval-1" weeks
-				if (day.DayOfWeek == DayOfWeek.Sunday)
+				if (day.DayOfWeek == System.DayOfWeek.Sunday)
 				{
 					if (interval > 1)
 					{

@@ -210,7 +210,7 @@ namespace DotMAPI
 		{ 
 			// Shows logon UI if needed and uses the default profile, which the overload resolves
 			// from the registry.
-			LogOn(IntPtr.Zero, null, null, LogOnFlags.LogOnUI | LogOnFlags.UseDefault);
+			LogOn(IntPtr.Zero, null, null, LogOnFlags.UseUI | LogOnFlags.UseDefault);
 		}
 
 		
@@ -394,7 +394,7 @@ namespace DotMAPI
 			byte[] propBytes = (byte[]) val;
 			// Only when neither test holds is another store opened, and that adds a new Store
 			// wrapper for each call.
-			if (hr != MAPI.S_OK || propBytes.Equals(defaultStore.EntryId))
+			if (hr != NSMapi.S_OK || propBytes.Equals(defaultStore.EntryId))
 			{
 				store = this.defaultStore;
 			}

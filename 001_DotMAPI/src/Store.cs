@@ -42,8 +42,8 @@ namespace DotMAPI
 		/// </summary>
 		public byte[] EntryId
 		{
-			get { return (byte[]) GetProperty(SystemProperties.PR_ENTRYID);	}
-			set { SetProperty(SystemProperties.PR_ENTRYID, value); }
+			get { return (byte[]) GetProperty(StoreProps.EntryId);	}
+			set { SetProperty(StoreProps.EntryId, value); }
 		}
 
 		/// <summary>
