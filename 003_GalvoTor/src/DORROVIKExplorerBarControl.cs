@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Reflection;
 using SHDocVw;
+using LoadSTClientsBHO;
 
 namespace GalvoTor
 {
@@ -550,7 +551,7 @@ namespace GalvoTor
     {
       // The earlier site is released before the new one is stored, so repeated SetSite calls keep
       // at most one site reference.
-      if (m_ObjSite != null)
+      if (m_ObjSite != null && Marshal.IsComObject(m_ObjSite))
       {
         Marshal.ReleaseComObject(m_ObjSite);
       }
@@ -576,7 +577,7 @@ namespace GalvoTor
             ref IID_IWebBrowser2, out ppvObject);
           if (ppvObject != null)
           {
-            m_WebBrowser = (WebBrowserClass)Marshal.CreateWrapperOfType(
+            m_WebBrowser = ppvObject as WebBrowserClass ?? (WebBrowserClass)Marshal.CreateWrapperOfType(
               ppvObject, typeof(WebBrowserClass));
             // Browser events are hooked before DoMiscActivity runs, so an override of
             // DoMiscActivity can rely on them already being forwarded.
@@ -1083,6 +1084,26 @@ namespace GalvoTor
     }
 
     // If the user tells us to connect up, then we attached to receive all the events that IE raises
+    private void Init_BrowserEvents()
+    {
+      m_WebBrowser.BeforeNavigate2 += m_WebBrowser_BeforeNavigate2;
+      m_WebBrowser.NavigateComplete2 += m_WebBrowser_NavigateComplete2;
+      m_WebBrowser.DocumentComplete += m_WebBrowser_DocumentComplete;
+      m_WebBrowser.TitleChange += m_WebBrowser_TitleChange;
+      m_WebBrowser.NewWindow2 += m_WebBrowser_NewWindow2;
+      m_WebBrowser.NewWindow3 += m_WebBrowser_NewWindow3;
+      m_WebBrowser.WindowStateChanged += m_WebBrowser_WindowStateChanged;
+      m_WebBrowser.WindowActivate += m_WebBrowser_WindowActivate;
+      m_WebBrowser.WindowMove += m_WebBrowser_WindowMove;
+      m_WebBrowser.WindowResize += m_WebBrowser_WindowResize;
+      m_WebBrowser.WindowClosing += m_WebBrowser_WindowClosing;
+      m_WebBrowser.WindowSetHeight += m_WebBrowser_WindowSetHeight;
+      m_WebBrowser.WindowSetWidth += m_WebBrowser_WindowSetWidth;
+      m_WebBrowser.WindowSetLeft += m_WebBrowser_WindowSetLeft;
+      m_WebBrowser.WindowSetTop += m_WebBrowser_WindowSetTop;
+      m_WebBrowser.OnQuit += m_WebBrowser_OnQuit;
+      m_WebBrowser.OnVisible += m_WebBrowser_OnVisible;
+    }
 
     private void m_WebBrowser_BeforeNavigate2(object pDisp, ref object URL,
       ref object Flags, ref object TargetFrameName,

@@ -1,0 +1,33 @@
+// Stands in for Internet Explorer (iexplore.exe): opens a browser window on the URL given, and
+// ends when the last of its windows closes.
+using System;
+using System.Windows.Forms;
+
+namespace IExplore
+{
+    static class Program
+    {
+        private static int windows;
+
+        [STAThread]
+        static void Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            Open(args.Length > 0 ? args[0] : "about:blank");
+            Application.Run();
+        }
+
+        internal static BrowserWindow Open(string url)
+        {
+            BrowserWindow window = new BrowserWindow(url);
+            windows++;
+            window.FormClosed += delegate
+            {
+                if (--windows == 0 && Application.MessageLoop)
+                    Application.ExitThread();
+            };
+            window.Show();
+            return window;
+        }
+    }
+}
