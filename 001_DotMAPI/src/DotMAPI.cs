@@ -230,7 +230,7 @@ namespace DotMAPI
 		private static IntPtr FirstMemoryAlloc = IntPtr.Zero;
 
 		//CopyMemory is the native win32 api mem copy function.
-		[DllImport( "Kernel32.dll", EntryPoint = "RtlMoveMemory", CharSet = CharSet.Ansi )]
+		[DllImport( "Kernel32.dll", EntryPoint = "MoveMemory", CharSet = CharSet.Ansi )]
 		public static extern void CopyMemory( IntPtr dest, IntPtr source, int len );
 
 		static private Int16 BoolToShort( bool bValue )
@@ -287,9 +287,10 @@ namespace DotMAPI
 
 		public static IntPtr MarshalToNative( object obj, uint propId, IntPtr propArray, int propIndex )
 		{
-			// Each native property value slot is 16 bytes: tag at 0, padding at 4, value union at
-			// 8. For example, propIndex 3 lands at propArray + 48.
-			IntPtr hProp = propArray + ( propIndex * 16 );
+			// Each native property value slot is 24 bytes: tag at 0, padding at 4, value union at
+			// 8, whose counted values put a whole pointer at 12. For example, propIndex 3 lands at
+			// propArray + 72.
+			IntPtr hProp = propArray + ( propIndex * 24 );
 			return MarshalToNativeCore( obj, propId, null, propArray, hProp );
 		}
 
@@ -402,8 +403,11 @@ namespace DotMAPI
 				Marshal.StructureToPtr( f, hVal, false );
 				break;
 
-				case 0x0005: // PT_DOUBLE
 				case 0x0006: // PT_CURRENCY
+				Marshal.WriteInt64( hVal, Decimal.ToOACurrency( (Decimal)obj ) );
+				break;
+
+				case 0x0005: // PT_DOUBLE
 				Double d = (Double)obj;
 				Marshal.StructureToPtr( d, hVal, false );
 				break;
@@ -517,16 +521,15 @@ namespace DotMAPI
 				string[] strings = (string[])obj;
 				nElem = strings.Length;
 				Marshal.WriteInt32( hVal, nElem );
-				// Pointer slots are sized at 4 bytes here, which matches the pointer size only in
-				// a 32-bit process.
-				hAlloc = Allocate( nElem * 4, allocations );
+				// One pointer-sized slot per string.
+				hAlloc = Allocate( nElem * IntPtr.Size, allocations );
 				Marshal.WriteIntPtr( hVal, 4, hAlloc );
 				for ( int j = 0; j < nElem; ++j )
 				{
 					// Each string is a separate allocation. On the AllocHGlobal path it is
 					// recorded in allocations as well.
 					IntPtr ptrString = StringToAllocAnsi( strings[ j ], allocations );
-					Marshal.WriteIntPtr( hAlloc, 4 * j, ptrString );
+					Marshal.WriteIntPtr( hAlloc, IntPtr.Size * j, ptrString );
 				}
 				break;
 
@@ -534,12 +537,12 @@ namespace DotMAPI
 				strings = (string[])obj;
 				nElem = strings.Length;
 				Marshal.WriteInt32( hVal, nElem );
-				hAlloc = Allocate( nElem * 4, allocations );
+				hAlloc = Allocate( nElem * IntPtr.Size, allocations );
 				Marshal.WriteIntPtr( hVal, 4, hAlloc );
 				for ( int j = 0; j < nElem; ++j )
 				{
 					IntPtr ptrString = StringToAllocUni( strings[ j ], allocations );
-					Marshal.WriteIntPtr( hAlloc, 4 * j, ptrString );
+					Marshal.WriteIntPtr( hAlloc, IntPtr.Size * j, ptrString );
 				}
 				break;
 
@@ -547,9 +550,9 @@ namespace DotMAPI
 				byte[][] arrbin = (byte[][])obj;
 				nElem = arrbin.Length;
 				Marshal.WriteInt32( hVal, nElem );
-				// Each element is 8 bytes: a 4-byte count followed by a 4-byte pointer, written at
-				// offsets 0 and 4.
-				int cBytes = 8;
+				// Each element is a 4-byte count followed by a whole pointer, written at offsets 0
+				// and 4.
+				int cBytes = 4 + IntPtr.Size;
 				hAlloc = Allocate( cBytes * nElem, allocations );
 				Marshal.WriteIntPtr( hVal, 4, hAlloc );
 				for ( int j = 0; j < nElem; ++j )
@@ -708,8 +711,11 @@ namespace DotMAPI
 				obj = (Single)Marshal.PtrToStructure( hVal, typeof( Single ) );
 				break;
 				
-				case 0x0005: // PT_DOUBLE
 				case 0x0006: // PT_CURRENCY
+				obj = Decimal.FromOACurrency( Marshal.ReadInt64( hVal ) );
+				break;
+
+				case 0x0005: // PT_DOUBLE
 				obj = (Double)Marshal.PtrToStructure( hVal, typeof( Double ) );
 				break;
 
@@ -809,8 +815,8 @@ namespace DotMAPI
 				strings = new string[nElem];
 				for ( j = 0; j < nElem; ++j )
 				{
-					// This stride assumes 4-byte pointers, as the writer does.
-					hAddr = Marshal.ReadIntPtr( hData, j * 4 );
+					// One pointer-sized slot per string, as the writer lays them out.
+					hAddr = Marshal.ReadIntPtr( hData, j * IntPtr.Size );
 					strings[ j ] = Marshal.PtrToStringAnsi( hAddr );
 				}
 				obj = strings;
@@ -822,7 +828,7 @@ namespace DotMAPI
 				strings = new string[nElem];
 				for ( j = 0; j < nElem; ++j )
 				{
-					hAddr = Marshal.ReadIntPtr( hData, j * 4 );
+					hAddr = Marshal.ReadIntPtr( hData, j * IntPtr.Size );
 					strings[ j ] = Marshal.PtrToStringUni( hAddr );
 				}
 				obj = strings;
@@ -848,14 +854,14 @@ namespace DotMAPI
 				bins = new byte[ nElem ][];
 				for ( j = 0; j < nElem; ++j )
 				{
-					// hData is advanced by 8 after each element, so every read here is relative to
-					// the current element.
+					// hData is advanced past the count and pointer after each element, so every
+					// read here is relative to the current element.
 					cb = Marshal.ReadInt32( hData );
 					hBin = Marshal.ReadIntPtr( hData, 4 );
 					buf = new byte[cb];
 					Marshal.Copy( hBin, buf, 0, cb );
 					bins[ j ] = buf;
-					hData = (IntPtr)hData + 8;
+					hData = (IntPtr)hData + 4 + IntPtr.Size;
 				}
 				obj = bins;
 				break;
@@ -895,8 +901,10 @@ namespace DotMAPI
 				case 0x0004: // PT_R4
 				obj = (Single)0;
 				break;
-				case 0x0005: // PT_DOUBLE
 				case 0x0006: // PT_CURRENCY
+				obj = (Decimal)0;
+				break;
+				case 0x0005: // PT_DOUBLE
 				obj = (Double)0;
 				break;
 				case 0x0014: // PT_I8

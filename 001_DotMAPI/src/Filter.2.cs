@@ -7,7 +7,7 @@ namespace DotMAPI
 {
     #region ExistsFilter
     /// <summary>
-    /// Native form of an exists test: a 16-byte record holding the filter type at offset 0, zero at
+    /// Native form of an exists test: a record holding the filter type at offset 0, zero at
     /// 4, the property tag at 8 and zero at 12.
     /// </summary>
     class ExistsFilter : Filter
@@ -27,7 +27,7 @@ namespace DotMAPI
             PrepAllocations(ref allocations);
 
             // Pin the data in memory
-            IntPtr lpFilter = Marshal.AllocHGlobal(16);
+            IntPtr lpFilter = Marshal.AllocHGlobal(SRestrictionSize);
 
             allocations.Add(lpFilter);
 
@@ -43,7 +43,7 @@ namespace DotMAPI
 
     #region NotFilter
     /// <summary>
-    /// Negates one child filter; the 16-byte record stores a pointer to the child's record at
+    /// Negates one child filter; the record stores a pointer to the child's record at
     /// offset 8.
     /// </summary>
     class NotFilter : Filter
@@ -61,7 +61,7 @@ namespace DotMAPI
             PrepAllocations(ref allocations);
 
             // Pin the data in memory
-            IntPtr lpFilter = Marshal.AllocHGlobal(16);
+            IntPtr lpFilter = Marshal.AllocHGlobal(SRestrictionSize);
 
             allocations.Add(lpFilter);
 
@@ -72,7 +72,6 @@ namespace DotMAPI
             Marshal.WriteInt32(lpFilter, 0, (int)this.filterType);
             Marshal.WriteInt32(lpFilter, 4, (int)0);
             Marshal.WriteIntPtr(lpFilter, 8, lpTarget);
-            Marshal.WriteInt32(lpFilter, 12, 0);
 
             return lpFilter;
         }
@@ -82,7 +81,7 @@ namespace DotMAPI
     #region AndFilter
     /// <summary>
     /// Conjunction of child filters. The record holds the child count at offset 4 and at offset 8 a
-    /// pointer to a contiguous array of 16-byte child records.
+    /// pointer to a contiguous array of child records.
     /// </summary>
     class AndFilter : Filter
     {
@@ -101,19 +100,18 @@ namespace DotMAPI
             Int32 cFilters = this.filters.Length;
 
             // Pin the data in memory
-            IntPtr lpFilter = Marshal.AllocHGlobal(16);
+            IntPtr lpFilter = Marshal.AllocHGlobal(SRestrictionSize);
 
             allocations.Add(lpFilter);
 
-            // One 16-byte slot per child; with three children this is a 48-byte block.
-            IntPtr lpFilters = Marshal.AllocHGlobal(cFilters * 16);
+            // One record-sized slot per child; with three children this is a 72-byte block.
+            IntPtr lpFilters = Marshal.AllocHGlobal(cFilters * SRestrictionSize);
 
             allocations.Add(lpFilters);
 
             Marshal.WriteInt32(lpFilter, 0, (int)this.filterType);
             Marshal.WriteInt32(lpFilter, 4, (int)cFilters);
             Marshal.WriteIntPtr(lpFilter, 8, lpFilters);
-            Marshal.WriteInt32(lpFilter, 12, 0);
 
             // Each child is marshalled into its own block and then copied by value into its slot.
             // The original block stays in the allocation list, so any pointers a child holds to
@@ -123,10 +121,10 @@ namespace DotMAPI
                 Filter filter = this.filters[i];
                 IntPtr lpTmpFilter = filter.MarshalToNative(allocations);
 
-                // Slot address is base plus 16 times the index, so child 2 starts 32 bytes in. The
-                // address goes through an int cast, which assumes it fits in 32 bits.
-                IntPtr p = (IntPtr)((16 * i) + (int)lpFilters);
-                CopyMemory(p, lpTmpFilter, 16);
+                // Slot address is base plus the record size times the index, so child 2 starts 48
+                // bytes in.
+                IntPtr p = lpFilters + SRestrictionSize * i;
+                CopyMemory(p, lpTmpFilter, SRestrictionSize);
             }
 
             return lpFilter;
@@ -137,7 +135,7 @@ namespace DotMAPI
     #region OrFilter
     /// <summary>
     /// Disjunction of child filters, with the same layout as AndFilter: count at offset 4 and a
-    /// pointer to the array of 16-byte child records at offset 8.
+    /// pointer to the array of child records at offset 8.
     /// </summary>
     class OrFilter : Filter
     {
@@ -156,26 +154,25 @@ namespace DotMAPI
             Int32 cFilters = this.filters.Length;
 
             // Pin the data in memory
-            IntPtr lpFilter = Marshal.AllocHGlobal(16);
+            IntPtr lpFilter = Marshal.AllocHGlobal(SRestrictionSize);
 
             allocations.Add(lpFilter);
 
-            IntPtr lpFilters = Marshal.AllocHGlobal(cFilters * 16);
+            IntPtr lpFilters = Marshal.AllocHGlobal(cFilters * SRestrictionSize);
 
             allocations.Add(lpFilters);
 
             Marshal.WriteInt32(lpFilter, 0, (int)this.filterType);
             Marshal.WriteInt32(lpFilter, 4, (int)cFilters);
             Marshal.WriteIntPtr(lpFilter, 8, lpFilters);
-            Marshal.WriteInt32(lpFilter, 12, 0);
 
             for (int i = 0; i < cFilters; i++)
             {
                 Filter filter = this.filters[i];
                 IntPtr lpTmpFilter = filter.MarshalToNative(allocations);
 
-                IntPtr p = (IntPtr)((16 * i) + (int)lpFilters);
-                CopyMemory(p, lpTmpFilter, 16);
+                IntPtr p = lpFilters + SRestrictionSize * i;
+                CopyMemory(p, lpTmpFilter, SRestrictionSize);
             }
 
             return lpFilter;
@@ -207,7 +204,7 @@ namespace DotMAPI
             PrepAllocations(ref allocations);
 
             // Pin the data in memory
-            IntPtr lpFilter = Marshal.AllocHGlobal(16);
+            IntPtr lpFilter = Marshal.AllocHGlobal(SRestrictionSize);
 
             allocations.Add(lpFilter);
 
@@ -245,7 +242,7 @@ namespace DotMAPI
             PrepAllocations(ref allocations);
 
             // Pin the data in memory
-            IntPtr lpFilter = Marshal.AllocHGlobal(16);
+            IntPtr lpFilter = Marshal.AllocHGlobal(SRestrictionSize);
 
             allocations.Add(lpFilter);
 
@@ -254,7 +251,6 @@ namespace DotMAPI
             Marshal.WriteInt32(lpFilter, 0, (int)this.filterType);
             Marshal.WriteInt32(lpFilter, 4, (int)this.op);
             Marshal.WriteInt32(lpFilter, 8, (int)this.propId1);
-            // The value pointer is written at offset 12, so the record assumes 4-byte pointers.
             Marshal.WriteIntPtr(lpFilter, 12, lpValue);
 
             return lpFilter;

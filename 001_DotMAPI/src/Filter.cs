@@ -12,10 +12,10 @@ namespace DotMAPI
   {
     protected const int IntSize = 4;
     /// <summary>
-    /// Layout with 4-byte ints and 4-byte pointers: type at 0, two int fields at 4 and 8, pointer
-    /// at 12, 16 bytes in total.
+    /// Layout: type at 0, two int fields at 4 and 8, a whole pointer at 12 (or a pointer at 8),
+    /// 24 bytes in total.
     /// </summary>
-    protected const int SRestrictionSize = 16;
+    protected const int SRestrictionSize = 24;
 
     protected List<nint> masterAllocations = null;
     public FilterType filterType;

@@ -715,12 +715,12 @@ namespace DotMAPI
 		{
 			FilteredFolderCollection folders = null;
             IntPtr hResult = IntPtr.Zero;
-			// Unlike the item overloads, the native restriction is not passed to the collection,
-			// which keeps only the table handle.
+			// As in the item overloads, the native restriction is passed to the collection
+			// together with the table handle.
 			IntPtr hResrMain = filter.MarshalToNative(null);
 			int hr = FlatMAPI.GetFolders(hFolder, hResrMain, out hResult);
 			HrCheck(hr, "Getting folders with filter");
-			folders = new FilteredFolderCollection(store, this, hResult);
+			folders = new FilteredFolderCollection(store, this, hResult, hResrMain);
 			return (folders);
 		}
 
@@ -778,14 +778,16 @@ namespace DotMAPI
         protected Store store;
         protected Folder parent;
         protected IntPtr hFolderTable;
+        protected IntPtr hFilter;
 
 		/// <summary>
 		/// Takes ownership of hFolderTable, which Dispose closes.
 		/// </summary>
-		public FilteredFolderCollection(Store store, Folder parent, IntPtr hFolderTable) {
+		public FilteredFolderCollection(Store store, Folder parent, IntPtr hFolderTable, IntPtr hFilter = default) {
 			this.store = store;
 			this.parent = parent;
 			this.hFolderTable = hFolderTable;
+			this.hFilter = hFilter;
 		}
 
 		/// <summary>
@@ -851,10 +853,9 @@ namespace DotMAPI
 		public IEnumerator GetEnumerator()
 		{
             IntPtr hResultTable;
-			// Enumeration opens a fresh unfiltered hierarchy table on the parent. For a filtered
-			// collection, foreach lists all subfolders; only Count, the indexer and Find use the
-			// filtered table.
-			int hr = FlatMAPI.GetFolders(parent.hFolder, IntPtr.Zero, out hResultTable);
+			// Enumeration opens a fresh hierarchy table on the parent with the collection's
+			// filter, so foreach lists the same subfolders as Count, the indexer and Find.
+			int hr = FlatMAPI.GetFolders(parent.hFolder, hFilter, out hResultTable);
 			PropertyBag.HrCheck(hr, "Getting folder enumerator");
 			return (new FolderEnumerator(store, hResultTable));
 		}

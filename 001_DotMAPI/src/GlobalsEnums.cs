@@ -59,18 +59,18 @@ namespace DotMAPI
         Number
     }
     /// <summary>
-    /// These values are not consecutive and do not match System.DayOfWeek, so never cast between
-    /// the two.
+    /// Bits of a recurrence's day mask (Sunday = 1 ... Saturday = 0x40); they do not match
+    /// System.DayOfWeek, so never cast between the two.
     /// </summary>
     public enum DayOfWeek
     {
-        Sunday      =0,
-        Monday      =2,
-        Tuesday     =4,
-        Wednesday   =6,
-        Thursday    =10,
-        Friday      =12,
-        Saturday    =14
+        Sunday      =0x01,
+        Monday      =0x02,
+        Tuesday     =0x04,
+        Wednesday   =0x08,
+        Thursday    =0x10,
+        Friday      =0x20,
+        Saturday    =0x40
     }
     public enum EntryType
     {

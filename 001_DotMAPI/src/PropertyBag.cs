@@ -231,15 +231,15 @@ namespace DotMAPI
 			int hr = FlatMAPI.GetCustomPropInfo(handle, propId, out hP);
 			if (hr == NSMapi.S_OK)
 			{
-				// Native layout: the returned pointer points to a block of three 4-byte fields
-				// (guid pointer, kind, id or name pointer). ReadInt32 assumes 32-bit pointers.
+				// Native layout: the returned pointer points to a block of three pointer-sized
+				// fields (guid pointer, kind, id or name pointer).
 				propInfo = new CustomPropInfo();
 
-				hP = (IntPtr)Marshal.ReadInt32(hP); // Skip pointer to size
+				hP = Marshal.ReadIntPtr(hP); // Skip pointer to size
 
-				IntPtr hGuid = (IntPtr)Marshal.ReadInt32(hP, 0 * 4);
-				int iKind = (int)Marshal.ReadInt32(hP, 1 * 4);
-				int iID = (int)Marshal.ReadInt32(hP, 2 * 4);
+				IntPtr hGuid = Marshal.ReadIntPtr(hP, 0 * IntPtr.Size);
+				int iKind = (int)Marshal.ReadInt32(hP, 1 * IntPtr.Size);
+				int iID = (int)Marshal.ReadInt32(hP, 2 * IntPtr.Size);
 
 				propInfo.guid = (Guid)Marshal.PtrToStructure(hGuid, typeof(Guid));
 
@@ -253,7 +253,7 @@ namespace DotMAPI
 				else
 				{
 					propInfo.customType = CustomType.Name;
-					propInfo.name = Marshal.PtrToStringAuto((IntPtr)iID);
+					propInfo.name = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(hP, 2 * IntPtr.Size));
 				}
 
 				// The block is freed only after the guid and name have been copied out into

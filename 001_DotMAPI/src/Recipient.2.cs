@@ -106,8 +106,8 @@ namespace DotMAPI
 
             // Pin the data in memory
             IntPtr lpPropList;
-            // One 16-byte property-value slot per tag, which the writer fills in place at index i.
-            int hr = FlatMAPI.Allocate(16 * cValues, out lpPropList);
+            // One 24-byte property-value slot per tag, which the writer fills in place at index i.
+            int hr = FlatMAPI.Allocate(24 * cValues, out lpPropList);
             PropertyBag.HrCheck(hr, "allocating properties for recipient");
 
             for (int i = 0; i < cValues; i++)

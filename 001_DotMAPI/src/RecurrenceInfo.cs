@@ -205,7 +205,7 @@ namespace DotMAPI
 					termType = (TerminationType)(termCode - 0x21);
 				else
 				{
-					throw new MapiException("Unsupported termination type in appointment: " + repType);
+					throw new MapiException("Unsupported termination type in appointment: " + termCode);
 				}
 
 				// Skip 3 unknown bytes
@@ -828,7 +828,7 @@ namespace DotMAPI
 				DateTime startTime = firstDay.AddMinutes(startTimeMins);
 				// Setting done stops the caller's loop, because every later day would also be past
 				// the range.
-				if (startTime > lastDay || startTime > dtEnd)
+				if (firstDay > lastDay || startTime > dtEnd)
 				{
 					done = true;
 					return;

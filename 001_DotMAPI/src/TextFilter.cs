@@ -38,7 +38,6 @@ namespace DotMAPI
       Marshal.WriteInt32(hNativeRestrictionStruct, 0, (int)filterType);
       Marshal.WriteInt32(hNativeRestrictionStruct, 4, (int)fuzzyLevel);
       Marshal.WriteInt32(hNativeRestrictionStruct, 8, (int)propId);
-      // Offset 12 assumes 4-byte pointers; a 64-bit process would need a different layout.
       Marshal.WriteIntPtr(hNativeRestrictionStruct, 12, hNativePropValStruct);
 
       return hNativeRestrictionStruct;

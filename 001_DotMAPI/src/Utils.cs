@@ -140,15 +140,15 @@ namespace DotMAPI
             dir = StripQuotes(dir);
 
             string fn = GetBinDir() + "\\cabarc.exe";
-            // The quoted form keeps the trailing backslash outside the quotes; a backslash just
-            // before a closing quote would escape that quote in the argument string.
+            // The trailing backslash is doubled inside the quotes: Windows and shell-style argument
+            // parsing both read that as one backslash and a closing quote.
             if (!dir.EndsWith("\\"))
             {
-                dir = "\"" + dir + "\"" + "\\";
+                dir = "\"" + dir + "\\\\\"";
             }
             else
             {
-                dir = "\"" + dir.Substring(0, dir.Length - 1) + "\"" + "\\";
+                dir = "\"" + dir.Substring(0, dir.Length - 1) + "\\\\\"";
             }
             string args = @"x " + "\"" + cabName + "\" " + dir;
 
@@ -194,7 +194,7 @@ namespace DotMAPI
                 {
                     partialDir = partialDir.Substring(0, partialDir.Length - 1);
                 }
-                string cabDir = "\"" + partialDir + "\"" + "\\";
+                string cabDir = "\"" + partialDir + "\\\\\"";
                 args = "-r -p -P " + cabDir + " " + args;
             }
 

@@ -7,14 +7,24 @@
  * recipients. A profile exists when its key exists under HKCU\Software\Microsoft\Windows NT\
  * CurrentVersion\Windows Messaging Subsystem\Profiles, as Mono's registry keeps it in
  * ~/.mono/registry. Sending moves the message to Sent Items and writes it as a .eml file into the
- * spool folder $FLATMAPI_SPOOL (default ~/.flatmapi/spool).
+ * spool folder $FLATMAPI_SPOOL (default ~/.flatmapi/spool). Messages carry attachments. The address
+ * book is the store's own: a root container holding the Global Address List (the profile's user) and
+ * Contacts (the contacts and distribution lists of the store's Contacts folder). Tables evaluate the
+ * restrictions DotMAPI builds (Filter.2.cs, 24-byte records). ShowAddressDialog and
+ * SelectUsersFromDialog stand in for the MAPI host's own address dialogs: they show none, the first
+ * returns S_OK and the second an empty recipient list. An item exported to a "doc file" is this
+ * stand-in's own item file, which ImportItemFromDocFile reads back; GenerateXML writes a folder's
+ * folder.xml. File names may use backslashes, as DotMAPI builds them.
  *
  * Property values use the layouts of DotMAPI's own marshalling (PropValWriter/PropValReader): the
  * tag at +0 and the value at +8; a binary's or a multi-value's count at +8 and its pointer at +12
- * (a whole, unaligned pointer); PT_STRING8 as UTF-8 and PT_UNICODE as UTF-16. Property id lists
- * are a 32-bit count followed by the tags.
+ * (a whole, unaligned pointer); multi-valued strings as an array of pointers and multi-valued
+ * binaries as records of a 32-bit count and an unaligned pointer; PT_STRING8 as UTF-8 and PT_UNICODE
+ * as UTF-16. Property id lists are a 32-bit count followed by the tags.
  */
+#define _GNU_SOURCE
 #include <pthread.h>
+#include <regex.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -36,6 +46,7 @@ typedef int32_t HRESULT;
 #define MAPI_E_NOT_FOUND        ((HRESULT)0x8004010F)
 #define MAPI_E_LOGON_FAILED     ((HRESULT)0x80040111)
 #define MAPI_E_DISK_ERROR       ((HRESULT)0x80040116)
+#define MAPI_E_TOO_COMPLEX      ((HRESULT)0x80040117)
 #define MAPI_E_COMPUTED         ((HRESULT)0x8004011A)
 #define MAPI_E_COLLISION        ((HRESULT)0x80040604)
 #define MAPI_E_NOT_INITIALIZED  ((HRESULT)0x80040605)
@@ -50,6 +61,7 @@ typedef int32_t HRESULT;
 #define PT_CLSID        0x0048
 #define PT_BINARY       0x0102
 #define MV_FLAG         0x1000
+#define PT_MV_BINARY    (PT_BINARY | MV_FLAG)
 #define PROP_TYPE(t)    ((t) & 0xFFFF)
 #define PROP_ID(t)      ((t) >> 16)
 
@@ -83,6 +95,17 @@ typedef int32_t HRESULT;
 #define PR_CONTAINER_CLASS      0x3613001E
 #define PR_DISPLAY_TYPE         0x39000003
 #define PR_FOLDER_CHILD_COUNT   0x66380003
+#define PR_HASATTACH            0x0E1B000B
+#define PR_ATTACH_SIZE          0x0E200003
+#define PR_ATTACH_NUM           0x0E210003
+#define PR_ATTACH_DATA_BIN      0x37010102
+#define PR_ATTACH_FILENAME      0x3704001E
+#define PR_ATTACH_METHOD        0x37050003
+#define PR_ATTACH_LONG_FILENAME 0x3707001E
+#define PR_ATTACH_PATHNAME      0x3708001E
+#define PR_RENDERING_POSITION   0x370B0003
+#define PR_ACCOUNT              0x3A00001E
+#define PR_SMTP_ADDRESS         0x39FE001E
 
 #define MSGFLAG_READ    0x0001
 #define MSGFLAG_SUBMIT  0x0004
@@ -92,9 +115,11 @@ typedef int32_t HRESULT;
 #define MAPI_CC  2
 #define MAPI_BCC 3
 
-enum { O_STORE = 1, O_FOLDER = 3, O_MESSAGE = 5, O_MAILUSER = 6 };   /* MAPI object types */
+enum { O_STORE = 1, O_FOLDER = 3, O_ABCONT = 4, O_MESSAGE = 5, O_MAILUSER = 6, O_ATTACH = 7, O_DISTLIST = 8 };   /* MAPI object types */
 enum { H_SESSION = 1, H_OBJ, H_TABLE, H_RLIST, H_RECIP };
-enum { T_STORES = 1, T_FOLDERS, T_ITEMS };
+enum { T_STORES = 1, T_FOLDERS, T_ITEMS, T_ATTACHS, T_ABLISTS, T_ABENTRIES };
+enum { RES_AND, RES_OR, RES_NOT, RES_CONTENT, RES_PROPERTY, RES_COMPAREPROPS, RES_BITMASK, RES_SIZE, RES_EXIST };
+#define RES_RECORD 24   /* DotMAPI's restriction record: type, two 32-bit fields, an unaligned pointer at 12 */
 
 typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
 
@@ -113,12 +138,18 @@ struct Obj {
 	int type, deleted;
 	uint32_t no;            /* entry id number */
 	PropList props;
-	Obj *parent, *store;    /* parent folder (none for the root) */
-	ObjList folders, msgs;
+	Obj *parent, *store;    /* parent folder (none for the root), message of an attachment, container of an entry */
+	ObjList folders, msgs;  /* an address book container: its containers and its entries */
+	ObjList attachs;
 	RowList recips;
-	Obj *root, *inbox, *outbox, *sent, *deleted_items;  /* store only */
+	Obj *root, *inbox, *outbox, *sent, *deleted_items, *contacts;  /* store only */
+	Obj *ab_root, *gal, *pab, *user;                              /* store only: its address book */
+	Obj *ab;                /* a contact's or distribution list's address book entry */
 	Profile *profile;
 };
+
+typedef struct Res Res;
+struct Res { uint32_t type, op, tag, tag2; Prop val; int nsub; Res *sub; };
 
 struct Profile { char *name, *user, *email; Obj *store; Profile *next; };
 
@@ -128,6 +159,7 @@ typedef struct {
 	Profile *profile;       /* session, table of stores */
 	Obj *obj;               /* object, or the container of a table */
 	int tkind, cursor;
+	Res *res;               /* table: its restriction, or none */
 	RowList rows;           /* recipient list */
 	PropList row;           /* recipient */
 	void *last;             /* recipient: the last value handed out */
@@ -333,9 +365,23 @@ static HRESULT prop_from_native(const unsigned char *v, Prop *out)
 		*out = mk_prop(tag, src, p.cb);
 		return S_OK;
 	}
-	if (el < 0) return MAPI_E_NO_SUPPORT;
 	p.n = get_u32(v + 8);
 	src = get_ptr(v + 12);
+	if (type == PT_MV_BINARY) {
+		/* stored as a 32-bit count and the bytes, for each value */
+		for (uint32_t i = 0; i < p.n; i++) {
+			const unsigned char *r = src + i * (4 + sizeof(void *));
+			uint32_t cb = get_u32(r);
+			p.data = realloc(p.data, p.cb + 4 + cb);
+			put_u32(p.data + p.cb, cb);
+			memcpy(p.data + p.cb + 4, get_ptr(r + 4), cb);
+			p.cb += 4 + cb;
+		}
+		if (!p.data) p.data = malloc(1);
+		*out = p;
+		return S_OK;
+	}
+	if (el < 0) return MAPI_E_NO_SUPPORT;
 	if (el > 0) {
 		*out = mk_prop(tag, src, p.n * (uint32_t)el);
 		out->n = p.n;
@@ -380,6 +426,22 @@ static void *prop_to_native(uint32_t tag, const Prop *p)
 			memcpy(b + 24, data, cb);
 			if (want == PT_BINARY) { put_u32(b + 8, cb); put_ptr(b + 12, b + 24); }
 			else put_ptr(b + 8, b + 24);
+		}
+	} else if (want == PT_MV_BINARY) {
+		size_t recs = p->n * (4 + sizeof(void *));
+		unsigned char *r, *d;
+		b = calloc(1, 24 + recs + cb);
+		put_u32(b, tag);
+		put_u32(b + 8, p->n);
+		put_ptr(b + 12, b + 24);
+		memcpy(b + 24 + recs, data, cb);
+		r = b + 24;
+		d = b + 24 + recs;
+		for (uint32_t i = 0; i < p->n; i++, r += 4 + sizeof(void *)) {
+			uint32_t n = get_u32(d);
+			put_u32(r, n);
+			put_ptr(r + 4, d + 4);
+			d += 4 + n;
 		}
 	} else if (elem_size(want) > 0) {
 		b = calloc(1, 24 + cb);
@@ -463,6 +525,32 @@ static Obj *folder_new(Obj *store, Obj *parent, const char *name, const char *cl
 	return f;
 }
 
+/* The store's address book: a root container with the Global Address List, holding the profile's
+ * user, and Contacts, whose entries ab_sync takes from the Contacts folder. */
+static void ab_new(Obj *s, Profile *pr)
+{
+	const char *account = getenv("USER");
+	int32_t zero = 0;
+	s->ab_root = obj_new(O_ABCONT, s);
+	set_str(&s->ab_root->props, PR_DISPLAY_NAME, "");
+	s->gal = obj_new(O_ABCONT, s);
+	s->pab = obj_new(O_ABCONT, s);
+	s->gal->parent = s->pab->parent = s->ab_root;
+	list_add(&s->ab_root->folders, s->gal);
+	list_add(&s->ab_root->folders, s->pab);
+	set_str(&s->gal->props, PR_DISPLAY_NAME, "Global Address List");
+	set_str(&s->pab->props, PR_DISPLAY_NAME, "Contacts");
+	s->user = obj_new(O_MAILUSER, s);
+	s->user->parent = s->gal;
+	list_add(&s->gal->msgs, s->user);
+	set_str(&s->user->props, PR_DISPLAY_NAME, pr->user);
+	set_str(&s->user->props, PR_ADDRTYPE, "SMTP");
+	set_str(&s->user->props, PR_EMAIL_ADDRESS, pr->email);
+	set_str(&s->user->props, PR_SMTP_ADDRESS, pr->email);
+	set_str(&s->user->props, PR_ACCOUNT, account ? account : "user");
+	set_bin(&s->user->props, PR_DISPLAY_TYPE, &zero, 4);
+}
+
 static Obj *store_new(Profile *pr)
 {
 	Obj *s = obj_new(O_STORE, NULL);
@@ -478,10 +566,11 @@ static Obj *store_new(Profile *pr)
 	s->deleted_items = folder_new(s, s->root, "Deleted Items", "IPF.Note");
 	folder_new(s, s->root, "Drafts", "IPF.Note");
 	folder_new(s, s->root, "Calendar", "IPF.Appointment");
-	folder_new(s, s->root, "Contacts", "IPF.Contact");
+	s->contacts = folder_new(s, s->root, "Contacts", "IPF.Contact");
 	folder_new(s, s->root, "Journal", "IPF.Journal");
 	folder_new(s, s->root, "Notes", "IPF.StickyNote");
 	folder_new(s, s->root, "Tasks", "IPF.Task");
+	ab_new(s, pr);
 	return s;
 }
 
@@ -492,10 +581,20 @@ static void mark_deleted(Obj *o)
 	for (int i = 0; i < o->msgs.n; i++) o->msgs.v[i]->deleted = 1;
 }
 
+static Obj *attach_copy(const Obj *a, Obj *m)
+{
+	Obj *c = obj_new(O_ATTACH, m->store);
+	c->props = pl_copy(&a->props);
+	c->parent = m;
+	list_add(&m->attachs, c);
+	return c;
+}
+
 static Obj *msg_copy(const Obj *m, Obj *dest)
 {
 	Obj *c = obj_new(O_MESSAGE, dest->store);
 	c->props = pl_copy(&m->props);
+	for (int i = 0; i < m->attachs.n; i++) attach_copy(m->attachs.v[i], c);
 	for (int i = 0; i < m->recips.n; i++) {
 		c->recips.v = grow(c->recips.v, &c->recips.cap, c->recips.n + 1, sizeof *c->recips.v);
 		c->recips.v[c->recips.n++] = pl_copy(&m->recips.v[i]);
@@ -536,7 +635,9 @@ static int computed(const Obj *o, uint32_t id, Prop *out)
 	int16_t b;
 	switch (id) {
 	case PROP_ID(PR_ENTRYID): entry_id(o, eid); *out = mk_prop(PR_ENTRYID, eid, 24); return 1;
-	case PROP_ID(PR_STORE_ENTRYID): entry_id(o->store, eid); *out = mk_prop(PR_STORE_ENTRYID, eid, 24); return 1;
+	case PROP_ID(PR_STORE_ENTRYID):
+		if (o->type == O_ABCONT || o->type == O_MAILUSER || o->type == O_DISTLIST) return 0;  /* not in the store */
+		entry_id(o->store, eid); *out = mk_prop(PR_STORE_ENTRYID, eid, 24); return 1;
 	case PROP_ID(PR_OBJECT_TYPE): v = o->type; *out = mk_prop(PR_OBJECT_TYPE, &v, 4); return 1;
 	case PROP_ID(PR_PARENT_ENTRYID):
 		if (!o->parent) return 0;
@@ -554,10 +655,15 @@ static int computed(const Obj *o, uint32_t id, Prop *out)
 		case PROP_ID(PR_SUBFOLDERS): b = o->folders.n > 0; *out = mk_prop(PR_SUBFOLDERS, &b, 2); return 1;
 		}
 	}
-	if (o->type == O_MESSAGE && id == PROP_ID(PR_MESSAGE_SIZE)) {
+	if ((o->type == O_MESSAGE && id == PROP_ID(PR_MESSAGE_SIZE)) || (o->type == O_ATTACH && id == PROP_ID(PR_ATTACH_SIZE))) {
 		v = 0;
 		for (int i = 0; i < o->props.n; i++) v += 24 + (int32_t)o->props.v[i].cb;
-		*out = mk_prop(PR_MESSAGE_SIZE, &v, 4);
+		*out = mk_prop(o->type == O_MESSAGE ? PR_MESSAGE_SIZE : PR_ATTACH_SIZE, &v, 4);
+		return 1;
+	}
+	if (o->type == O_MESSAGE && id == PROP_ID(PR_HASATTACH)) {
+		b = o->attachs.n > 0;
+		*out = mk_prop(PR_HASATTACH, &b, 2);
 		return 1;
 	}
 	return 0;
@@ -608,31 +714,236 @@ static HRESULT close_handle(void *p, int kind)
 	return S_OK;
 }
 
-static int table_count(Handle *t)
+static const ObjList *table_list(Handle *t)
+{
+	switch (t->tkind) {
+	case T_FOLDERS: case T_ABLISTS: return &t->obj->folders;
+	case T_ITEMS: case T_ABENTRIES: return &t->obj->msgs;
+	}
+	return &t->obj->attachs;
+}
+
+static int base_count(Handle *t)
 {
 	if (t->tkind == T_STORES) return 1;
 	if (t->obj->deleted) return 0;
-	return t->tkind == T_FOLDERS ? t->obj->folders.n : t->obj->msgs.n;
+	return table_list(t)->n;
+}
+
+static Obj *base_row(Handle *t, int i)
+{
+	if (i < 0 || i >= base_count(t)) return NULL;
+	if (t->tkind == T_STORES) return t->profile->store;
+	return table_list(t)->v[i];
+}
+
+static int res_match(const Res *r, const Obj *o);
+
+/* The rows of a table are the container's current ones that match its restriction. */
+static int table_count(Handle *t)
+{
+	int n = 0, all = base_count(t);
+	if (!t->res) return all;
+	for (int i = 0; i < all; i++) n += res_match(t->res, base_row(t, i));
+	return n;
 }
 
 static Obj *table_row(Handle *t, int i)
 {
-	if (i < 0 || i >= table_count(t)) return NULL;
-	if (t->tkind == T_STORES) return t->profile->store;
-	return t->tkind == T_FOLDERS ? t->obj->folders.v[i] : t->obj->msgs.v[i];
+	int all = base_count(t);
+	if (!t->res) return base_row(t, i);
+	for (int j = 0; i >= 0 && j < all; j++)
+		if (res_match(t->res, base_row(t, j)) && i-- == 0) return base_row(t, j);
+	return NULL;
 }
+
+static HRESULT res_read(const unsigned char *r, Res *out);
+static void res_free(Res *r);
 
 static HRESULT table_new(int tkind, Obj *o, Profile *pr, const void *filter, void **out)
 {
 	Handle *t;
+	Res *res = NULL;
+	HRESULT hr;
 	*out = NULL;
-	if (filter) return MAPI_E_NO_SUPPORT;
+	if (filter) {
+		res = calloc(1, sizeof *res);
+		if ((hr = res_read(filter, res)) != S_OK) { res_free(res); free(res); return hr; }
+	}
 	t = handle_new(H_TABLE);
 	t->tkind = tkind;
 	t->obj = o;
 	t->profile = pr;
+	t->res = res;
 	*out = t;
 	return S_OK;
+}
+
+/* ---------------------------------------------------------------- restrictions */
+
+#define FL_SUBSTRING    1
+#define FL_PREFIX       2
+#define FL_IGNORECASE   0x10000
+#define FL_LOOSE        0x40000
+enum { RELOP_LT, RELOP_LE, RELOP_GT, RELOP_GE, RELOP_EQ, RELOP_NE, RELOP_RE };
+
+/* Copies a restriction tree in DotMAPI's layout, so the table keeps it after the caller frees its own. */
+static HRESULT res_read(const unsigned char *r, Res *out)
+{
+	const unsigned char *subs;
+	HRESULT hr;
+	memset(out, 0, sizeof *out);
+	if (!r) return E_INVALIDARG;
+	out->type = get_u32(r);
+	switch (out->type) {
+	case RES_AND: case RES_OR: case RES_NOT:
+		out->nsub = out->type == RES_NOT ? 1 : (int)get_u32(r + 4);
+		subs = get_ptr(r + 8);
+		out->sub = calloc((size_t)out->nsub + 1, sizeof *out->sub);
+		for (int i = 0; i < out->nsub; i++)
+			if ((hr = res_read(out->type == RES_NOT ? subs : subs + i * RES_RECORD, &out->sub[i])) != S_OK) return hr;
+		return S_OK;
+	case RES_CONTENT: case RES_PROPERTY:
+		out->op = get_u32(r + 4);
+		out->tag = get_u32(r + 8);
+		if (!get_ptr(r + 12)) return E_INVALIDARG;
+		return prop_from_native(get_ptr(r + 12), &out->val);
+	case RES_COMPAREPROPS:
+		out->op = get_u32(r + 4);
+		out->tag = get_u32(r + 8);
+		out->tag2 = get_u32(r + 12);
+		return S_OK;
+	case RES_EXIST:
+		out->tag = get_u32(r + 8);
+		return S_OK;
+	}
+	return MAPI_E_TOO_COMPLEX;
+}
+
+static void res_free(Res *r)
+{
+	for (int i = 0; r->sub && i < r->nsub; i++) res_free(&r->sub[i]);
+	free(r->sub);
+	prop_free(&r->val);
+}
+
+/* A row's property, computed or stored; tmp receives a computed one. */
+static const Prop *row_prop(const Obj *o, uint32_t id, Prop *tmp)
+{
+	memset(tmp, 0, sizeof *tmp);
+	if (computed(o, id, tmp)) return tmp;
+	return pl_get(&o->props, id);
+}
+
+static int is_string(uint32_t type) { return type == PT_STRING8 || type == PT_UNICODE; }
+
+/* The i-th value of a string or multi-valued string property as UTF-8 (malloc'd), or NULL. */
+static char *str_at(const Prop *p, uint32_t i)
+{
+	uint32_t type = PROP_TYPE(p->tag) & ~MV_FLAG, cb;
+	const unsigned char *s = p->data;
+	if (!is_string(type) || (!(PROP_TYPE(p->tag) & MV_FLAG) && i > 0) || ((PROP_TYPE(p->tag) & MV_FLAG) && i >= p->n)) return NULL;
+	while (i--) s += type == PT_STRING8 ? strlen((const char *)s) + 1 : (u16len((const uint16_t *)s) + 1) * 2;
+	return type == PT_STRING8 ? strdup((const char *)s) : utf16_to_utf8((const uint16_t *)s, &cb);
+}
+
+static int text_match(const char *s, const char *pat, uint32_t fuzzy)
+{
+	int ic = (fuzzy & (FL_IGNORECASE | FL_LOOSE)) != 0;
+	switch (fuzzy & 0xFFFF) {
+	case FL_SUBSTRING: return (ic ? strcasestr(s, pat) : strstr(s, pat)) != NULL;
+	case FL_PREFIX: return (ic ? strncasecmp(s, pat, strlen(pat)) : strncmp(s, pat, strlen(pat))) == 0;
+	}
+	return (ic ? strcasecmp(s, pat) : strcmp(s, pat)) == 0;
+}
+
+/* Orders two values of one type: <0, 0, >0, or 2 (with *ok = 0) when they do not compare. */
+static int prop_cmp(const Prop *a, const Prop *b, int *ok)
+{
+	uint32_t ta = PROP_TYPE(a->tag), tb = PROP_TYPE(b->tag);
+	int64_t ia = 0, ib = 0;
+	double da, db;
+	int c;
+	*ok = 1;
+	if (is_string(ta) && is_string(tb)) {
+		char *sa = str_at(a, 0), *sb = str_at(b, 0);
+		c = strcasecmp(sa, sb);
+		free(sa); free(sb);
+		return c;
+	}
+	if (ta != tb) { *ok = 0; return 2; }
+	switch (ta) {
+	case 0x0002: case 0x000B: ia = *(int16_t *)a->data; ib = *(int16_t *)b->data; if (ta == 0x000B) { ia = !!ia; ib = !!ib; } break;
+	case 0x0003: case 0x000A: ia = *(int32_t *)a->data; ib = *(int32_t *)b->data; break;
+	case 0x0006: case 0x0014: case 0x0040: memcpy(&ia, a->data, 8); memcpy(&ib, b->data, 8); break;  /* CY, I8, FILETIME */
+	case 0x0004: da = *(float *)a->data; db = *(float *)b->data; return (da > db) - (da < db);
+	case 0x0005: case 0x0007: memcpy(&da, a->data, 8); memcpy(&db, b->data, 8); return (da > db) - (da < db);
+	case PT_BINARY: case PT_CLSID:
+		c = memcmp(a->data, b->data, a->cb < b->cb ? a->cb : b->cb);
+		return c ? c : (a->cb > b->cb) - (a->cb < b->cb);
+	default: *ok = 0; return 2;
+	}
+	return (ia > ib) - (ia < ib);
+}
+
+static int relop_holds(uint32_t op, int c)
+{
+	switch (op) {
+	case RELOP_LT: return c < 0;
+	case RELOP_LE: return c <= 0;
+	case RELOP_GT: return c > 0;
+	case RELOP_GE: return c >= 0;
+	case RELOP_EQ: return c == 0;
+	case RELOP_NE: return c != 0;
+	}
+	return 0;
+}
+
+static int res_match(const Res *r, const Obj *o)
+{
+	Prop t1, t2;
+	const Prop *p = NULL, *q;
+	int m = 0, ok;
+	switch (r->type) {
+	case RES_AND:
+		for (int i = 0; i < r->nsub; i++) if (!res_match(&r->sub[i], o)) return 0;
+		return 1;
+	case RES_OR:
+		for (int i = 0; i < r->nsub; i++) if (res_match(&r->sub[i], o)) return 1;
+		return 0;
+	case RES_NOT:
+		return !res_match(&r->sub[0], o);
+	case RES_EXIST:
+		m = row_prop(o, PROP_ID(r->tag), &t1) != NULL;
+		prop_free(&t1);
+		return m;
+	}
+	p = row_prop(o, PROP_ID(r->tag), &t1);
+	if (p && r->type == RES_CONTENT) {
+		char *pat = str_at(&r->val, 0), *s;
+		if (pat) {
+			for (uint32_t i = 0; !m && (s = str_at(p, i)); i++) { m = text_match(s, pat, r->op); free(s); }
+		} else if (PROP_TYPE(p->tag) == PT_BINARY && PROP_TYPE(r->val.tag) == PT_BINARY) {
+			m = (r->op & 0xFFFF) == FL_SUBSTRING ? memmem(p->data, p->cb, r->val.data, r->val.cb) != NULL
+				: (r->op & 0xFFFF) == FL_PREFIX ? p->cb >= r->val.cb && !memcmp(p->data, r->val.data, r->val.cb)
+				: p->cb == r->val.cb && !memcmp(p->data, r->val.data, p->cb);
+		}
+		free(pat);
+	} else if (p && r->type == RES_PROPERTY && r->op == RELOP_RE) {
+		char *pat = str_at(&r->val, 0), *s = str_at(p, 0);
+		regex_t re;
+		if (pat && s && regcomp(&re, pat, REG_EXTENDED | REG_NOSUB) == 0) { m = regexec(&re, s, 0, NULL, 0) == 0; regfree(&re); }
+		free(pat); free(s);
+	} else if (p && r->type == RES_PROPERTY) {
+		int c = prop_cmp(p, &r->val, &ok);
+		m = ok && relop_holds(r->op, c);
+	} else if (p && r->type == RES_COMPAREPROPS && (q = row_prop(o, PROP_ID(r->tag2), &t2))) {
+		int c = prop_cmp(p, q, &ok);
+		m = ok && relop_holds(r->op, c);
+		prop_free(&t2);
+	}
+	prop_free(&t1);
+	return m;
 }
 
 /* ---------------------------------------------------------------- profiles */
@@ -895,7 +1206,7 @@ static HRESULT value_of(const Obj *o, const PropList *pl, uint32_t tag, void **o
 }
 
 static const uint32_t computed_tags[] = { PR_ENTRYID, PR_STORE_ENTRYID, PR_OBJECT_TYPE, PR_PARENT_ENTRYID,
-	PR_CONTENT_COUNT, PR_CONTENT_UNREAD, PR_FOLDER_CHILD_COUNT, PR_SUBFOLDERS, PR_MESSAGE_SIZE };
+	PR_CONTENT_COUNT, PR_CONTENT_UNREAD, PR_FOLDER_CHILD_COUNT, PR_SUBFOLDERS, PR_MESSAGE_SIZE, PR_HASATTACH, PR_ATTACH_SIZE };
 
 /* A 32-bit count followed by the tags, computed ones first. */
 static void *tag_list(const Obj *o, const PropList *pl)
@@ -1143,9 +1454,11 @@ static Handle *rlist_new(const RowList *from)
 int CreateRecipientList(void *hSession, void **hAddrList)
 {
 	LOCKED;
+	Handle *s = handle_of(hSession, H_SESSION);
 	*hAddrList = NULL;
-	if (!handle_of(hSession, H_SESSION)) return MAPI_E_INVALID_OBJECT;
+	if (!s) return MAPI_E_INVALID_OBJECT;
 	*hAddrList = rlist_new(NULL);
+	((Handle *)*hAddrList)->profile = s->profile;
 	return S_OK;
 }
 
@@ -1185,13 +1498,28 @@ int AddRecipient(void *hAddrList, int type, const char *name)
 	return S_OK;
 }
 
-/* Resolves one recipient row in place: an SMTP address becomes a one-off entry. */
-static int resolve_row(PropList *row)
+static void ab_sync(Obj *s);
+static Obj *ab_find(Obj *s, const char *name);
+
+/* Resolves one recipient row in place: an SMTP address becomes a one-off entry, another name the
+ * address book entry that has it. */
+static int resolve_row(PropList *row, Profile *pr)
 {
+	static const uint32_t copied[] = { PR_ENTRYID, PR_DISPLAY_NAME, PR_ADDRTYPE, PR_EMAIL_ADDRESS, PR_SMTP_ADDRESS,
+		PR_OBJECT_TYPE, PR_DISPLAY_TYPE };
 	char *name = pl_str(row, PROP_ID(PR_DISPLAY_NAME));
 	size_t len;
 	uint8_t *eid;
 	int32_t ot = O_MAILUSER, dt = 0;
+	Obj *e;
+	Prop tmp;
+	const Prop *p;
+	if (name && !strchr(name, '@') && pr && (e = ab_find(pr->store, name))) {
+		for (size_t i = 0; i < sizeof copied / sizeof *copied; i++)
+			if ((p = row_prop(e, PROP_ID(copied[i]), &tmp))) { pl_put(row, prop_copy(p)); prop_free(&tmp); }
+		free(name);
+		return 1;
+	}
 	if (!name || !strchr(name, '@')) { free(name); return 0; }
 	len = strlen(name);
 	eid = calloc(1, 24 + 2 * (len + 1) + 5);
@@ -1217,7 +1545,7 @@ int ResolveNames(void *hAddrList, int allowDialog, const char *dialogTitle)
 	(void)allowDialog; (void)dialogTitle;
 	if (!l) return MAPI_E_INVALID_OBJECT;
 	for (int i = 0; i < l->rows.n; i++)
-		if (!pl_get(&l->rows.v[i], PROP_ID(PR_ENTRYID)) && !resolve_row(&l->rows.v[i]))
+		if (!pl_get(&l->rows.v[i], PROP_ID(PR_ENTRYID)) && !resolve_row(&l->rows.v[i], l->profile))
 			hr = MAPI_E_NOT_FOUND;
 	return hr;
 }
@@ -1284,6 +1612,7 @@ int GetRecipients(void *hItem, void **hRecpList)
 	*hRecpList = NULL;
 	if (!m) return hr;
 	*hRecpList = rlist_new(&m->recips);
+	((Handle *)*hRecpList)->profile = m->store->profile;
 	return S_OK;
 }
 
@@ -1372,4 +1701,480 @@ int SendItem(void *hItem)
 		dest = obj_from_id(sentId->data, (int)sentId->cb, O_FOLDER, m->store, &hr);
 	msg_move(m, dest ? dest : m->store->sent);
 	return S_OK;
+}
+
+/* ---------------------------------------------------------------- files */
+
+/* A file name as DotMAPI builds it, with backslashes, as a path of this system (malloc'd). */
+static char *native_path(const char *fn)
+{
+	char *p = strdup(fn);
+	for (char *c = p; *c; c++) if (*c == '\\') *c = '/';
+	return p;
+}
+
+static unsigned char *read_file(const char *path, uint32_t *cb)
+{
+	FILE *f = fopen(path, "rb");
+	unsigned char *buf = NULL;
+	size_t n = 0, got;
+	if (!f) return NULL;
+	do {
+		buf = realloc(buf, n + 65536);
+		got = fread(buf + n, 1, 65536, f);
+		n += got;
+	} while (got == 65536);
+	fclose(f);
+	*cb = (uint32_t)n;
+	return buf;
+}
+
+static int write_file(const char *path, const void *data, size_t cb)
+{
+	FILE *f = fopen(path, "wb");
+	if (!f) return 0;
+	fwrite(data, 1, cb, f);
+	return fclose(f) == 0;
+}
+
+/* ---------------------------------------------------------------- attachments */
+
+enum { ATTACH_BY_VALUE = 1, ATTACH_BY_REFERENCE, ATTACH_BY_REF_RESOLVE, ATTACH_BY_REF_ONLY };
+
+int GetItemAttachments(void *hItem, void *hFilter, void **hAttachTable)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *m = obj_of(hItem, O_MESSAGE, &hr);
+	*hAttachTable = NULL;
+	if (!m) return hr;
+	return table_new(T_ATTACHS, m, NULL, hFilter, hAttachTable);
+}
+
+/* A file is attached by value (its bytes) or by reference (its path); an embedded or OLE
+ * attachment may come without a file. */
+int AddItemAttach(void *hItem, const char *fileName, int attachType, uint32_t position, const char *displayName, void **hAttach)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *m = obj_of(hItem, O_MESSAGE, &hr), *a;
+	char *path = NULL;
+	const char *base = NULL;
+	unsigned char *data = NULL;
+	uint32_t cb = 0;
+	int byRef = attachType >= ATTACH_BY_REFERENCE && attachType <= ATTACH_BY_REF_ONLY;
+	*hAttach = NULL;
+	if (!m) return hr;
+	if (fileName && *fileName) {
+		path = native_path(fileName);
+		base = strrchr(path, '/') ? strrchr(path, '/') + 1 : path;
+		if (byRef ? access(path, R_OK) != 0 : !(data = read_file(path, &cb))) { free(path); return MAPI_E_NOT_FOUND; }
+	} else if (attachType == ATTACH_BY_VALUE || byRef) return E_INVALIDARG;
+	a = obj_new(O_ATTACH, m->store);
+	a->parent = m;
+	set_i64(&a->props, PR_ATTACH_NUM, m->attachs.n);
+	set_i64(&a->props, PR_ATTACH_METHOD, attachType);
+	set_i64(&a->props, PR_RENDERING_POSITION, (int32_t)position);
+	if (data) set_bin(&a->props, PR_ATTACH_DATA_BIN, data, cb);
+	if (byRef) set_str(&a->props, PR_ATTACH_PATHNAME, path);
+	if (base) {
+		set_str(&a->props, PR_ATTACH_LONG_FILENAME, base);
+		set_str(&a->props, PR_ATTACH_FILENAME, base);
+	}
+	if (displayName || base) set_str(&a->props, PR_DISPLAY_NAME, displayName ? displayName : base);
+	list_add(&m->attachs, a);
+	free(data);
+	free(path);
+	*hAttach = obj_handle(a);
+	return S_OK;
+}
+
+int SaveAttachChanges(void *hAttach)
+{
+	LOCKED;
+	HRESULT hr;
+	return obj_of(hAttach, O_ATTACH, &hr) ? S_OK : hr;
+}
+
+int GetAttachParent(void *hAttach, void **hParentMessage) { LOCKED; return parent_of(hAttach, O_ATTACH, hParentMessage); }
+
+int SaveAttachToFile(void *hAttach, const char *fileName)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *a = obj_of(hAttach, O_ATTACH, &hr);
+	const Prop *data;
+	char *path, *from;
+	unsigned char *bytes;
+	uint32_t cb;
+	int ok = 0;
+	if (!a) return hr;
+	if (!fileName) return E_INVALIDARG;
+	path = native_path(fileName);
+	if ((data = pl_get(&a->props, PROP_ID(PR_ATTACH_DATA_BIN))) && PROP_TYPE(data->tag) == PT_BINARY)
+		ok = write_file(path, data->data, data->cb) ? 1 : -1;
+	else if ((from = pl_str(&a->props, PROP_ID(PR_ATTACH_PATHNAME)))) {
+		if ((bytes = read_file(from, &cb))) { ok = write_file(path, bytes, cb) ? 1 : -1; free(bytes); }
+		free(from);
+	}
+	free(path);
+	return ok > 0 ? S_OK : ok < 0 ? MAPI_E_DISK_ERROR : MAPI_E_NOT_FOUND;
+}
+
+int DeleteAttach(void *hAttach)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *a = obj_of(hAttach, O_ATTACH, &hr);
+	if (!a) return hr;
+	list_remove(&a->parent->attachs, a);
+	a->deleted = 1;
+	return S_OK;
+}
+
+/* ---------------------------------------------------------------- address book */
+
+static const GUID PSETID_Address = { 0x00062004, 0, 0, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
+
+/* A named property (by its PSETID_Address id) of a message, as UTF-8, or NULL. */
+static char *address_str(const Obj *m, uint32_t lid)
+{
+	uint32_t id;
+	if (named_id(PSETID_Address, 0, lid, NULL, 0, &id) != S_OK) return NULL;
+	return pl_str(&m->props, PROP_ID(id));
+}
+
+/* Makes the Contacts container's entries those of the Contacts folder's contacts and lists. */
+static void ab_sync(Obj *s)
+{
+	Obj *pab = s->pab, *f = s->contacts;
+	pab->msgs.n = 0;
+	for (int i = 0; f && !f->deleted && i < f->msgs.n; i++) {
+		Obj *m = f->msgs.v[i], *e;
+		char *cls = pl_str(&m->props, PROP_ID(PR_MESSAGE_CLASS)), *name, *email, *type;
+		int dl = cls && strncmp(cls, "IPM.DistList", 12) == 0, type_ok = dl || (cls && strncmp(cls, "IPM.Contact", 11) == 0);
+		int32_t dt = dl;
+		free(cls);
+		if (!type_ok) continue;
+		if (!m->ab || m->ab->type != (dl ? O_DISTLIST : O_MAILUSER)) m->ab = obj_new(dl ? O_DISTLIST : O_MAILUSER, s);
+		e = m->ab;
+		pl_clear(&e->props);
+		e->props = pl_copy(&m->props);
+		e->parent = pab;
+		name = pl_str(&m->props, PROP_ID(PR_DISPLAY_NAME));
+		if (!name) name = address_str(m, 0x8080);                       /* Email1DisplayName */
+		if (!name) name = pl_str(&m->props, PROP_ID(PR_SUBJECT));
+		email = dl ? NULL : address_str(m, 0x8083);                     /* Email1EmailAddress */
+		type = dl ? strdup("MAPIPDL") : address_str(m, 0x8082);          /* Email1AddrType */
+		if (name) set_str(&e->props, PR_DISPLAY_NAME, name);
+		set_str(&e->props, PR_ADDRTYPE, type ? type : "SMTP");
+		if (email) { set_str(&e->props, PR_EMAIL_ADDRESS, email); set_str(&e->props, PR_SMTP_ADDRESS, email); }
+		else if (dl && name) set_str(&e->props, PR_EMAIL_ADDRESS, name);
+		set_bin(&e->props, PR_DISPLAY_TYPE, &dt, 4);
+		list_add(&pab->msgs, e);
+		free(name); free(email); free(type);
+	}
+}
+
+/* The address book entry a name resolves to: the one whose display name or address it is, else the
+ * one whose display name it begins. */
+static Obj *ab_find(Obj *s, const char *name)
+{
+	Obj *prefix = NULL;
+	ab_sync(s);
+	for (int c = 0; c < s->ab_root->folders.n; c++) {
+		Obj *cont = s->ab_root->folders.v[c];
+		for (int i = 0; i < cont->msgs.n; i++) {
+			Obj *e = cont->msgs.v[i];
+			char *dn = pl_str(&e->props, PROP_ID(PR_DISPLAY_NAME)), *em = pl_str(&e->props, PROP_ID(PR_EMAIL_ADDRESS));
+			int exact = (dn && strcasecmp(dn, name) == 0) || (em && strcasecmp(em, name) == 0);
+			if (!exact && !prefix && dn && strncasecmp(dn, name, strlen(name)) == 0) prefix = e;
+			free(dn); free(em);
+			if (exact) return e;
+		}
+	}
+	return prefix;
+}
+
+static int session_ab(void *hSession, int which, void **out)
+{
+	Handle *s = handle_of(hSession, H_SESSION);
+	Obj *st;
+	*out = NULL;
+	if (!s) return MAPI_E_INVALID_OBJECT;
+	st = s->profile->store;
+	*out = obj_handle(which == 0 ? st->ab_root : which == 1 ? st->pab : which == 2 ? st->gal : st->user);
+	return S_OK;
+}
+
+int GetRootAddressList(void *hSession, void **hList) { LOCKED; return session_ab(hSession, 0, hList); }
+int GetPAB(void *hSession, void **hList) { LOCKED; return session_ab(hSession, 1, hList); }
+int GetDefaultAddressList(void *hSession, void **hList) { LOCKED; return session_ab(hSession, 2, hList); }
+int GetCurrentUser(void *hSession, void **hMailUser) { LOCKED; return session_ab(hSession, 3, hMailUser); }
+
+int GetAddressLists(void *hList, void **hTable)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *c = obj_of(hList, O_ABCONT, &hr);
+	*hTable = NULL;
+	if (!c) return hr;
+	return table_new(T_ABLISTS, c, NULL, NULL, hTable);
+}
+
+int GetAddressEntries(void *hList, void *filter, void **hTable)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *c = obj_of(hList, O_ABCONT, &hr);
+	*hTable = NULL;
+	if (!c) return hr;
+	if (c == c->store->pab) ab_sync(c->store);
+	return table_new(T_ABENTRIES, c, NULL, filter, hTable);
+}
+
+/* The host's address dialogs: none is shown. */
+int ShowAddressDialog(void *hSession, const char *title)
+{
+	(void)title;
+	return handle_of(hSession, H_SESSION) ? S_OK : MAPI_E_INVALID_OBJECT;
+}
+
+int SelectUsersFromDialog(void *hSession, const char *title, void **hAddrList)
+{
+	(void)title;
+	return CreateRecipientList(hSession, hAddrList);
+}
+
+/* propList holds propCount values in DotMAPI's 24-byte slots. */
+int AddRecipientWithProps(void *hAddrList, int propCount, const unsigned char *propList)
+{
+	LOCKED;
+	Handle *l = handle_of(hAddrList, H_RLIST);
+	PropList row = { 0 };
+	Prop p;
+	HRESULT hr;
+	if (!l) return MAPI_E_INVALID_OBJECT;
+	if (propCount < 1 || !propList) return E_INVALIDARG;
+	for (int i = 0; i < propCount; i++) {
+		if ((hr = prop_from_native(propList + i * 24, &p)) != S_OK) { pl_clear(&row); return hr; }
+		pl_put(&row, p);
+	}
+	if (!pl_get(&row, PROP_ID(PR_RECIPIENT_TYPE))) set_i64(&row, PR_RECIPIENT_TYPE, MAPI_TO);
+	rows_add(&l->rows, row);
+	return S_OK;
+}
+
+/* Blocks for values the caller builds; DotMAPI frees none of them, so neither is a chain kept. */
+int Allocate(int len, void **ptr)
+{
+	*ptr = calloc(1, len > 0 ? (size_t)len : 1);
+	return *ptr ? S_OK : E_INVALIDARG;
+}
+
+int AllocateMore(int len, void *owner, void **ptr)
+{
+	(void)owner;
+	return Allocate(len, ptr);
+}
+
+/* ---------------------------------------------------------------- named property info */
+
+/* A block whose first pointer leads to a MAPINAMEID (GUID pointer, kind, then a 32-bit id or a
+ * name pointer, each in a pointer-sized field), followed by the GUID and the name as UTF-8. */
+int GetCustomPropInfo(void *hItem, uint32_t propId, void **hInfo)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *o = obj_of(hItem, 0, &hr);
+	const size_t w = sizeof(void *);
+	NamedProp *np;
+	char *name = NULL;
+	uint32_t cb = 0, idx = PROP_ID(propId) - 0x8000;
+	unsigned char *b;
+	*hInfo = NULL;
+	if (!o) return hr;
+	if (PROP_ID(propId) < 0x8000 || idx >= (uint32_t)nnamed) return MAPI_E_NOT_FOUND;
+	np = &named[idx];
+	if (np->byName) name = utf16_to_utf8(np->name, &cb);
+	b = calloc(1, 4 * w + 16 + cb);
+	put_ptr(b, b + w);
+	put_ptr(b + w, b + 4 * w);
+	put_u32(b + 2 * w, np->byName ? 1 : 0);     /* MNID_STRING : MNID_ID */
+	memcpy(b + 4 * w, &np->guid, 16);
+	if (name) { memcpy(b + 4 * w + 16, name, cb); put_ptr(b + 3 * w, b + 4 * w + 16); }
+	else put_u32(b + 3 * w, np->lid);
+	free(name);
+	*hInfo = b;
+	return S_OK;
+}
+
+/* Takes the block or the MAPINAMEID inside it, which is what DotMAPI passes. */
+int FreeCustomPropInfo(void *hInfo)
+{
+	unsigned char *p = hInfo;
+	if (!p) return S_OK;
+	free(get_ptr(p) == p + sizeof(void *) ? p : p - sizeof(void *));
+	return S_OK;
+}
+
+/* ---------------------------------------------------------------- item files and folder.xml */
+
+static const char item_magic[8] = { 'F', 'M', 'A', 'P', 'I', 'M', 'S', 'G' };
+
+static void write_u32(FILE *f, uint32_t v) { fwrite(&v, 4, 1, f); }
+
+static void write_props(FILE *f, const PropList *pl)
+{
+	write_u32(f, (uint32_t)pl->n);
+	for (int i = 0; i < pl->n; i++) {
+		write_u32(f, pl->v[i].tag);
+		write_u32(f, pl->v[i].n);
+		write_u32(f, pl->v[i].cb);
+		fwrite(pl->v[i].data, 1, pl->v[i].cb, f);
+	}
+}
+
+static int read_u32(const unsigned char **at, const unsigned char *end, uint32_t *v)
+{
+	if (end - *at < 4) return 0;
+	memcpy(v, *at, 4);
+	*at += 4;
+	return 1;
+}
+
+static int read_props(const unsigned char **at, const unsigned char *end, PropList *pl)
+{
+	uint32_t n, tag, cnt, cb;
+	if (!read_u32(at, end, &n)) return 0;
+	while (n--) {
+		Prop p;
+		if (!read_u32(at, end, &tag) || !read_u32(at, end, &cnt) || !read_u32(at, end, &cb) || (uint32_t)(end - *at) < cb) return 0;
+		p = mk_prop(tag, *at, cb);
+		p.n = cnt;
+		pl_put(pl, p);
+		*at += cb;
+	}
+	return 1;
+}
+
+/* The item file: the magic, the properties, the recipients and the attachments, each a property list. */
+int ExportItemToDocFile(void *hItem, int isFolder, const uint16_t *fn)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *m = obj_of(hItem, O_MESSAGE, &hr);
+	uint32_t cb;
+	char *u8, *path;
+	FILE *f;
+	int ok;
+	if (!m) return hr;
+	if (isFolder) return MAPI_E_NO_SUPPORT;
+	if (!fn) return E_INVALIDARG;
+	u8 = utf16_to_utf8(fn, &cb);
+	path = native_path(u8);
+	free(u8);
+	f = fopen(path, "wb");
+	free(path);
+	if (!f) return MAPI_E_DISK_ERROR;
+	fwrite(item_magic, 1, sizeof item_magic, f);
+	write_props(f, &m->props);
+	write_u32(f, (uint32_t)m->recips.n);
+	for (int i = 0; i < m->recips.n; i++) write_props(f, &m->recips.v[i]);
+	write_u32(f, (uint32_t)m->attachs.n);
+	for (int i = 0; i < m->attachs.n; i++) write_props(f, &m->attachs.v[i]->props);
+	ok = !ferror(f);
+	return fclose(f) == 0 && ok ? S_OK : MAPI_E_DISK_ERROR;
+}
+
+int ImportItemFromDocFile(void *hFolder, const uint16_t *fn, void **hItem)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *f = obj_of(hFolder, O_FOLDER, &hr), *m;
+	uint32_t cb, n;
+	char *u8, *path;
+	unsigned char *data;
+	const unsigned char *at, *end;
+	int ok;
+	*hItem = NULL;
+	if (!f) return hr;
+	if (!fn) return E_INVALIDARG;
+	u8 = utf16_to_utf8(fn, &cb);
+	path = native_path(u8);
+	free(u8);
+	data = read_file(path, &cb);
+	free(path);
+	if (!data) return MAPI_E_NOT_FOUND;
+	at = data + sizeof item_magic;
+	end = data + cb;
+	if (cb < sizeof item_magic || memcmp(data, item_magic, sizeof item_magic)) { free(data); return MAPI_E_INVALID_OBJECT; }
+	m = obj_new(O_MESSAGE, f->store);
+	m->parent = f;
+	ok = read_props(&at, end, &m->props) && read_u32(&at, end, &n);
+	for (uint32_t i = 0; ok && i < n; i++) {
+		PropList row = { 0 };
+		ok = read_props(&at, end, &row);
+		rows_add(&m->recips, row);
+	}
+	ok = ok && read_u32(&at, end, &n);
+	for (uint32_t i = 0; ok && i < n; i++) {
+		Obj *a = obj_new(O_ATTACH, f->store);
+		a->parent = m;
+		list_add(&m->attachs, a);
+		ok = read_props(&at, end, &a->props);
+	}
+	free(data);
+	if (!ok) { m->deleted = 1; return MAPI_E_INVALID_OBJECT; }
+	list_add(&f->msgs, m);
+	*hItem = obj_handle(m);
+	return S_OK;
+}
+
+static void xml_text(FILE *f, const char *s)
+{
+	for (; *s; s++) {
+		if (*s == '<') fputs("&lt;", f);
+		else if (*s == '>') fputs("&gt;", f);
+		else if (*s == '&') fputs("&amp;", f);
+		else fputc(*s, f);
+	}
+}
+
+/* folder.xml: one <prop id="0x%08x"> per stored property of a type that a folder import reads,
+ * strings under their 8-bit tag; a date as "high,low" of its FILETIME; a binary as hex bytes with a
+ * len attribute. */
+int GenerateXML(void *hItem, const char *fn)
+{
+	LOCKED;
+	HRESULT hr;
+	Obj *o = obj_of(hItem, 0, &hr);
+	char *path;
+	FILE *f;
+	if (!o) return hr;
+	if (!fn) return E_INVALIDARG;
+	path = native_path(fn);
+	f = fopen(path, "wb");
+	free(path);
+	if (!f) return MAPI_E_DISK_ERROR;
+	fputs("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<folder>\n", f);
+	for (int i = 0; i < o->props.n; i++) {
+		const Prop *p = &o->props.v[i];
+		uint32_t type = PROP_TYPE(p->tag), tag = p->tag;
+		int64_t ft;
+		char *s;
+		if (is_string(type)) tag = (tag & 0xFFFF0000) | PT_STRING8;
+		else if (type != 0x0003 && type != 0x000B && type != 0x0040 && type != PT_BINARY) continue;
+		fprintf(f, "  <prop id=\"0x%08x\"", tag);
+		if (type == PT_BINARY) fprintf(f, " len=\"%u\"", p->cb);
+		fputs(">", f);
+		if (is_string(type)) { s = str_at(p, 0); xml_text(f, s); free(s); }
+		else if (type == 0x0003) fprintf(f, "%d", *(int32_t *)p->data);
+		else if (type == 0x000B) fputs(*(int16_t *)p->data ? "true" : "false", f);
+		else if (type == 0x0040) { memcpy(&ft, p->data, 8); fprintf(f, "%u,%u", (uint32_t)((uint64_t)ft >> 32), (uint32_t)ft); }
+		else for (uint32_t j = 0; j < p->cb; j++) fprintf(f, "%02x ", p->data[j]);
+		fputs("</prop>\n", f);
+	}
+	fputs("</folder>\n", f);
+	return fclose(f) == 0 ? S_OK : MAPI_E_DISK_ERROR;
 }
