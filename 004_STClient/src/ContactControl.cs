@@ -93,7 +93,7 @@ namespace STClient
 						_listLoading = true;
 
 						// the searchQueries list could have changed
-						System.ComponentModel.BindingList<STUtils.SearchQueryInfo> bl = SessionContact.SearchQueries;
+						System.ComponentModel.BindingList<SearchQueryInfo> bl = SessionContact.SearchQueries;
 						// make sure that we are getting updates if the the list is edited
 						bl.RaiseListChangedEvents = true;
 						AddSearchQueryListItems(bl);
@@ -118,11 +118,11 @@ namespace STClient
 		}
 
 
-		private void AddSearchQueryListItems (System.Collections.Generic.IEnumerable<STUtils.SearchQueryInfo> list) 
+		private void AddSearchQueryListItems (System.Collections.Generic.IEnumerable<SearchQueryInfo> list) 
 		{
 			this._queriesListView.BeginUpdate();
 			this._queriesListView.Items.Clear();
-			foreach (STUtils.SearchQueryInfo qi in list) 
+			foreach (SearchQueryInfo qi in list) 
 			{
 				// Bulk loads keep list order and are never highlighted; only live queries use
 				// highlight and insert-at-top.
@@ -131,7 +131,7 @@ namespace STClient
 			this._queriesListView.EndUpdate();
 		}
 
-		private void AddSearchQueryListItems(STUtils.SearchQueryInfo nSearchQueryInfo, bool highlight, bool ins) 
+		private void AddSearchQueryListItems(SearchQueryInfo nSearchQueryInfo, bool highlight, bool ins) 
 		{
 
 			// SearchTypeId is one-based while the image list is zero-based, so type 1 maps to
@@ -225,7 +225,7 @@ namespace STClient
 					{
 						// Session is derived from the same SessionContact as User, so it is
 						// non-null here whenever User is.
-						permission = Session.ApplicantPermissions[this.User, PermissionType.Share];
+						permission = Session.ApplicantPermissions[this.User, PermissionType.GetUrl];
 					}
 
 					// The following look is shown only when permission exists and the client is
@@ -383,14 +383,14 @@ namespace STClient
                     // Cleared even when the client follows someone else, so the button toggles
                     // back to follow.
                     follow = false;
-					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.CancelFollow, ((User)Globals.g_oSTLogin.STUserInfo).Id, User.Id, Session.Id, null);
+					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.StopFollow, ((User)Globals.g_oSTLogin.STUserInfo).Id, User.Id, Session.Id, null);
 				}
 				else
 				{
 					// follow takes PeekUser's result, so a failed follow leaves the button in the
 					// off state.
 					follow = Client.PeekUser(SessionContact, true);
-					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.Follow, ((User)Globals.g_oSTLogin.STUserInfo).Id, User.Id, Session.Id, null);
+					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.StartFollow, ((User)Globals.g_oSTLogin.STUserInfo).Id, User.Id, Session.Id, null);
 				}
 			}
 		}

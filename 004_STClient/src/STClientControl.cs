@@ -11,7 +11,7 @@ using STClient.Properties;
 using STUtils;
 
 namespace STClient {
-	[Guid("54DD2F34-192B-4333-9C81-2E982FA567F5"), GalvoTor.DORROVIKExplorerBarAttribute("SearchTogether", GalvoTor.ExplorerBarStyle.AdjustFloat, HelpText = "SearchTogether tool")]
+	[Guid("54DD2F34-192B-4333-9C81-2E982FA567F5"), GalvoTor.DORROVIKExplorerBarAttribute("SearchTogether", GalvoTor.ExplorerBarStyle.Vertical, HelpText = "SearchTogether tool")]
 	public partial class STClientControl : GalvoTor.DORROVIKExplorerBar, ISTClient {
 #region Window Message Ids
 		public const int WM_USER = 0x0400;
@@ -89,16 +89,16 @@ namespace STClient {
 				if (MessageBox.Show("Warning: enabling \"peek\" and \"follow\" will allow the other " +
 					"members of this search session to view the current webpage that is active in your browser. " +
 					"Continue?", "SearchTogether Permissions", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes) {
-					Globals.g_oSTService.ST_SetPermissionAsync(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, (Byte)PermissionType.PeekFollow, true);
+					Globals.g_oSTService.ST_SetPermissionAsync(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, (Byte)PermissionType.GetUrl, true);
 					// The local permission cache is updated right away, without waiting for the
 					// asynchronous service call to finish.
-					_localSession.ApplicantPermissions[Globals.g_oSTLogin.STUserInfo, PermissionType.PeekFollow] = true;
+					_localSession.ApplicantPermissions[Globals.g_oSTLogin.STUserInfo, PermissionType.GetUrl] = true;
 					allowPeekFollowToolStripMenuItem.Checked = true;
 				}
 			}
 			else {
-				Globals.g_oSTService.ST_SetPermissionAsync(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, (Byte)PermissionType.PeekFollow, false);
-				_localSession.ApplicantPermissions[Globals.g_oSTLogin.STUserInfo, PermissionType.PeekFollow] = false;
+				Globals.g_oSTService.ST_SetPermissionAsync(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, (Byte)PermissionType.GetUrl, false);
+				_localSession.ApplicantPermissions[Globals.g_oSTLogin.STUserInfo, PermissionType.GetUrl] = false;
 				allowPeekFollowToolStripMenuItem.Checked = false;
 			}
 		}
@@ -107,7 +107,7 @@ namespace STClient {
 			bool hasPermission = false;
 			string url = null;
 			if (sessionContact != null && User.IsValid(sessionContact.Contact)) {
-				url = sessionContact.PeekUrl(ref hasPermission);
+				url = sessionContact.PeekUrl(out hasPermission);
 			}
 			// The permission and URL are fetched on the calling thread, which may be the update
 			// thread. Only the UI changes are marshalled to the control's thread.
@@ -356,7 +356,7 @@ namespace STClient {
 			// subscribers can read LocalSession without blocking on _localSessionLock.
 			if (changed) {
 				Globals.g_oSTService.ST_UpdateLoginStatusAsync(Session.GetId(_localSession), ((User)Globals.g_oSTLogin.STUserInfo).Id, true);
-				Globals.g_oSTService.ST_AddLogItem(STService.LogItemType.JoinSession, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, Session.GetId(_localSession), null);
+				Globals.g_oSTService.ST_AddLogItem(STUtils.STService.LogItemType.SessionChanged, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, Session.GetId(_localSession), null);
 				if (_sessionChanged != null) {
 					_sessionChanged(this, EventArgs.Empty);
 				}
@@ -365,7 +365,7 @@ namespace STClient {
 
 		void OwnerPermissions_Changed(object sender, PermissionsEventArgs e) {
 			InvokeAsync(delegate {
-				allowPeekFollowToolStripMenuItem.Checked = _localSession.OwnerPermissions[null, PermissionType.PeekFollow];
+				allowPeekFollowToolStripMenuItem.Checked = _localSession.OwnerPermissions[null, PermissionType.GetUrl];
 			});
 		}
 
@@ -425,7 +425,7 @@ namespace STClient {
 
 			string strURL = (String)URL;
 
-			if (this.GetBrowserReadyState() == DOCREADYSTATE.COMPLETED) {
+			if (this.GetBrowserReadyState() == DOCREADYSTATE.READYSTATE_COMPLETE) {
 				// NOTE: It's possible that this will get called multiple times for the same URL (after a 302 redirect, for instance)
 				// In tht case, we only want to handle this event ONCE, else we'll confuse the session
 				if (String.Compare(Globals.g_prevUrl, strURL, true) != 0) {
@@ -490,7 +490,7 @@ namespace STClient {
 				//Update the combo box only if the search is different
 				if (String.Compare(query, _searchActionCombo.Text.Trim(), true) != 0) {
 					_searchActionCombo.Text = query;
-					Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)STUtils.SearchTypes.Standard, sei.EngineId, _localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, query);
+					Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)STSearchType.eStdSearch, sei.EngineId, _localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, query);
 				}
 			}
 		}
@@ -825,7 +825,7 @@ namespace STClient {
 			if (sqi != null && Session.IsValid(_localSession)) {
 				//Navigate to the query
 				string url = null;
-				if (sqi.SearchTypeId == (byte)SearchTypes.Split) { // Split Search
+				if (sqi.SearchTypeId == (byte)STSearchType.eSplitSearch) { // Split Search
 					url = _localSession.SearchData.FetchSplitSearchResultPage(sqi, userInfo);
 				} else {
 					// The query is appended unchanged to the engine's base URL.
@@ -839,7 +839,7 @@ namespace STClient {
 					} else {
 						NavigateInNewTab(url, true);
 					}
-					Globals.g_oSTService.ST_AddLogItemAsync(STService.LogItemType.NavigateToQuery, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, _localSession.Id, sqi.QueryId);
+					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.QueryItemClicked, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, _localSession.Id, sqi.QueryId);
 				}
 			}
 
@@ -877,7 +877,7 @@ namespace STClient {
 					idList.Add(sc.Contact.Id);
 				}
 
-				bool fSuccess = Globals.g_oSTService.ST_AddSSearchQuery((Byte)SearchTypes.Split, eng.EngineId, _localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, idList.ToArray(), query, ref splitPageNum, ref splitGroup);
+				bool fSuccess = Globals.g_oSTService.ST_AddSSearchQuery((Byte)STSearchType.eSplitSearch, eng.EngineId, _localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, idList.ToArray(), query, ref splitPageNum, ref splitGroup);
 				if (fSuccess) {
 					_searchActionCombo.Text = "";
 
@@ -924,7 +924,7 @@ namespace STClient {
 					_nPrevSearchEngine = sei;
 					_localSession.SessionQuery = query;
 					if (query.Length > 0) {
-						Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)SearchTypes.Standard, sei.EngineId, Globals.g_oSTSession.ActiveSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, query);
+						Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)STSearchType.eStdSearch, sei.EngineId, Globals.g_oSTSession.ActiveSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, query);
 						Globals.g_fFormEventTriggered = true;
 						Navigate(sei.Url + query);
 					}
@@ -1134,7 +1134,7 @@ namespace STClient {
 						//get the session contact by the user id
 						SessionContact session = null;
 						// Rows for users who are not contacts in this session are ignored.
-						bool userExistsInSession = nLocSession.Contacts.TryGetSessionContact(id, ref session);
+						bool userExistsInSession = nLocSession.Contacts.TryGetSessionContact(id, out session);
 						if (userExistsInSession && session != null) {
 							session.Contact.EmailAddress = emailAddr;
 							session.Contact.NickName = nickname;
@@ -1273,7 +1273,7 @@ namespace STClient {
 
 					bool fSignedIn = SignInOrOut(true);
 					if (fSignedIn) {
-						Globals.g_oSTService.ST_AddLogItem(STService.LogItemType.SignIn, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, null, null);
+						Globals.g_oSTService.ST_AddLogItem(STUtils.STService.LogItemType.LoggedIn, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, null, null);
 						SignInMisc();
 					}
 				} catch (Exception) {
@@ -1300,7 +1300,7 @@ namespace STClient {
 				if (!Globals.g_fSignedOut) {
 					Globals.g_fSignedOut = true;
 					ChangeActiveSession(null);
-					Globals.g_oSTService.ST_AddLogItemAsync(STService.LogItemType.SignOut, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, null, null);
+					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.LoggedOut, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, null, null);
 				} else {
 					ChangeLocalSession(null);
 				}
@@ -1444,7 +1444,7 @@ namespace STClient {
 					Uri uriItem = new Uri(item.Url.Url);
 					if (!uriItem.IsFile) {
 						Navigate(item.Url.Url);
-						Globals.g_oSTService.ST_AddLogItemAsync(STService.LogItemType.NavigateFromSummary, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, _localSession.Id, item.Url.UrlId);
+						Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.SummaryItemClicked, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, _localSession.Id, item.Url.UrlId);
 					}
 				}
 			} catch (Exception) {
@@ -1476,8 +1476,8 @@ namespace STClient {
 					int commentId = 0;
 					// A rating is always sent, even with empty text. A plain comment is sent only
 					// when it has text.
-					if (!string.IsNullOrEmpty(comment) || commentType != RECOMMEND_TYPES.Comment) {
-						commentId = Globals.g_oSTService.ST_AddClickedUrl(((User)Globals.g_oSTLogin.STUserInfo).Id, _localSession.Id, (byte)STService.CUrlFlags.SentUsingAnnotator, (Int16)commentType, strCurrentUrl, strTitle, sUrlToAnnotate, comment, urlHash, titleHash);
+					if (!string.IsNullOrEmpty(comment) || commentType != RECOMMEND_TYPES.rtNONE) {
+						commentId = Globals.g_oSTService.ST_AddClickedUrl(((User)Globals.g_oSTLogin.STUserInfo).Id, _localSession.Id, (byte)STUtils.STService.CUrlFlags.SentUsingAnnotator, (Int16)commentType, strCurrentUrl, strTitle, sUrlToAnnotate, comment, urlHash, titleHash);
 					}
 
 					// The box is cleared once the server returns a positive id, or when it was
@@ -1506,21 +1506,21 @@ namespace STClient {
 		}
 
 		private void btnThumbsUp_Click(object sender, EventArgs e) {
-			SubmitComment(RECOMMEND_TYPES.Positive);
+			SubmitComment(RECOMMEND_TYPES.rtTHUMBSUP);
 		}
 
 		private void btnThumbsDown_Click(object sender, EventArgs e) {
-			SubmitComment(RECOMMEND_TYPES.ThumbsDown);
+			SubmitComment(RECOMMEND_TYPES.rtTHUMBSDOWN);
 		}
 
 		private void tbCommentOnUrl_KeyUp(object sender, KeyEventArgs e) {
 			if (e.KeyCode == Keys.Return) {
-				SubmitComment(RECOMMEND_TYPES.Comment);
+				SubmitComment(RECOMMEND_TYPES.rtNONE);
 			}
 		}
 
 		private void btnComment_Click(object sender, EventArgs e) {
-			SubmitComment(RECOMMEND_TYPES.Comment);
+			SubmitComment(RECOMMEND_TYPES.rtNONE);
 		}
 		#endregion
 		#endregion

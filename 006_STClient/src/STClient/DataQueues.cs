@@ -13,8 +13,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Web.Services;
 
-using STBroker;
-using STServer;
 
 namespace STClient {
     /// <summary>

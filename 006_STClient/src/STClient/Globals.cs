@@ -961,7 +961,7 @@ namespace STClient
         {
             get
             {
-                return c_STServiceUrl;
+                return STUtils.Properties.Settings.Default.STUtils_ralriro_STService;
             }
         }
 

@@ -25,7 +25,7 @@ namespace STClient
             _urlid = urlid;
             _url = url;
             _title = title;
-            _comments.Add(new CommentInfo(nFromContactId, (ushort)RecType.RECNULL, comment));
+            _comments.Add(new CommentInfo(nFromContactId, (ushort)RECOMMEND_TYPES.rtNONE, comment));
         }
 
         #region Private member variables

@@ -105,9 +105,9 @@ namespace STClient
                             sbSummaryHtml.Append("<td align=\"left\"><a href=\"mailto:" + contact.EmailAddress + "\">" + contact.DisplayName + "</a></td>"); ;
 
                             String label = "";
-                            if (cmt._nRecTypeId == (ushort)RecType.RECUP)
+                            if (cmt._nRecTypeId == (ushort)RECOMMEND_TYPES.rtTHUMBSUP)
                                 label = "Thumbs Up";
-                            else if (cmt._nRecTypeId == (ushort)RecType.RECDOWN)
+                            else if (cmt._nRecTypeId == (ushort)RECOMMEND_TYPES.rtTHUMBSDOWN)
                                 label = "Thumbs Down";
 
                             sbSummaryHtml.Append(String.Format("<td align=\"left\">{0}</td>",label));
@@ -151,9 +151,9 @@ namespace STClient
                             sbSummaryText.AppendFormat("\t{0} ({1})", contact.DisplayName, contact.EmailAddress);
 
                             String label = "";
-                            if (cmt._nRecTypeId == (ushort)RecType.RECUP)
+                            if (cmt._nRecTypeId == (ushort)RECOMMEND_TYPES.rtTHUMBSUP)
                                 label = " : Thumbs Up";
-                            else if (cmt._nRecTypeId == (ushort)RecType.RECDOWN)
+                            else if (cmt._nRecTypeId == (ushort)RECOMMEND_TYPES.rtTHUMBSDOWN)
                                 label = " : Thumbs Down";
 
                             sbSummaryText.Append(label);
@@ -270,7 +270,7 @@ namespace STClient
             SearchUtils.SearchResultList list = new SearchUtils.SearchResultList();
 
             // use the query, query id, map, session id, searchengine id, searchtypeid         
-            if (sqi.SearchTypeId == (ushort)QueryType.QUERY)
+            if (sqi.SearchTypeId == (ushort)STSearchType.eSplitSearch)
             {
                 Globals.g_htSearchers[sqi.SearchEngineId].DoWebSearch(50, sqi.SearchQuery, ref list);
 

@@ -15,6 +15,8 @@ namespace IExplore
             Application.EnableVisualStyles();
             Open(args.Length > 0 ? args[0] : "about:blank");
             Application.Run();
+            // The process ends with its last window, whatever threads the add-ons left running.
+            Environment.Exit(0);
         }
 
         internal static BrowserWindow Open(string url)
