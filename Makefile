@@ -19,8 +19,10 @@ bin/lib%.so: %.c
 managed:
 	for p in $(CSPROJ) tests/Tests.csproj; do dotnet build -nologo -v q "$$p" || exit 1; done
 
+# The tests run in their own AppDomain: unloading it ends the threads that the sidebar leaves
+# running, as the browser's process end does.
 test: all
-	cd bin && MONO_IOMAP=all xvfb-run -a mono $(XUNIT) Tests.dll -noshadow -noappdomain
+	cd bin && MONO_IOMAP=all xvfb-run -a mono $(XUNIT) Tests.dll -noshadow
 
 clean:
 	rm -rf bin */obj */*/obj
