@@ -5,6 +5,7 @@ using DotMAPI;
 using Microsoft.Win32;
 using Xunit;
 
+[Collection("MAPI profile")]
 public class DotMAPIMoreTests
 {
     static readonly Guid Ours = new Guid("6ED8DA90-450B-101B-98DA-00AA003F1305");

@@ -4,6 +4,8 @@ using DotMAPI;
 using Microsoft.Win32;
 using Xunit;
 
+// Both DotMAPI classes open the same mail profile key, which Mono's registry cannot share across threads.
+[Collection("MAPI profile")]
 public class DotMAPITests
 {
     const string ProfilesKey = @"Software\Microsoft\Windows NT\CurrentVersion\Windows Messaging Subsystem\Profiles";
