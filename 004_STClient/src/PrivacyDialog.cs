@@ -81,7 +81,8 @@ namespace STClient
 
         private void _privacyLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Process.Start(c_privacyUrl);
+            // Mono does not shell-execute a URL: the desktop's opener is started with it.
+            Process.Start("xdg-open", c_privacyUrl);
         }
     }
 }

@@ -127,8 +127,9 @@ namespace STClient
 
             // Border panel
             _borderPanel.AutoSize = true;
-            _borderPanel.MaximumSize = new Size(Int32.MaxValue, 1);
-            _borderPanel.MinimumSize = new Size(Int32.MaxValue, 1);
+            // X11 window sizes are 16-bit: a wider panel fails to draw under Mono.
+            _borderPanel.MaximumSize = new Size(Int16.MaxValue, 1);
+            _borderPanel.MinimumSize = new Size(Int16.MaxValue, 1);
             _borderPanel.BorderStyle = BorderStyle.FixedSingle;
             this.Controls.Add(_borderPanel);
 
@@ -173,7 +174,13 @@ namespace STClient
             // We always want to be as wide as our parent
             // This is necessary for text wrapping to work (since we host anchored labels)
             if (this.Parent != null)
-                return new Size(this.Parent.ClientRectangle.Width - this.Parent.Margin.Size.Width, base.GetPreferredSize(proposedSize).Height);
+            {
+                // Mono measures the labels here unwrapped: the height also holds what the last layout placed.
+                int height = base.GetPreferredSize(proposedSize).Height;
+                foreach (Control c in Controls)
+                    height = Math.Max(height, c.Bottom + c.Margin.Bottom + Padding.Bottom);
+                return new Size(this.Parent.ClientRectangle.Width - this.Parent.Margin.Size.Width, height);
+            }
             else
                 return base.GetPreferredSize(proposedSize);
         }

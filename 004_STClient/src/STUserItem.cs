@@ -117,7 +117,9 @@ namespace STClient
 
 			// the main flowlayout panel
 			AutoSize = true;
-			WrapContents = true;
+			// Not wrapped: Mono sizes a wrapping panel to the height its parent has at first, which
+			// moves the text beside the name instead of below it.
+			WrapContents = false;
 			FlowDirection = FlowDirection.TopDown;
 
 			_leftFlowPanel.Margin = new Padding(0, 0, 0, 0);

@@ -272,6 +272,9 @@ namespace STClient
                 AltText = null;
             }
 
+            // Mono's merged menu items are copies that do not follow the originals' check marks.
+            UpdateMenus();
+
             if (SelectedItemChanged != null)
                 SelectedItemChanged(this, EventArgs.Empty);
         }

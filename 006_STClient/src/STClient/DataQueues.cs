@@ -267,11 +267,8 @@ namespace STClient {
         }
 
         private void GetWLContactList() {
-                UriBuilder ub = new UriBuilder();
-                ub.Scheme = "HTTPS";
+                UriBuilder ub = new UriBuilder(STUtils.Properties.Settings.Default.LiveContactsUrl);
                 ub.Path = "/" + Globals.g_oSTLogin.UserName + "/LiveContacts/Contacts";
-                ub.Host = "cumulus.services.live.com";
-                ub.Port = 443;
                 String strRequestUrl = ub.Uri.AbsoluteUri;
 
                 //Make sure you have the latest ticket before making the call.

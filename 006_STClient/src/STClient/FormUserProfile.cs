@@ -290,9 +290,9 @@ namespace STClient
 			Icon = Resources.ApplicationIcon;
 			pbUserPhoto.SizeMode = PictureBoxSizeMode.StretchImage;
 			//是否已经在注册过
+			tbPrimaryEmail.Text = Globals.g_oSTLogin.STUserInfo.EmailAddress;
 			if (User.IsValid(Globals.g_oSTLogin.STUserInfo))
 			{
-				tbPrimaryEmail.Text = Globals.g_oSTLogin.STUserInfo.EmailAddress;
 				bool isBlank = string.IsNullOrEmpty(Globals.g_oSTLogin.STUserInfo.NickName);
 				string nickname = isBlank ? 
 									Globals.g_oSTLogin.STUserInfo.EmailAddress :

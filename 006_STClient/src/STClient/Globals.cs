@@ -411,6 +411,9 @@ namespace STClient
                         g_oID = ld.Identity;
                         userAuthenticated = (g_oID != null && g_oID.IsAuthenticated);
                     }
+                    // Under Mono, finalizing the error box it owned would lay out a half-finalized
+                    // dialog and end the process.
+                    ld.Dispose();
                 }
             }
             else
@@ -799,8 +802,8 @@ namespace STClient
                         Version latestVersion = new Version(updateInfo.LatestVersion);
                         if (currentVersion != latestVersion)
                         {
-                            // Start the browser so user can download the new setup
-                            Process.Start(updateInfo.DownloadUrl);
+                            // Open a browser window so user can download the new setup
+                            ((STClientControl)g_oActiveClient).NavigateInNewTab(updateInfo.DownloadUrl, false);
                             MessageBox.Show("A new version of SearchTogether is available.",
                                 "SearchTogether", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }

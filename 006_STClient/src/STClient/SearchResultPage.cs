@@ -219,7 +219,9 @@ namespace STClient
                         string mailtoLink = Globals.CreateMailToCommand(sb.ToString(), Globals.g_oSTSession.ActiveSession.Name + " Session search summary", sbSummaryText.ToString());
 
                         System.Diagnostics.Process p = new System.Diagnostics.Process();
-                        p.StartInfo.FileName = mailtoLink;
+                        // Mono does not shell-execute a URL: the desktop's opener is started with it.
+                        p.StartInfo.FileName = "xdg-open";
+                        p.StartInfo.Arguments = mailtoLink;
                         p.StartInfo.UseShellExecute = true;
                         p.StartInfo.RedirectStandardOutput = false;
                         p.Start();

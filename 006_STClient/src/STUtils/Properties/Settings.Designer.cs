@@ -54,5 +54,16 @@ namespace STUtils.Properties
                 return ((string)(this["STUtils_ralriro_STService"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://cumulus.services.live.com:443")]
+        public string LiveContactsUrl
+        {
+            get
+            {
+                return ((string)(this["LiveContactsUrl"]));
+            }
+        }
     }
 }

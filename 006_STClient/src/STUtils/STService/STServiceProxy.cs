@@ -29,7 +29,7 @@ namespace STUtils.STService
         }
         
         private void InvokeAsync(string methodName, params object[] parameters) {
-            base.InvokeAsync(methodName, parameters, this.ignoreCompleted, null);
+            base.InvokeAsync(methodName, parameters, this.ignoreCompleted, new object());
         }
         
         /// <remarks/>
