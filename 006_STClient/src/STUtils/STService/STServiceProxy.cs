@@ -339,133 +339,56 @@ namespace STUtils.STService
     /// <remarks/>
     public partial class ST_AddUserCompletedEventArgs : AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ST_AddUserCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ST_AddUserCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
     /// <remarks/>
     public partial class ST_AddSessionCompletedEventArgs : AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ST_AddSessionCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ST_AddSessionCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
     /// <remarks/>
     public partial class ST_AddUserToSessionCompletedEventArgs : AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ST_AddUserToSessionCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ST_AddUserToSessionCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
     /// <remarks/>
     public partial class ST_AddSearchQueryCompletedEventArgs : AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ST_AddSearchQueryCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ST_AddSearchQueryCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
     /// <remarks/>
     public partial class ST_AddSSearchQueryCompletedEventArgs : AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ST_AddSSearchQueryCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ST_AddSSearchQueryCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public bool Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((bool)(this.results[0]));
-            }
         }
     }
     
     /// <remarks/>
     public partial class ST_AddMESearchQueryCompletedEventArgs : AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ST_AddMESearchQueryCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ST_AddMESearchQueryCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
     /// <remarks/>
     public partial class ST_AddClickedUrlCompletedEventArgs : AsyncCompletedEventArgs {
         
-        private object[] results;
-        
-        internal ST_AddClickedUrlCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+        internal ST_AddClickedUrlCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : 
                 base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
         }
     }
     
