@@ -1,130 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using IExplore;
 using STClient;
 using Xunit;
-using Proxy = STUtils.STService.STService;
 
-// Signing in, out and the profile (issue 6): the sidebar in the browser stand-in against the service
-// stand-in in this process. The dialogs that open are answered in turn by a timer, and recorded.
+// Signing in, out and the profile (issue 6).
 [Collection("Test collection for BrowserTests")]
-public class Issue6Tests : IDisposable
+public class Issue6Tests : SidebarTest
 {
-    readonly Proxy _proxy = new Proxy();
-    readonly Queue<Tuple<string, Action<Form>>> _answers = new Queue<Tuple<string, Action<Form>>>();
-    readonly List<string> _expected = new List<string>(), _shown = new List<string>();
-    readonly System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer { Interval = 100 };
-    HttpListener _service;
-    STClientControl _bar;
-    Form _top, _answered;
-    DateTime _since;
-
-    public Issue6Tests()
-    {
-        _timer.Tick += delegate { Answer(); };
-    }
-
-    static IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-    }
-
-    static Control Named(Control root, string name)
-    {
-        return All(root).First(c => c.Name == name);
-    }
-
-    static void Until(Func<bool> done)
-    {
-        for (DateTime end = DateTime.Now.AddSeconds(30); !done(); Thread.Sleep(50)) {
-            Assert.True(DateTime.Now < end, "timed out");
-            Application.DoEvents();
-        }
-    }
-
-    /// <summary>
-    /// Gives the innermost dialog the next answer once it is the dialog that answer expects (a
-    /// message box by its text). A dialog left waiting for 20 seconds is recorded and closed.
-    /// </summary>
-    void Answer()
-    {
-        Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && f.IsHandleCreated);
-        if (top != _top) {
-            _top = top;
-            _since = DateTime.Now;
-        }
-        if (top == null)
-            return;
-        FieldInfo text = top.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-        string shown = text == null ? top.GetType().Name : (string)text.GetValue(top);
-        bool expected = top != _answered && _answers.Count > 0 && _answers.Peek().Item1 == shown;
-        if (!expected && DateTime.Now < _since.AddSeconds(20))
-            return;
-        _shown.Add(expected ? shown : "unanswered " + shown);
-        _answered = top;
-        _since = DateTime.Now;
-        _bar.BeginInvoke(expected ? _answers.Dequeue().Item2 : f => f.Close(), top);
-    }
-
-    void Expect(string shown, Action<Form> answer)
-    {
-        _expected.Add(shown);
-        _answers.Enqueue(Tuple.Create(shown, answer));
-    }
-
-    void Open(string latestVersion)
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        _service = STServiceStandIn.Program.Start(port, new STServiceStandIn.Service(latestVersion));
-        _proxy.Url = _service.Prefixes.Single() + "STService.asmx";
-        var settings = (ApplicationSettingsBase)typeof(Globals).Assembly.GetType("STUtils.Properties.Settings").GetProperty("Default").GetValue(null);
-        settings["STUtils_ralriro_STService"] = _proxy.Url;
-        // The next sign-in makes the service proxy and checks the version again, for no user yet.
-        Globals.g_fInited = false;
-        Globals.g_oSTLogin.STUserInfo.Clear();
-        var window = new BrowserWindow();
-        window.Show();
-        object clsid = Globals.kSTClientGuid, show = true, size = null;
-        window.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
-        _bar = All(window).OfType<STClientControl>().Single();
-        Until(() => Globals.g_oActiveClient == _bar);
-        _timer.Start();
-    }
-
-    public void Dispose()
-    {
-        _timer.Stop();
-        if (!Globals.g_fSignedOut)
-            MenuItem("Sign Out").PerformClick();
-        foreach (BrowserWindow window in Application.OpenForms.OfType<BrowserWindow>().ToList()) {
-            window.Close();
-            window.Dispose();
-        }
-        _service.Close();
-    }
-
-    ToolStripItem MenuItem(string text)
-    {
-        return All(_bar).OfType<MenuStrip>().Single().Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).First(i => i.Text == text);
-    }
-
-    static void Click(Form form, string button)
-    {
-        ((Button)Named(form, button)).PerformClick();
-    }
-
     static Action<Form> Login(string user, string password)
     {
         return f => {
@@ -134,27 +24,18 @@ public class Issue6Tests : IDisposable
         };
     }
 
-    /// <summary>A user known to the service who signed in before: the auth string is kept.</summary>
-    void Known(string user, string nickName, byte[] image, ushort engine)
-    {
-        _proxy.ST_AddUser(user, nickName, true, image, engine, false);
-        Wlid.Identity identity = Wlid.IdentityManager.CreateInstance(Guid.Empty, "tests").CreateIdentity();
-        identity.Authenticate(user, "pw");
-        GalraVia.Trustee.SetUserSecret(Globals.g_strSTToken, identity.ExportAuthString());
-    }
-
     string SignInOrOut
     {
-        get { return All(_bar).OfType<MenuStrip>().Single().Items.OfType<ToolStripMenuItem>().First().DropDownItems[0].Text; }
+        get { return All(Bar).OfType<MenuStrip>().Single().Items.OfType<ToolStripMenuItem>().First().DropDownItems[0].Text; }
     }
 
     string Nick
     {
-        get { return Named(_bar, "lblNickName").Text; }
+        get { return Named(Bar, "lblNickName").Text; }
     }
 
     [Fact]
-    public void FirstSignInAddsTheUserFromTheProfileDialog()
+    public async Task FirstSignInAddsTheUserFromTheProfileDialog()
     {
         Open(null);
         GalraVia.Trustee.SetUserSecret(Globals.g_strSTToken, "");
@@ -168,32 +49,32 @@ public class Issue6Tests : IDisposable
         });
         MenuItem("Sign In").PerformClick();
 
-        Assert.Equal(_expected, _shown);
+        Assert.Equal(Expected, Shown);
         Assert.Equal("ann@example.org", email);
         Assert.Equal("Ann (Online)", Nick);
-        Assert.Equal("< Join a search session >", Named(_bar, "ddlExistingSessions").Text);
-        IEnumerable<MenuItem> menu = ((ActionCombo)Named(_bar, "_searchActionCombo")).ActionMenu.MenuItems.Cast<MenuItem>();
+        Assert.Equal("< Join a search session >", Named(Bar, "ddlExistingSessions").Text);
+        IEnumerable<MenuItem> menu = ((ActionCombo)Named(Bar, "_searchActionCombo")).ActionMenu.MenuItems.Cast<MenuItem>();
         Assert.Equal("LIVE GOOGLE* YAHOO WIKIPEDIA - Standard* Split Multi-Engine", string.Join(" ", menu.Select(m => m.Text + (m.Checked ? "*" : ""))));
         int id; string nick; bool enable, allow; byte[] image; ushort engine;
-        Assert.True(_proxy.ST_GetUser("ann@example.org", out id, out nick, out enable, out image, out engine, out allow));
+        Assert.True(Service.ST_GetUser("ann@example.org", out id, out nick, out enable, out image, out engine, out allow));
         Assert.Equal(new object[] { "Ann", (ushort)2 }, new object[] { nick, engine });
     }
 
     [Fact]
-    public void SignInAgainUsesTheStoredAuthStringAndTheProfile()
+    public async Task SignInAgainUsesTheStoredAuthStringAndTheProfile()
     {
         Open(null);
         Known("bob@example.org", "Bob", Globals.GetImageBytes(new Bitmap(8, 8)), 3);
         MenuItem("Sign In").PerformClick();
 
-        Assert.Empty(_shown);
+        Assert.Empty(Shown);
         Assert.Equal("Bob (Online)", Nick);
-        Assert.Equal(8, ((PictureBox)Named(_bar, "pbUserPhoto")).Image.Width);
+        Assert.Equal(8, ((PictureBox)Named(Bar, "pbUserPhoto")).Image.Width);
         Assert.Equal("YAHOO", Globals.SearchEngine.Name);
     }
 
     [Fact]
-    public void AFailedSignInKeepsTheDialogThenCancelLeavesTheSidebarSignedOut()
+    public async Task AFailedSignInKeepsTheDialogThenCancelLeavesTheSidebarSignedOut()
     {
         Open(null);
         GalraVia.Trustee.SetUserSecret(Globals.g_strSTToken, "");
@@ -203,13 +84,13 @@ public class Issue6Tests : IDisposable
         Expect("User was not authenticated.", f => f.Close());
         MenuItem("Sign In").PerformClick();
 
-        Assert.Equal(_expected, _shown);
+        Assert.Equal(Expected, Shown);
         Assert.True(Globals.g_fSignedOut);
         Assert.Equal("Sign In", SignInOrOut);
     }
 
     [Fact]
-    public void SignOutClearsTheSidebarAndTheStoredSecret()
+    public async Task SignOutClearsTheSidebarAndTheStoredSecret()
     {
         Open(null);
         Known("ann@example.org", "Ann", null, 1);
@@ -218,12 +99,12 @@ public class Issue6Tests : IDisposable
 
         Assert.Equal("", Nick);
         Assert.Equal("", GalraVia.Trustee.GetUserSecret(Globals.g_strSTToken));
-        Assert.Equal(0, ((ComboBox)Named(_bar, "ddlExistingSessions")).Items.Count);
+        Assert.Equal(0, ((ComboBox)Named(Bar, "ddlExistingSessions")).Items.Count);
         Assert.Equal("Sign In", SignInOrOut);
     }
 
     [Fact]
-    public void EditedProfileIsSavedAndAnUnreadablePictureIsRefused()
+    public async Task EditedProfileIsSavedAndAnUnreadablePictureIsRefused()
     {
         Open(null);
         Known("ann@example.org", "Ann", null, 1);
@@ -255,33 +136,33 @@ public class Issue6Tests : IDisposable
         MenuItem("Edit Profile").PerformClick();
         Directory.Delete(folder, true);
 
-        Assert.Equal(_expected, _shown);
+        Assert.Equal(Expected, Shown);
         Assert.Equal("Annie (Online)", Nick);
         int id; string nick; bool enable, allow; byte[] image; ushort engine;
-        _proxy.ST_GetUser("ann@example.org", out id, out nick, out enable, out image, out engine, out allow);
+        Service.ST_GetUser("ann@example.org", out id, out nick, out enable, out image, out engine, out allow);
         Assert.Equal(new object[] { "Annie", (ushort)3, true }, new object[] { nick, engine, image.Length > 0 });
     }
 
     [Fact]
-    public void ANewerVersionOpensTheDownloadPageAndTheNotice()
+    public async Task ANewerVersionOpensTheDownloadPageAndTheNotice()
     {
         Open("0.0.0.1");
         Known("ann@example.org", "Ann", null, 1);
         Expect("A new version of SearchTogether is available.", f => f.Close());
         MenuItem("Sign In").PerformClick();
 
-        Assert.Equal(_expected, _shown);
-        Until(() => Application.OpenForms.OfType<BrowserWindow>().Any(w => w.Browser.LocationURL == _service.Prefixes.Single() + "download"));
+        Assert.Equal(Expected, Shown);
+        Until(() => Application.OpenForms.OfType<BrowserWindow>().Any(w => w.Browser.LocationURL == Service.Url.Replace("STService.asmx", "download")));
     }
 
     [Fact]
-    public void HidingTheSidebarSignsOut()
+    public async Task HidingTheSidebarSignsOut()
     {
         Open(null);
         Known("ann@example.org", "Ann", null, 1);
         MenuItem("Sign In").PerformClick();
         object clsid = Globals.kSTClientGuid, show = false, size = null;
-        BrowserWindow window = (BrowserWindow)_bar.FindForm();
+        BrowserWindow window = (BrowserWindow)Bar.FindForm();
         window.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
 
         Assert.True(Globals.g_fSignedOut);

@@ -8,6 +8,8 @@ using GalraVia;
 using STInstallHelper;
 using Xunit;
 
+// The uninstall prompt is answered by closing the open form, so no other test's window may be open.
+[Collection("Test collection for BrowserTests")]
 public class SecretsAndInstallerTests
 {
     [Fact]

@@ -228,7 +228,9 @@ namespace STClient
                     }
 
                     System.Diagnostics.Process p = new System.Diagnostics.Process();
-                    p.StartInfo.FileName = Globals.CreateMailToCommand(sb.ToString(), subject, body);
+                    // Mono does not shell-execute a URL: the desktop's opener is started with it.
+                    p.StartInfo.FileName = "xdg-open";
+                    p.StartInfo.Arguments = Globals.CreateMailToCommand(sb.ToString(), subject, body);
                     p.StartInfo.UseShellExecute = true;
                     p.Start();
                     p.Dispose();

@@ -1,0 +1,223 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using STClient;
+using STUtils;
+using Xunit;
+
+// Sessions, members, contacts, peek and follow (issue 7): Ann's sidebar, with Bob acting on the service.
+[Collection("Test collection for BrowserTests")]
+public class Issue7Tests : SidebarTest
+{
+    const string Warning = "Warning: enabling \"peek\" and \"follow\"";
+
+    public Issue7Tests()
+    {
+        SignInWithTrip();
+    }
+
+    static Action<Form> Press(string button)
+    {
+        return f => All(f).OfType<Button>().First(b => b.Text == button).PerformClick();
+    }
+
+    static Action<Form> Invite(string session, params int[] contacts)
+    {
+        return f => {
+            if (session != null)
+                Named(f, "tbSessionName").Text = session;
+            foreach (int i in contacts)
+                ((CheckedListBox)Named(f, "clbContacts")).SetItemChecked(i, true);
+            Click(f, "btnSave");
+        };
+    }
+
+    static string[] Names(Control list)
+    {
+        return ((ListBox)list).Items.Cast<IUserInfo>().Select(u => u.EmailAddress).ToArray();
+    }
+
+    static T Part<T>(ContactControl panel, string name) where T : Control
+    {
+        return (T)Named(panel, name);
+    }
+
+    string Mail()
+    {
+        return File.ReadAllText(Directory.GetFiles(Path.Combine(Data, "spool")).Single());
+    }
+
+    bool Allowed(int granter, int grantee)
+    {
+        bool allowed;
+        Service.ST_PeekUrl(Trip, granter, grantee, out allowed);
+        return allowed;
+    }
+
+    [Fact]
+    public async Task RefreshContactsFetchesTheAddressBookAgain()
+    {
+        WriteBook("bob@example.org", "cal@example.org", "dan@example.org");
+        Assert.False(Globals.g_Contacts.Contains("dan@example.org"));
+        MenuItem("Refresh Contacts").PerformClick();
+        Assert.True(Globals.g_Contacts.Contains("dan@example.org"));
+        Assert.Contains("dan@example.org", File.ReadAllText(Globals.g_Contacts.ContactsDataFile));
+    }
+
+    [Fact]
+    public async Task NewSessionIsCreatedSelectedShownAndInvitesByMail()
+    {
+        string[] listed = null;
+        Expect("NewSession", f => {
+            listed = Names(Named(f, "clbContacts"));
+            Invite("books", 1)(f);
+        });
+        MenuItem("Create New Search Session").PerformClick();
+
+        Assert.Equal(Expected, Shown);
+        Assert.Equal(new[] { "bob@example.org", "cal@example.org" }, listed);
+        Assert.Equal("books", Bar.LocalSession.Name);
+        Assert.True(Bar.LocalSession.IsOwner);
+        Assert.Same(Bar.LocalSession, Sessions.SelectedItem);
+        Until(() => Panels.Length == 2);
+        Assert.Equal(new[] { "ann@example.org", "cal@example.org" }, Panels.Select(p => p.User.EmailAddress));
+        Assert.Contains("To: cal@example.org", Mail());
+        Assert.Contains("Subject: Invitation to the SearchTogether session books", Mail());
+    }
+
+    [Fact]
+    public async Task JoinedSessionsShowWhoIsOnlineAndSwitchingSwapsTheMembers()
+    {
+        Join("trip");
+        Until(() => Online(Bob));
+        Assert.Equal(new[] { Ann, Bob }, Panels.Select(p => p.User.Id));
+
+        // A session that Bob adds Ann to appears within the refresh.
+        int books = Service.ST_AddSession("books", Bob);
+        Service.ST_AddUserToSession(books, "ann@example.org");
+        int cal = Service.ST_AddUserToSession(books, "cal@example.org");
+        Join("books");
+        Until(() => Member(cal) != null);
+        Assert.Equal(new[] { Ann, Bob, cal }, Panels.Select(p => p.User.Id));
+        Assert.False(Online(cal));
+        Assert.False(MenuItem("Add Users to Session").Enabled);
+        Assert.False(MenuItem("Delete Session").Enabled);
+    }
+
+    [Fact]
+    public async Task AddUsersOffersTheContactsNotYetMembersAndNeedsContacts()
+    {
+        Join("trip");
+        string[] members = null, offered = null;
+        Expect("UpdateSession", f => {
+            members = Names(Named(f, "lbExisitngContacts"));
+            offered = Names(Named(f, "clbContacts"));
+            Invite(null, 0)(f);
+        });
+        MenuItem("Add Users to Session").PerformClick();
+        Assert.Equal(new[] { "bob@example.org", "ann@example.org" }, members);
+        Assert.Equal(new[] { "cal@example.org" }, offered);
+        Assert.Equal(3, Service.ST_GetUserSearchSessionMap(Ann, Trip).Tables[0].Rows.Count);
+        Assert.Contains("To: cal@example.org", Mail());
+
+        Globals.g_Contacts.Clear();
+        Expect("You do not have any contacts in Windows Live Messenger. Please add new contacts through Live Messenger and then Refresh the contacts list by clicking Action / Refresh contacts in SearchTogether.");
+        MenuItem("Add Users to Session").PerformClick();
+        Assert.Equal(Expected, Shown);
+        Assert.False(Application.OpenForms.OfType<UpdateSession>().Any());
+    }
+
+    [Fact]
+    public async Task DeleteSessionAsksAndRemovesItFromTheOwnersList()
+    {
+        Join("trip");
+        Expect("Are you sure you want do delete the current search session?", Press("No"));
+        MenuItem("Delete Session").PerformClick();
+        Assert.Contains(Sessions.Items.Cast<Session>(), s => s.Name == "trip");
+        Expect("Are you sure you want do delete the current search session?", Press("Yes"));
+        MenuItem("Delete Session").PerformClick();
+
+        Assert.Equal(Expected, Shown);
+        Assert.DoesNotContain(Sessions.Items.Cast<Session>(), s => s.Name == "trip");
+        int max;
+        Assert.Equal(0, Service.ST_GetUserSearchSessionsEx(Ann, 0, out max).Tables[0].Rows.Count);
+    }
+
+    [Fact]
+    public async Task AllowingPeekAsksFirstAndTheMembersButtonsFollowWhatTheyAllow()
+    {
+        Join("trip");
+        var allow = (ToolStripMenuItem)MenuItem("Allow Peek / Follow");
+        Expect(Warning, Press("Yes"));
+        allow.PerformClick();
+        Assert.True(allow.Checked);
+        Until(() => Allowed(Ann, Bob));
+        allow.PerformClick();
+        Assert.False(allow.Checked);
+        Until(() => !Allowed(Ann, Bob));
+        Assert.Equal(Expected, Shown);
+
+        Button peek = Part<Button>(Member(Bob), "_peekButton");
+        Assert.False(peek.Enabled);
+        Service.ST_SetPermission(Trip, Bob, null, 1, true);
+        Until(() => peek.Enabled && Part<Button>(Member(Bob), "_followButton").Enabled);
+        Service.ST_SetPermission(Trip, Bob, null, 1, false);
+        Until(() => !peek.Enabled);
+    }
+
+    [Fact]
+    public async Task PeekGoesToTheMembersPageOnlyWithPermission()
+    {
+        Join("trip");
+        Service.ST_AddHistoryItem(Trip, Bob, "http://example.org/bob");
+        Service.ST_SetPermission(Trip, Bob, null, 1, true);
+        Button peek = Part<Button>(Member(Bob), "_peekButton");
+        Until(() => peek.Enabled);
+        peek.PerformClick();
+        Assert.Equal("http://example.org/bob", Window.Browser.LocationURL);
+
+        // Taken back before Ann's sidebar has heard of it.
+        Service.ST_SetPermission(Trip, Bob, null, 1, false);
+        Expect("You do not have permission peek or follow from the user.");
+        peek.PerformClick();
+        Assert.Equal(Expected, Shown);
+    }
+
+    [Fact]
+    public async Task FollowKeepsUpWithTheMemberUntilStoppedOrNavigatingAway()
+    {
+        Join("trip");
+        Service.ST_AddHistoryItem(Trip, Bob, "http://example.org/1");
+        Service.ST_SetPermission(Trip, Bob, null, 1, true);
+        Button follow = Part<Button>(Member(Bob), "_followButton");
+        Label name = Part<Label>(Member(Bob), "_nameLabel");
+        Until(() => follow.Enabled);
+        follow.PerformClick();
+        Assert.Equal("http://example.org/1", Window.Browser.LocationURL);
+        Assert.Equal("Bob - ( Following )", name.Text);
+        Service.ST_AddHistoryItem(Trip, Bob, "http://example.org/2");
+        Until(() => Window.Browser.LocationURL == "http://example.org/2", 15);
+
+        follow.PerformClick();
+        Assert.Equal("Bob", name.Text);
+        follow.PerformClick();
+        Window.Navigate("http://example.org/own");
+        Assert.Equal("Bob", name.Text);
+        Service.ST_AddHistoryItem(Trip, Bob, "http://example.org/3");
+        DateTime end = DateTime.Now.AddSeconds(7);
+        Until(() => DateTime.Now > end);
+        Assert.Equal("http://example.org/own", Window.Browser.LocationURL);
+    }
+
+    [Fact]
+    public async Task MembersNicknameAndPresenceShow()
+    {
+        Service.ST_UpdateUser(Bob, "bob@example.org", "Bobby", true, null, 1, true);
+        Join("trip");
+        Until(() => Part<Label>(Member(Bob), "_nameLabel").Text == "Bobby" && Online(Bob));
+        Service.ST_UpdateLoginStatus(Trip, Bob, false);
+        Until(() => !Online(Bob));
+    }
+}

@@ -1,0 +1,150 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using STClient;
+using STUtils;
+using Xunit;
+
+// Searching together (issue 8): Ann's sidebar, in the session "trip" with Bob acting on the service.
+[Collection("Test collection for BrowserTests")]
+public class Issue8Tests : SidebarTest
+{
+    const string Live = "http://search.live.com/results.aspx?q=", Google = "http://www.google.com/search?q=";
+    readonly ActionCombo _box;
+
+    public Issue8Tests()
+    {
+        SignInWithTrip("trip");
+        _box = All(Bar).OfType<ActionCombo>().Single();
+    }
+
+    static void Raise(Control control, string method, EventArgs e)
+    {
+        control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
+    }
+
+    /// <summary>The queries list of the member's panel.</summary>
+    ListView Panel(int userId)
+    {
+        return Member(userId) == null ? null : All(Member(userId)).OfType<ListView>().Single();
+    }
+
+    string[] Queries(int userId)
+    {
+        int max = 0;
+        return Service.ST_GetUserQueriesForSessionEx(userId, Trip, ref max).Tables[0].Rows.Cast<DataRow>()
+            .Select(r => r["Query"] + "@" + r["SearchEngineId"]).ToArray();
+    }
+
+    void Search(string query)
+    {
+        _box.Text = query;
+        Raise(All(_box).OfType<TextBox>().Single(), "OnKeyDown", new KeyEventArgs(Keys.Return));
+    }
+
+    void Mode(string name)
+    {
+        _box.ActionMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == name).PerformClick();
+    }
+
+    void OpenQuery(int userId, string query)
+    {
+        Until(() => Panel(userId).Items.Cast<ListViewItem>().Any(i => i.Text == query));
+        ListViewItem item = Panel(userId).Items.Cast<ListViewItem>().First(i => i.Text == query);
+        item.Selected = true;
+        Raise(Panel(userId), "OnItemActivate", EventArgs.Empty);
+    }
+
+    [Fact]
+    public async Task StandardSearchGoesToTheEngineAndIsStoredOnceForBothPanels()
+    {
+        Search("red fox");
+        Assert.Equal(Live + "red fox", Window.Browser.LocationURL);
+        Until(() => Panel(Ann).Items.Count == 1 && Panel(Ann).Items[0].Text == "red fox");
+        Search("red fox");
+        Service.ST_AddSearchQuery(1, 2, Trip, Bob, "grey wolf");
+        Until(() => Panel(Bob).Items.Count == 1 && Panel(Bob).Items[0].Text == "grey wolf");
+        Assert.Equal(new[] { "red fox@1" }, Queries(Ann));
+    }
+
+    [Fact]
+    public async Task EngineMenuListsEnginesAndModesAndKeepsTheChoice()
+    {
+        Func<string[]> menu = () => _box.ActionMenu.MenuItems.Cast<MenuItem>().Select(m => (m.Checked ? "*" : "") + m.Text).ToArray();
+        Assert.Equal(new[] { "*LIVE", "GOOGLE", "YAHOO", "WIKIPEDIA", "-", "*Standard", "Split", "Multi-Engine" }, menu());
+        Assert.Equal("LIVE", All(_box).OfType<TextBox>().Single().Text);
+        Mode("GOOGLE");
+        Assert.Equal(new[] { "LIVE", "*GOOGLE", "YAHOO", "WIKIPEDIA", "-", "*Standard", "Split", "Multi-Engine" }, menu());
+        Assert.Equal("GOOGLE", Globals.SearchEngine.Name);
+        Assert.Equal("GOOGLE", All(_box).OfType<TextBox>().Single().Text);
+        Mode("Split");
+        Assert.Equal(new[] { "Standard", "*Split", "Multi-Engine" }, menu());
+    }
+
+    [Fact]
+    public async Task SplitSearchGivesEachOnlineMemberEveryOtherResult()
+    {
+        Until(() => Bar.LocalSession.Contacts.OnlineContacts.Count() == 2);
+        Mode("Split");
+        Search("fox");
+        string page = File.ReadAllText(Window.Browser.LocationURL);
+        Assert.Contains("Split search results for the query \"<b>fox</b>\"", page);
+        Assert.Equal(new[] { "red-fox", "fox-diet" }, page.Split('"').Where(s => s.EndsWith(".htm")).Select(Path.GetFileNameWithoutExtension).Distinct());
+        Assert.Equal(new[] { "fox@1" }, Queries(Bob));
+
+        OpenQuery(Bob, "fox");
+        page = File.ReadAllText(Window.Browser.LocationURL);
+        Assert.Equal(new[] { "arctic-fox" }, page.Split('"').Where(s => s.EndsWith(".htm")).Select(Path.GetFileNameWithoutExtension).Distinct());
+    }
+
+    [Fact]
+    public async Task MultiEngineSearchSendsEachCheckedMemberTheirEngine()
+    {
+        Mode("Multi-Engine");
+        // The picker lists the members whose panels show them online.
+        Until(() => All(Member(Bob)).Any(c => c.BackColor == System.Drawing.Color.YellowGreen));
+        var pick = new System.Windows.Forms.Timer { Interval = 200 };
+        pick.Tick += delegate {
+            Form picker = Application.OpenForms.OfType<MESearchPicker>().FirstOrDefault();
+            if (picker == null || picker.Controls["btnSearch"] == null)
+                return;
+            pick.Stop();
+            ((CheckBox)picker.Controls["cbIsChecked1"]).Checked = true;
+            ((ComboBox)picker.Controls["ddlSearchEngine1"]).SelectedIndex = 2;
+            ((Button)picker.Controls["btnSearch"]).PerformClick();
+        };
+        pick.Start();
+        Search("paris");
+        Assert.Equal(Live + "paris", Window.Browser.LocationURL);
+
+        OpenQuery(Bob, "paris");
+        Assert.Equal("http://search.yahoo.com/search?p=paris", Window.Browser.LocationURL);
+        Assert.Equal(new[] { "paris@1" }, Queries(Ann));
+    }
+
+    [Fact]
+    public async Task OpeningAMembersQueryGoesThereAndIsLoggedButNotReadAsTyped()
+    {
+        int query = Service.ST_AddSearchQuery(1, 2, Trip, Bob, "kyoto temples");
+        OpenQuery(Bob, "kyoto temples");
+        Assert.Equal(Google + "kyoto temples", Window.Browser.LocationURL);
+        Until(() => ServiceLog.Contains("QueryItemClicked user " + Ann + " contact  session " + Trip + " item " + query));
+        Assert.Empty(Queries(Ann));
+    }
+
+    [Fact]
+    public async Task VisitedEnginePageIsReadAsAQueryAndStoredAsTheCurrentPage()
+    {
+        Window.Navigate(Google + "red+panda");
+        Assert.Equal("red panda", _box.Text);
+        Service.ST_SetPermission(Trip, Ann, null, 1, true);
+        Until(() => Queries(Ann).Length == 1);
+        Assert.Equal(new[] { "red panda@2" }, Queries(Ann));
+        bool allowed;
+        Until(() => Service.ST_PeekUrl(Trip, Ann, Bob, out allowed) == Google + "red+panda");
+    }
+}

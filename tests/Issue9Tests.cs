@@ -1,0 +1,170 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using STClient;
+using STUtils;
+using Xunit;
+
+// Ratings, comments, the summary and mailing it, help and the auxiliary bar (issue 9): Ann's sidebar
+// in the session "trip", with Bob acting on the service.
+[Collection("Test collection for BrowserTests")]
+public class Issue9Tests : SidebarTest
+{
+    const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+    const string Page = "http://www.example.org/foxes/red-fox-habitat-and-diet-in-the-northern-hemisphere.html";
+
+    public Issue9Tests()
+    {
+        SignInWithTrip("trip");
+    }
+
+    static void Raise(Control control, string method, EventArgs e)
+    {
+        typeof(Control).GetMethod(method, Private).Invoke(control, new object[] { e });
+    }
+
+    T Field<T>(string name)
+    {
+        return (T)typeof(STClientControl).GetField(name, Private).GetValue(Bar);
+    }
+
+    DataRow[] ClickedUrls()
+    {
+        int max;
+        return Service.ST_GetClickedUrlsForSession(Trip, 0, out max).Tables[0].Rows.Cast<DataRow>().ToArray();
+    }
+
+    static Label UrlLine(Control item)
+    {
+        return item.Controls.OfType<Label>().Single(l => !(l is LinkLabel));
+    }
+
+    [Fact]
+    public async Task RatingsAndCommentsOfTheCurrentPageAreStored()
+    {
+        Window.Navigate(Page);
+        TextBox box = Field<TextBox>("tbCommentOnUrl");
+        Raise(Field<Button>("btnComment"), "OnClick", EventArgs.Empty);
+        Raise(Field<Button>("btnThumbsUp"), "OnClick", EventArgs.Empty);
+        box.Text = "good map";
+        Raise(box, "OnKeyUp", new KeyEventArgs(Keys.Return));
+
+        Until(() => ClickedUrls().Length == 2);
+        Assert.Equal(new[] { "2 ", "1 good map" }, ClickedUrls().Select(r => r["RecTypeId"] + " " + r["Comment"]));
+        Assert.All(ClickedUrls(), r => Assert.Equal(new object[] { Ann, Page, Page }, new[] { r["UserId"], r["Url"], r["Title"] }));
+        Assert.Equal("", box.Text);
+    }
+
+    [Fact]
+    public async Task SummaryShowsEachPageOnceWithEveryMembersRatingsAndComments()
+    {
+        All(Bar).OfType<TabControl>().Single().SelectedIndex = 1;
+        Service.ST_AddClickedUrl(Bob, Trip, 1, 2, Page, "Red fox", "", "", new byte[8], new byte[1]);
+        Service.ST_AddClickedUrl(Ann, Trip, 1, 1, Page, "Red fox", "", "where they live and what they eat", new byte[8], new byte[1]);
+        STList list = Field<STList>("_summaryList");
+        Until(() => All(list).OfType<STUserItem>().Count() == 2);
+        Service.ST_AddClickedUrl(Bob, Trip, 1, 3, Page, "Red fox", "", "too long", new byte[8], new byte[1]);
+        Until(() => All(list).OfType<STUserItem>().Count() == 3);
+
+        STItem item = list.Controls.Cast<STItem>().Single();
+        Assert.Equal(Page.Substring(0, 50) + "...", UrlLine(item).Text);
+        STUserItem[] users = All(item).OfType<STUserItem>().ToArray();
+        Assert.Equal(new[] { "Bob", "Ann", "Bob" }, users.Select(u => u.DisplayName));
+        Assert.Equal(new[] { STItem.ThumbsUpImage, null, STItem.ThumbsDownImage }, users.Select(u => u.ActionImage));
+        Assert.Equal(new[] { "", "where they live and what they eat", "too long" }, users.Select(u => u.Text));
+        // Each comment shows under its member's name, and the item is tall enough for the last one.
+        Assert.All(users, u => Assert.True(u.Controls[1].Top >= u.Controls[0].Bottom));
+        Assert.True(item.Height >= users.Last().Parent.Bottom);
+
+        // Another session has a summary of its own.
+        int books = Service.ST_AddSession("books", Ann);
+        Until(() => Sessions.Items.Cast<Session>().Any(s => s.Name == "books"));
+        Sessions.SelectedItem = Sessions.Items.Cast<Session>().First(s => s.Name == "books");
+        Until(() => Session.GetId(Bar.LocalSession) == books && list.Count == 0);
+    }
+
+    [Fact]
+    public async Task ClickingASummaryEntryOpensItsPageAndSkipsOneThatIsNoUrl()
+    {
+        STList list = Field<STList>("_summaryList");
+        list.AddItem(new STItem(new ClickedUrl(1, "Red fox", Page)));
+        list.AddItem(new STItem(new ClickedUrl(2, "Notes", "fox notes")));
+
+        Raise(UrlLine(list.Controls[1]), "OnClick", EventArgs.Empty);
+        Assert.Equal("about:blank", Window.Browser.LocationURL);
+        Raise(UrlLine(list.Controls[0]), "OnClick", EventArgs.Empty);
+        Assert.Equal(Page, Window.Browser.LocationURL);
+    }
+
+    [Fact]
+    public async Task TheSummaryIsMailedThroughMapiOrElseHandedOnAsMailtoLink()
+    {
+        Service.ST_AddClickedUrl(Bob, Trip, 1, 2, Page, "Red fox", "", "see the map", new byte[8], new byte[1]);
+        Bar.LocalSession.SearchSummary.Refresh(true);
+        Action<Form> send = f => {
+            var members = (CheckedListBox)Named(f, "clbMembers");
+            members.SetItemChecked(members.Items.IndexOf("ann@example.org"), false);
+            Click(f, "btnSend");
+        };
+        Expect("SendSummary", send);
+        Expect("Your session summary has been sent.");
+        MenuItem("Email Session Summary").PerformClick();
+
+        Assert.Equal(Expected, Shown);
+        string mail = File.ReadAllText(Directory.GetFiles(Path.Combine(Data, "spool")).Single());
+        Assert.Contains("\nTo: bob@example.org\n", mail.Replace("\r", ""));
+        Assert.Contains("<b>Red fox</b></a>", mail);
+        Assert.Contains(">bob</a></td><td align=\"left\">Thumbs Up</td><td align=\"left\">see the map</td>", mail);
+
+        // Without a mail profile the summary goes as a mailto link to the desktop's opener.
+        string opened = Path.Combine(Data, "opened"), opener = Path.Combine(Data, "xdg-open");
+        File.WriteAllText(opener, "#!/bin/sh\necho \"$@\" > '" + opened + "'\n");
+        Process.Start("chmod", "+x " + opener).WaitForExit();
+        string path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", Data + ":" + path);
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProfilesKey))
+            key.SetValue("DefaultProfile", "No Such Profile");
+        try {
+            Expect("SendSummary", send);
+            MenuItem("Email Session Summary").PerformClick();
+            Until(() => File.Exists(opened));
+        } finally {
+            Environment.SetEnvironmentVariable("PATH", path);
+        }
+        Assert.StartsWith("mailto:ann%40example.org%3bbob%40example.org%3b%20?subject=trip%20Session%20search%20summary", File.ReadAllText(opened));
+    }
+
+    [Fact]
+    public async Task HelpOpensTheHelpAndTutorialPagesAndThePrivacyStatement()
+    {
+        MenuItem("About").PerformClick();
+        Assert.Equal(Globals.HelpUrl, Window.Browser.LocationURL);
+        MenuItem("Tutorial").PerformClick();
+        Assert.Equal(Globals.TutorialUrl, Window.Browser.LocationURL);
+        Expect("PrivacyDialog");
+        MenuItem("View Privacy Statement").PerformClick();
+        Assert.Equal(Expected, Shown);
+    }
+
+    [Fact]
+    public async Task AuxiliaryBarListsTheSessionsSearchesOpensTheChosenOneAndLeavesWithTheSession()
+    {
+        Service.ST_AddMESearchQuery(3, 1, Trip, Bob, new[] {
+            new SearchUtils.MEContactSearchEngInfo { _contactId = Ann, _searchEngineId = 2 } }, "red fox");
+        ComboBox[] combos = All(Window).OfType<STAuxClient.STAuxClientControl>().Single().Controls.OfType<ComboBox>().ToArray();
+        Until(() => combos[1].Items.Count == 2);
+        Assert.Equal(new[] { "Choose split search result" }, combos[0].Items.Cast<STSearchData>().Select(d => d.Query));
+        Assert.Equal(new[] { "Choose multi-engine search result", "red fox" }, combos[1].Items.Cast<STSearchData>().Select(d => d.Query));
+        combos[1].SelectedIndex = 1;
+        Assert.Equal("http://www.google.com/search?q=red fox", Window.Browser.LocationURL);
+
+        MenuItem("Sign Out").PerformClick();
+        Assert.All(All(Window).OfType<STAuxClient.STAuxClientControl>(), c => Assert.False(c.Visible));
+    }
+}
