@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using STClient;
@@ -219,5 +220,22 @@ public class Issue7Tests : SidebarTest
         Until(() => Part<Label>(Member(Bob), "_nameLabel").Text == "Bobby" && Online(Bob));
         Service.ST_UpdateLoginStatus(Trip, Bob, false);
         Until(() => !Online(Bob));
+    }
+
+    [Fact]
+    public async Task WithTwoWindowsOnlyTheActiveSidebarPolls()
+    {
+        Join("trip");
+        var second = new IExplore.BrowserWindow();
+        second.Show();
+        object clsid = Globals.kSTClientGuid, show = true, size = null;
+        second.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
+        STClientControl other = All(second).OfType<STClientControl>().Single();
+        Func<STClientControl, bool> polls = bar => ((Timer)typeof(STClientControl).GetField("_formUpdateTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar)).Enabled;
+        // A new sidebar takes the active slot once it has registered, a second after it opens.
+        Until(() => Globals.g_oSTClients.Contains(other) && Globals.g_oActiveClient == other && polls(other) && !polls(Bar));
+        // Clicking the first window activates it (Xvfb has no window manager to do that).
+        typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window, new object[] { EventArgs.Empty });
+        Until(() => Globals.g_oActiveClient == Bar && polls(Bar) && !polls(other));
     }
 }
