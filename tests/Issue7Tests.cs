@@ -197,15 +197,15 @@ public class Issue7Tests : SidebarTest
         Until(() => follow.Enabled);
         follow.PerformClick();
         Assert.Equal("http://example.org/1", Window.Browser.LocationURL);
-        Assert.Equal("Bob - ( Following )", name.Text);
+        Assert.Equal(Member(Bob).User.DisplayName + " - ( Following )", name.Text);
         Service.ST_AddHistoryItem(Trip, Bob, "http://example.org/2");
         Until(() => Window.Browser.LocationURL == "http://example.org/2", 15);
 
         follow.PerformClick();
-        Assert.Equal("Bob", name.Text);
+        Assert.Equal(Member(Bob).User.DisplayName, name.Text);
         follow.PerformClick();
         Window.Navigate("http://example.org/own");
-        Assert.Equal("Bob", name.Text);
+        Assert.Equal(Member(Bob).User.DisplayName, name.Text);
         Service.ST_AddHistoryItem(Trip, Bob, "http://example.org/3");
         DateTime end = DateTime.Now.AddSeconds(7);
         Until(() => DateTime.Now > end);

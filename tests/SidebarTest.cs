@@ -140,7 +140,7 @@ public abstract class SidebarTest : IDisposable
         int web = Start("web.exe", Data, new StringBuilder());
         Service.Url = "http://127.0.0.1:" + Start("STService.exe", latestVersion, _serviceLog) + "/STService.asmx";
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + web, true, new[] { @"127\.0\.0\.1" });
-        ServicePointManager.DefaultConnectionLimit = 16;
+        ServicePointManager.DefaultConnectionLimit = 16; // as iexplore.exe.config sets it
         var settings = (ApplicationSettingsBase)typeof(Globals).Assembly.GetType("STUtils.Properties.Settings").GetProperty("Default").GetValue(null);
         settings["STUtils_ralriro_STService"] = Service.Url;
         settings["LiveContactsUrl"] = "http://127.0.0.1:" + web;

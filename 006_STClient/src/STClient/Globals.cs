@@ -399,7 +399,8 @@ namespace STClient
                     ld.PrivacyLinkClicked += new EventHandler(
                         delegate
                         {
-                            Process.Start("http://privacy.example/");
+                            // Mono does not shell-execute a URL: the desktop's opener is started with it.
+                            Process.Start("xdg-open", "http://privacy.example/");
                         }
                     );
 
