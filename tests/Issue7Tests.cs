@@ -57,6 +57,17 @@ public class Issue7Tests : SidebarTest
         return allowed;
     }
 
+    /// <summary>In the session, Bob is on the page and allows peek and follow: his button in Ann's panel, once enabled.</summary>
+    Button BobsButtonOnceAllowed(string button, string page)
+    {
+        Join("trip");
+        Service.ST_AddHistoryItem(Trip, Bob, page);
+        Service.ST_SetPermission(Trip, Bob, null, 1, true);
+        Button pressed = Part<Button>(Member(Bob), button);
+        Until(() => pressed.Enabled);
+        return pressed;
+    }
+
     [Fact]
     public async Task RefreshContactsFetchesTheAddressBookAgain()
     {
@@ -171,11 +182,7 @@ public class Issue7Tests : SidebarTest
     [Fact]
     public async Task PeekGoesToTheMembersPageOnlyWithPermission()
     {
-        Join("trip");
-        Service.ST_AddHistoryItem(Trip, Bob, "http://example.org/bob");
-        Service.ST_SetPermission(Trip, Bob, null, 1, true);
-        Button peek = Part<Button>(Member(Bob), "_peekButton");
-        Until(() => peek.Enabled);
+        Button peek = BobsButtonOnceAllowed("_peekButton", "http://example.org/bob");
         peek.PerformClick();
         Assert.Equal("http://example.org/bob", Window.Browser.LocationURL);
 
@@ -189,12 +196,8 @@ public class Issue7Tests : SidebarTest
     [Fact]
     public async Task FollowKeepsUpWithTheMemberUntilStoppedOrNavigatingAway()
     {
-        Join("trip");
-        Service.ST_AddHistoryItem(Trip, Bob, "http://example.org/1");
-        Service.ST_SetPermission(Trip, Bob, null, 1, true);
-        Button follow = Part<Button>(Member(Bob), "_followButton");
+        Button follow = BobsButtonOnceAllowed("_followButton", "http://example.org/1");
         Label name = Part<Label>(Member(Bob), "_nameLabel");
-        Until(() => follow.Enabled);
         follow.PerformClick();
         Assert.Equal("http://example.org/1", Window.Browser.LocationURL);
         Assert.Equal(Member(Bob).User.DisplayName + " - ( Following )", name.Text);

@@ -11,6 +11,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using IExplore;
 using Microsoft.Win32;
 using STClient;
@@ -140,7 +141,9 @@ public abstract class SidebarTest : IDisposable
         int web = Start("web.exe", Data, new StringBuilder());
         Service.Url = "http://127.0.0.1:" + Start("STService.exe", latestVersion, _serviceLog) + "/STService.asmx";
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + web, true, new[] { @"127\.0\.0\.1" });
-        ServicePointManager.DefaultConnectionLimit = 16; // as iexplore.exe.config sets it
+        // The connections per host that the browser's configuration gives the program.
+        ServicePointManager.DefaultConnectionLimit = (int)XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "iexplore.exe.config"))
+            .Descendants("connectionManagement").Elements("add").Attributes("maxconnection").Single();
         var settings = (ApplicationSettingsBase)typeof(Globals).Assembly.GetType("STUtils.Properties.Settings").GetProperty("Default").GetValue(null);
         settings["STUtils_ralriro_STService"] = Service.Url;
         settings["LiveContactsUrl"] = "http://127.0.0.1:" + web;
