@@ -229,16 +229,12 @@ public class Issue7Tests : SidebarTest
     public async Task WithTwoWindowsOnlyTheActiveSidebarPolls()
     {
         Join("trip");
-        var second = new IExplore.BrowserWindow();
-        second.Show();
-        object clsid = Globals.kSTClientGuid, show = true, size = null;
-        second.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
-        STClientControl other = All(second).OfType<STClientControl>().Single();
+        STClientControl other = ShowSidebar(new IExplore.BrowserWindow());
         Func<STClientControl, bool> polls = bar => ((Timer)typeof(STClientControl).GetField("_formUpdateTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar)).Enabled;
         // A new sidebar takes the active slot once it has registered, a second after it opens.
         Until(() => Globals.g_oSTClients.Contains(other) && Globals.g_oActiveClient == other && polls(other) && !polls(Bar));
         // Clicking the first window activates it (Xvfb has no window manager to do that).
-        typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Window, new object[] { EventArgs.Empty });
+        Raise(Window, "OnActivated", EventArgs.Empty);
         Until(() => Globals.g_oActiveClient == Bar && polls(Bar) && !polls(other));
     }
 }

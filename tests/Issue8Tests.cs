@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using STClient;
@@ -20,11 +19,6 @@ public class Issue8Tests : SidebarTest
     {
         SignInWithTrip("trip");
         _box = All(Bar).OfType<ActionCombo>().Single();
-    }
-
-    static void Raise(Control control, string method, EventArgs e)
-    {
-        control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
     }
 
     /// <summary>The queries list of the member's panel.</summary>

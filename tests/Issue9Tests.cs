@@ -24,11 +24,6 @@ public class Issue9Tests : SidebarTest
         SignInWithTrip("trip");
     }
 
-    static void Raise(Control control, string method, EventArgs e)
-    {
-        typeof(Control).GetMethod(method, Private).Invoke(control, new object[] { e });
-    }
-
     T Field<T>(string name)
     {
         return (T)typeof(STClientControl).GetField(name, Private).GetValue(Bar);

@@ -66,6 +66,21 @@ public abstract class SidebarTest : IDisposable
         }
     }
 
+    /// <summary>Shows the window, and the sidebar in it from View > Explorer Bar.</summary>
+    protected static STClientControl ShowSidebar(BrowserWindow window)
+    {
+        window.Show();
+        object clsid = Globals.kSTClientGuid, show = true, size = null;
+        window.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
+        return All(window).OfType<STClientControl>().Single();
+    }
+
+    /// <summary>Calls the control's protected On... method, as its event from the user does.</summary>
+    protected static void Raise(Control control, string method, EventArgs e)
+    {
+        control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
+    }
+
     protected static void Click(Form form, string button)
     {
         ((Button)Named(form, button)).PerformClick();
@@ -157,10 +172,7 @@ public abstract class SidebarTest : IDisposable
         Globals.g_fInited = false;
         Globals.g_oSTLogin.STUserInfo.Clear();
         Window = new BrowserWindow();
-        Window.Show();
-        object clsid = Globals.kSTClientGuid, show = true, size = null;
-        Window.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
-        Bar = All(Window).OfType<STClientControl>().Single();
+        Bar = ShowSidebar(Window);
         Until(() => Globals.g_oActiveClient == Bar);
         _timer.Start();
     }
