@@ -39,9 +39,19 @@ public abstract class SidebarTest : IDisposable
     readonly Queue<Tuple<string, Action<Form>>> _answers = new Queue<Tuple<string, Action<Form>>>();
     readonly System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer { Interval = 100 };
     readonly List<Process> _servers = new List<Process>();
+    // The servers of a test whose constructor failed, which xunit does not dispose.
+    static readonly List<Process> Left = new List<Process>();
     readonly StringBuilder _serviceLog = new StringBuilder();
     Form _top, _answered;
     DateTime _since;
+
+    static SidebarTest()
+    {
+        AppDomain.CurrentDomain.DomainUnload += delegate {
+            foreach (Process server in Left)
+                server.Kill();
+        };
+    }
 
     protected SidebarTest()
     {
@@ -123,8 +133,7 @@ public abstract class SidebarTest : IDisposable
         Process server = Process.Start(new ProcessStartInfo("mono", exe + " " + port + " " + argument) {
             UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory });
         _servers.Add(server);
-        // A test whose constructor fails is not disposed.
-        AppDomain.CurrentDomain.DomainUnload += delegate { try { server.Kill(); } catch (InvalidOperationException) { } };
+        Left.Add(server);
         var listening = new ManualResetEvent(false);
         DataReceivedEventHandler print = (s, e) => {
             lock (output)
@@ -223,8 +232,12 @@ public abstract class SidebarTest : IDisposable
             window.Close();
             window.Dispose();
         }
-        foreach (Process server in _servers)
+        foreach (Process server in _servers) {
             server.Kill();
+            server.WaitForExit();
+            server.Dispose();
+            Left.Remove(server);
+        }
         Directory.Delete(Data, true);
     }
 
