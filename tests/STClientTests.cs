@@ -43,6 +43,7 @@ public class STClientTests
             ComboBox sessions = All(bar).OfType<ComboBox>().Single();
             Assert.True(sessions.Visible);
             Assert.False(sessions.Enabled);
+            Assert.True(All(bar).OfType<ActionCombo>().Single().Visible);
             Assert.Null(bar.LocalSession);
             window.Close();
         }

@@ -44,10 +44,10 @@ public class SecretsAndInstallerTests
             installer.Uninstall(new Hashtable());
         } finally {
             timer.Dispose();
-            File.Delete(other);
         }
         Assert.Equal(1, prompts);
         Assert.False(File.Exists(page));
-        Assert.True(Directory.Exists(dir));
+        Assert.True(File.Exists(other));
+        File.Delete(other);
     }
 }
