@@ -8,12 +8,15 @@ namespace IExplore
     static class Program
     {
         private static int windows;
+        // Mono's Application.MessageLoop turns false once any modal dialog's loop ends.
+        private static bool running;
 
         [STAThread]
         static void Main(string[] args)
         {
             Application.EnableVisualStyles();
             Open(args.Length > 0 ? args[0] : "about:blank");
+            running = true;
             Application.Run();
             // The process ends with its last window, whatever threads the add-ons left running.
             Environment.Exit(0);
@@ -25,7 +28,7 @@ namespace IExplore
             windows++;
             window.FormClosed += delegate
             {
-                if (--windows == 0 && Application.MessageLoop)
+                if (--windows == 0 && running)
                     Application.ExitThread();
             };
             window.Show();
