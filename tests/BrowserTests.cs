@@ -59,7 +59,7 @@ public class BrowserTests
     /// </summary>
     static object LoadSTClient(object value, bool set)
     {
-        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\DORROVIK\SearchTogether\"))
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\DORROVIK\SearchTogether"))
         {
             object before = key.GetValue("LoadSTClient");
             if (set && value == null)

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using IExplore;
+using Microsoft.Win32;
 using STClient;
 using Xunit;
 
@@ -167,6 +168,8 @@ public class Issue6Tests : SidebarTest
 
         Assert.True(Globals.g_fSignedOut);
         Assert.Equal("", GalraVia.Trustee.GetUserSecret(Globals.g_strSTToken));
+        // Read as Globals and the secret store open the key: Mono keeps one copy of a key per spelling of its path.
+        Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\Software\DORROVIK\SearchTogether", "LoadSTClient", null));
         show = true;
         window.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
         Assert.Equal("Sign In", SignInOrOut);

@@ -23,7 +23,7 @@ public class STClientTests
     public void SidebarOpensInTheBrowserSignedOut()
     {
         object before;
-        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\DORROVIK\SearchTogether\"))
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\DORROVIK\SearchTogether"))
             before = key.GetValue("LoadSTClient");
         var window = new BrowserWindow();
         try
@@ -50,7 +50,7 @@ public class STClientTests
         finally
         {
             window.Dispose();
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\DORROVIK\SearchTogether\"))
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\DORROVIK\SearchTogether"))
             {
                 if (before == null)
                     key.DeleteValue("LoadSTClient", false);

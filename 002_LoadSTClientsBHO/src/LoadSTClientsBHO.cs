@@ -39,7 +39,7 @@ namespace LoadSTClientsBHO
     public class CLoadSTClientsBHO : IObjectWithSite
     {
         private const string BHOKey = @"Software\Microsoft\Windows\CurrentVersion\Explorer\Browser Helper Objects";
-        private const string CheckSTActive = @"Software\DORROVIK\SearchTogether\";
+        private const string CheckSTActive = @"Software\DORROVIK\SearchTogether";
 
         /// <summary>
         /// CLSIDs of the client bar and the auxiliary bar that ShowBrowserBar toggles.

@@ -1581,7 +1581,7 @@ namespace STClient {
 
         static bool GetVisibilityRegistryKey() {
 			try {
-				using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\DORROVIK\SearchTogether\", true)) {
+				using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\DORROVIK\SearchTogether", true)) {
 					if (k != null) {
 						// A missing key or value counts as hidden.
 						return Convert.ToBoolean(k.GetValue("LoadSTClient", false));
@@ -1594,7 +1594,7 @@ namespace STClient {
 
 		static void UpdateVisibilityRegistryKey(bool isVisible) {
 			try {
-				using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\DORROVIK\SearchTogether\", true)) {
+				using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\DORROVIK\SearchTogether", true)) {
 					if (k != null) {
 						k.SetValue("LoadSTClient", isVisible);
 					}
