@@ -82,13 +82,19 @@ public class Issue7Tests : SidebarTest
     public async Task NewSessionIsCreatedSelectedShownAndInvitesByMail()
     {
         string[] listed = null;
+        Form dialog = null;
         Expect("NewSession", f => {
+            dialog = f;
             listed = Names(Named(f, "clbContacts"));
+            Click(f, "btnSave");
             Invite("books", 1)(f);
         });
+        Expect("Enter a name for the search session.");
         MenuItem("Create New Search Session").PerformClick();
 
         Assert.Equal(Expected, Shown);
+        // Under Mono, finalizing a dialog that owned a message box ends the process.
+        Assert.True(dialog.IsDisposed);
         Assert.Equal(new[] { "bob@example.org", "cal@example.org" }, listed);
         Assert.Equal("books", Bar.LocalSession.Name);
         Assert.True(Bar.LocalSession.IsOwner);
@@ -110,6 +116,7 @@ public class Issue7Tests : SidebarTest
         int books = Service.ST_AddSession("books", Bob);
         Service.ST_AddUserToSession(books, "ann@example.org");
         int cal = Service.ST_AddUserToSession(books, "cal@example.org");
+        Until(() => Sessions.Items.Count == 3 && Sessions.Text == "trip");
         Join("books");
         Until(() => Member(cal) != null);
         Assert.Equal(new[] { Ann, Bob, cal }, Panels.Select(p => p.User.Id));
@@ -145,6 +152,9 @@ public class Issue7Tests : SidebarTest
     public async Task DeleteSessionAsksAndRemovesItFromTheOwnersList()
     {
         Join("trip");
+        // A later session in the list, which Mono's drop-down loses its selection over.
+        Service.ST_AddSession("books", Ann);
+        Until(() => Sessions.Items.Count == 3 && Sessions.Text == "trip");
         Expect("Are you sure you want do delete the current search session?", Press("No"));
         MenuItem("Delete Session").PerformClick();
         Assert.Contains(Sessions.Items.Cast<Session>(), s => s.Name == "trip");
@@ -153,8 +163,9 @@ public class Issue7Tests : SidebarTest
 
         Assert.Equal(Expected, Shown);
         Assert.DoesNotContain(Sessions.Items.Cast<Session>(), s => s.Name == "trip");
+        Assert.Equal("< Join a search session >", Sessions.Text);
         int max;
-        Assert.Equal(0, Service.ST_GetUserSearchSessionsEx(Ann, 0, out max).Tables[0].Rows.Count);
+        Assert.Equal(1, Service.ST_GetUserSearchSessionsEx(Ann, 0, out max).Tables[0].Rows.Count);
     }
 
     [Fact]
@@ -198,6 +209,7 @@ public class Issue7Tests : SidebarTest
     {
         Button follow = BobsButtonOnceAllowed("_followButton", "http://example.org/1");
         Label name = Part<Label>(Member(Bob), "_nameLabel");
+        Assert.NotEqual(0, ((System.Drawing.Bitmap)follow.Image).GetPixel(0, 0).A);
         follow.PerformClick();
         Assert.Equal("http://example.org/1", Window.Browser.LocationURL);
         Assert.Equal(Member(Bob).User.DisplayName + " - ( Following )", name.Text);
@@ -213,6 +225,9 @@ public class Issue7Tests : SidebarTest
         DateTime end = DateTime.Now.AddSeconds(7);
         Until(() => DateTime.Now > end);
         Assert.Equal("http://example.org/own", Window.Browser.LocationURL);
+        // Navigating away stopped following: the next press follows again.
+        follow.PerformClick();
+        Assert.Equal("http://example.org/3", Window.Browser.LocationURL);
     }
 
     [Fact]
@@ -229,7 +244,9 @@ public class Issue7Tests : SidebarTest
     public async Task WithTwoWindowsOnlyTheActiveSidebarPolls()
     {
         Join("trip");
-        STClientControl other = ShowSidebar(new IExplore.BrowserWindow());
+        // File > New Window opens the second window in this process.
+        Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First(m => m.Text == "&File").DropDownItems[0].PerformClick();
+        STClientControl other = ShowSidebar(Application.OpenForms.OfType<IExplore.BrowserWindow>().Last());
         Func<STClientControl, bool> polls = bar => ((Timer)typeof(STClientControl).GetField("_formUpdateTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar)).Enabled;
         // A new sidebar takes the active slot once it has registered, a second after it opens.
         Until(() => Globals.g_oSTClients.Contains(other) && Globals.g_oActiveClient == other && polls(other) && !polls(Bar));

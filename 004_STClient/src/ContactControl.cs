@@ -318,6 +318,7 @@ namespace STClient
 
 		internal void SetFollowUI(bool follow)
 		{
+			this.follow = follow;
 			this._followButton.Image = follow?c_followButtonImageOff:c_followButtonImageOn;
 			// Overwrites the name label, so this expects a non-null User and should run on the UI
 			// thread.

@@ -585,6 +585,7 @@ namespace STClient {
 		private void profileMIView_Click(object sender, System.EventArgs e) {
 			FormUserProfile formUserProfile = new FormUserProfile();
 			formUserProfile.ShowDialog();
+			formUserProfile.Dispose();
 		}
 
 		private void newSessMIAction_Click(object sender, System.EventArgs e) {
@@ -593,6 +594,7 @@ namespace STClient {
 
 			NewSession frmNewSession = new NewSession(this);
 			frmNewSession.ShowDialog(this);
+			frmNewSession.Dispose();
 		}
 		#endregion menuProfile
 
@@ -910,6 +912,7 @@ namespace STClient {
 				if ((object)mesp.SearchUrl != null) {
 					Navigate(mesp.SearchUrl);
 				}
+				mesp.Dispose();
 			} else {
 				MessageBox.Show("You must join a Search Session first to do a Multi-Engine Search.", "SearchTogether", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
@@ -1107,12 +1110,16 @@ namespace STClient {
 			Globals.g_sessions.Refresh();
 			Invoke(delegate {
 				// The drop-down is fully rebound only when it is empty while sessions exist. When
-				// the count grew, only the data source is reassigned.
+				// the count grew, the data source is reassigned and the local session, whose
+				// selection Mono drops when the bound list grows, is selected again.
 				if (nSessions > 0 && ddlExistingSessions.Items.Count == 0) {
 					RefreshDDLUserSessions();
 				} else if (nSessions < Globals.g_sessions.Count) {
 					// The list of sessions was updated
 					ddlExistingSessions.DataSource = Globals.g_sessions;
+					_ddlExistingSessionsLoading = true;
+					ddlExistingSessions.SelectedItem = _localSession;
+					_ddlExistingSessionsLoading = false;
 				}
 
 				ddlExistingSessions.Update();
@@ -1228,6 +1235,7 @@ namespace STClient {
 						FormUserProfile ofrmUserProfile = new FormUserProfile();
 						ofrmUserProfile.SetDirty(true);
 						ofrmUserProfile.ShowDialog();
+						ofrmUserProfile.Dispose();
 
 						// In the case the user sign-ups and enter the default search engine
 						_searchActionCombo.SelectedSearchEngine = Globals.SearchEngine;
@@ -1375,6 +1383,7 @@ namespace STClient {
 
 				UpdateSession frmUpdateSession = new UpdateSession(this);
 				frmUpdateSession.ShowDialog(this);
+				frmUpdateSession.Dispose();
 			}
 		}
 
@@ -1417,6 +1426,7 @@ namespace STClient {
 			if (Session.IsValid(_localSession)) {
 				SendSummary frmSendSummary = new SendSummary();
 				frmSendSummary.ShowDialog(this);
+				frmSendSummary.Dispose();
 			}
 		}
 		#endregion menuUseSearchTogether
@@ -1540,6 +1550,7 @@ namespace STClient {
 		private void viewPrivacyStatmentToolStripMenuItem_Click(object sender, EventArgs e) {
 			PrivacyDialog dlg = new PrivacyDialog();
 			dlg.ShowDialog();
+			dlg.Dispose();
 		}
 
 		private void aboutToolStripMenuItem_Click(object sender, EventArgs e) {
@@ -1553,8 +1564,8 @@ namespace STClient {
 				if (selectedSessionIndex > 0) {
 					//Delete the session
 					Globals.g_oSTService.ST_DeleteSession(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id);
-					ddlExistingSessions.SelectedIndex = 0;
 					Globals.g_sessions.RemoveAt(selectedSessionIndex);
+					ddlExistingSessions.SelectedIndex = 0;
 				}
 			}
 

@@ -545,6 +545,7 @@ namespace STClient
                 FormUserProfile f = new FormUserProfile();
                 f.SetDirty(true);
                 f.ShowDialog();
+                f.Dispose();
             }
         }
 

@@ -1,4 +1,5 @@
-// Stands in for an Internet Explorer window: an address box, a View menu of the explorer bars
+// Stands in for an Internet Explorer window: an address box, File > New Window (another window
+// of this process, with its own bars and helper objects), a View menu of the explorer bars
 // beside this program, the browser helper objects beside it sited at start, and the bars docked
 // (vertical ones left, horizontal ones bottom). The page area shows the page's title and URL.
 using System;
@@ -45,6 +46,9 @@ namespace IExplore
             Size = new Size(1100, 760);
 
             MenuStrip menu = new MenuStrip();
+            ToolStripMenuItem file = new ToolStripMenuItem("&File");
+            file.DropDownItems.Add(new ToolStripMenuItem("&New Window", null, delegate { OpenWindow(browser.LocationURL, false); }, Keys.Control | Keys.N));
+            menu.Items.Add(file);
             ToolStripMenuItem view = new ToolStripMenuItem("&View");
             view.DropDownItems.Add(barsMenu);
             menu.Items.Add(view);
