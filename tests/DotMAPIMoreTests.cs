@@ -73,7 +73,10 @@ public class DotMAPIMoreTests
             Assert.Equal("Global Address List", session.AddressLists[0].DisplayName);
             Assert.Equal(0, session.AddressLists["Contacts"].AddressLists.Count);
             ContactEntry user = session.GetCurrentUser();
-            Assert.Equal(user.EmailAddress, ((ContactEntry)session.GetDefaultAddressList().Entries[0]).EmailAddress);
+            EntryCollection gal = session.GetDefaultAddressList().Entries;
+            foreach (ContactEntry entry in gal)
+                Assert.Equal(user.EmailAddress, entry.EmailAddress);
+            Assert.Equal(user.EmailAddress, ((ContactEntry)gal[0]).EmailAddress);
             AddressList pab = session.GetPAB();
             Assert.Equal("dana@example.com", ((ContactEntry)pab.GetEntries(EntryType.Contact).Find(name)).EmailAddress);
             Assert.IsType<DistListEntry>(pab.GetEntries(EntryType.DistributionList).Find(name + " team"));
@@ -81,10 +84,13 @@ public class DotMAPIMoreTests
 
             RecipientList recipients = new RecipientList(session);
             recipients.AddTo(name.ToLower());
-            recipients.AddEntryWithProps(new[] { Name, Email, 0x0FFF0102u }, new object[] { "Eve", "eve@example.com", new byte[] { 9, 8, 7 } });
+            recipients.AddEntryWithProps(new[] { Name, Email, 0x0FFF0102u }, new object[] { "Zoë Ångström", "zoe@example.com", new byte[] { 9, 8, 7 } });
+            recipients.AddTo("fay@example.com");
             recipients.ResolveNames(false, null);
             Assert.Equal("dana@example.com", recipients[0].EmailAddress);
+            Assert.Equal(new[] { "dana@example.com", "fay@example.com" }, new[] { recipients[0].SmtpEmail, recipients[2].SmtpEmail });
             Assert.Equal(new byte[] { 9, 8, 7 }, recipients[1].EntryId);
+            Assert.Equal("Zoë Ångström", recipients[1].DisplayName);
             Assert.Contains(Email, recipients[1].PropIds);
             session.ShowAddressDialog("Contacts");
             Assert.Equal(0, session.SelectUsersFromDialog("Pick").Count);
@@ -142,8 +148,9 @@ public class DotMAPIMoreTests
             contact.SetProperty(Ours, "Numbers", PropType.IntArray, new[] { 1, -2, 3 });
             DateTime[] days = { new DateTime(2026, 1, 2), new DateTime(2027, 3, 4) };
             contact.SetProperty(Ours, "Days", PropType.DateTimeArray, days);
-            Assert.Equal(new object[] { new[] { "ä", "€uro" }, new[] { 1, -2, 3 }, days },
-                new[] { contact.GetProperty(Ours, "Wide"), contact.GetProperty(Ours, "Numbers"), contact.GetProperty(Ours, "Days") });
+            contact.SetProperty(Ours, "Amounts", PropType.CurrencyArray, new[] { 1.25m, -3m });
+            Assert.Equal(new object[] { new[] { "ä", "€uro" }, new[] { 1, -2, 3 }, days, new[] { 1.25m, -3m } },
+                new[] { contact.GetProperty(Ours, "Wide"), contact.GetProperty(Ours, "Numbers"), contact.GetProperty(Ours, "Days"), contact.GetProperty(Ours, "Amounts") });
             DistListItem list = (DistListItem)session.GetInbox().Items.Add(ItemType.DistributionList);
             byte[][] members = { new byte[] { 1, 2 }, new byte[0], new byte[] { 3, 4, 5 } };
             list.SetProperty(DistListProps.Members, members);
@@ -217,16 +224,30 @@ public class DotMAPIMoreTests
             AppointmentItem monthly = add(Recurrence(0x0c, 2, new[] { 0, 1, -1, 15 }, 0x23, jan5, never, none, none));
             Assert.Equal(3, monthly.GetInstancesInRange(jan5, new DateTime(2026, 3, 31)).Count);
 
-            // Jan 6 is deleted and Jan 7 moved to 14:00, whose times are kept on an attachment.
+            // Ranges that begin after the series: every 2nd week on Monday, Wednesday and Friday from an
+            // off week; the 31st and the 2nd Tuesday of every 2nd month.
+            Func<AppointmentItem, DateTime, DateTime, string> days = (a, from, to) =>
+                string.Join(" ", a.GetInstancesInRange(from, to).ConvertAll(x => x.StartTime.ToString("MM-dd")));
+            AppointmentItem biweekly = add(Recurrence(0x0b, 1, new[] { 0, 2, -1, 0x2A }, 0x23, jan5, never, none, none));
+            Assert.Equal("01-19 01-21 01-23", days(biweekly, jan5.AddDays(9), jan5.AddDays(26)));
+            AppointmentItem day31 = add(Recurrence(0x0c, 2, new[] { 0, 2, -1, 31 }, 0x23, jan5.AddDays(26), never, none, none));
+            Assert.Equal("05-31 07-31 09-30 11-30 01-31", days(day31, new DateTime(2026, 4, 1), new DateTime(2027, 2, 1)));
+            AppointmentItem tuesday = add(Recurrence(0x0c, 3, new[] { 0, 2, -1, 0x04, 2 }, 0x23, jan5.AddDays(8), never, none, none));
+            Assert.Equal("05-12 07-14 09-08", days(tuesday, new DateTime(2026, 4, 1), new DateTime(2026, 9, 30)));
+
+            // Jan 6 moves to Jan 25 and Jan 7 to 14:00; their times are kept on attachments.
             AppointmentItem moved = add(Recurrence(0x0a, 0, new[] { 0, 1440, 0 }, 0x21, jan5, jan5.AddDays(4),
                 new[] { jan5.AddDays(1), jan7 }, new[] { jan7, jan5.AddDays(20) }));
-            Attachment exception = moved.Attachments.Add(null, AttachType.EmbededMsg, 0, "exception");
-            exception.SetProperty(0x7FFB0040u, jan7.AddHours(14));
-            exception.SetProperty(0x7FFC0040u, jan7.AddHours(15));
-            exception.SetProperty(RecurExceptionProps.OriginalDate, jan7);
-            inst = moved.GetInstancesInRange(jan5, jan5.AddDays(10));
-            Assert.Equal(new[] { 14, 9, 9, 9 }, inst.ConvertAll(x => x.StartTime.Hour));
-            Assert.Equal(new[] { 7, 5, 8, 9 }, inst.ConvertAll(x => x.StartTime.Day));
+            foreach (DateTime[] change in new[] { new[] { jan5.AddDays(1), jan5.AddDays(20) }, new[] { jan7, jan7 } })
+            {
+                Attachment exception = moved.Attachments.Add(null, AttachType.EmbededMsg, 0, "exception");
+                exception.SetProperty(0x7FFB0040u, change[1].AddHours(14));
+                exception.SetProperty(0x7FFC0040u, change[1].AddHours(15));
+                exception.SetProperty(RecurExceptionProps.OriginalDate, change[0]);
+            }
+            inst = moved.GetInstancesInRange(jan5, jan5.AddDays(21));
+            Assert.Equal(new[] { 14, 14, 9, 9, 9 }, inst.ConvertAll(x => x.StartTime.Hour));
+            Assert.Equal(new[] { 25, 7, 5, 8, 9 }, inst.ConvertAll(x => x.StartTime.Day));
 
             AppointmentItem bad = add(Recurrence(0x0a, 0, new[] { 0, 1440, 0 }, 0x30, jan5, never, none, none));
             Assert.EndsWith("appointment: 48", Assert.Throws<MapiException>(() => bad.GetRecurrenceInfo()).Message);

@@ -50,6 +50,7 @@ public class DotMAPITests
         using (Session session = LogOn())
         {
             Store def = session.DefaultStore;
+            session.SetSkipOverBadEntryIdRowsOption(true);
             StoreCollection stores = session.Stores;
             Assert.Equal(1, stores.Count);
             Assert.Equal(def.Name, stores[0].Name);
@@ -63,6 +64,7 @@ public class DotMAPITests
             }
             Assert.Equal(1, seen);
             Assert.True(session.OpenStore(def.EntryId).IsDefault);
+            Assert.Throws<MapiException>(() => session.GetPublicFolderRoot());
         }
     }
 
@@ -86,6 +88,7 @@ public class DotMAPITests
             Assert.Equal("work", session.GetFolder(name, true).Description);
             Assert.Null(session.GetFolder(name));
             Assert.Equal("Inbox", folder.Parent.Name);
+            Assert.Equal("work", session.OpenFolder(folder.EntryId).Description);
             Assert.Null(session.GetRoot().Parent);
             Assert.Equal("\\\\" + session.DefaultStore.Name + "\\Inbox\\" + name, folder.GetPathName());
             Assert.NotEqual(rootName, folder.Name);
@@ -129,8 +132,7 @@ public class DotMAPITests
             foreach (Item item in items)
                 Assert.Equal("item " + seen++, item.Subject);
             Assert.Equal(wrappers.Length, seen);
-            // the enumeration closed the table it shares with items
-            Assert.Null(folder.Items.Find("no such subject"));
+            Assert.Null(items.Find("no such subject"));
 
             DateTime start = new DateTime(2026, 3, 4, 9, 30, 0);
             AppointmentItem meeting = (AppointmentItem)folder.Items.Find("item 1");
@@ -176,6 +178,7 @@ public class DotMAPITests
             mail.SetRecipients(recipients);
             mail.SaveChanges();
             Assert.False(mail.Sent);
+            Assert.Equal(new[] { "ann@example.com", "bob@example.com", "cy@example.com" }, new[] { mail.To, mail.Cc, mail.Bcc });
 
             RecipientList stored = mail.GetRecipients();
             Assert.Equal(3, stored.Count);
@@ -230,14 +233,18 @@ public class DotMAPITests
     }
 
     [Fact]
-    public void JournalContactNamesAreMultiValued()
+    public void AppointmentWithAttendeesNamesItsOrganizer()
     {
         using (Session session = LogOn())
         {
-            JournalItem journal = (JournalItem)session.GetInbox().Items.Add(ItemType.Journal);
-            journal.ContactNames = new[] { "Ann" };
-            Assert.Equal(new[] { "Ann" }, journal.ContactNames);
-            journal.Delete();
+            AppointmentItem meeting = (AppointmentItem)session.GetInbox().Items.Add(ItemType.Appointment);
+            meeting.SetProperty(0x0042001Eu, "Dana");   // PR_SENT_REPRESENTING_NAME
+            RecipientList attendees = new RecipientList(session);
+            attendees.AddTo("ann@example.com");
+            attendees.ResolveNames(false, null);
+            meeting.SetRecipients(attendees);
+            Assert.Equal("Dana", meeting.Organizer);
+            meeting.Delete();
         }
     }
 }

@@ -59,7 +59,7 @@ namespace DotMAPI
 
       int hr = FlatMAPI.GetAddressEntries(hList, IntPtr.Zero, out hItemTable);
       HrCheck(hr, "Getting Address entries");
-      entryCollection = new EntryCollection(store, hItemTable);
+      entryCollection = new EntryCollection(store, this, hItemTable);
 
       return entryCollection;
     }
@@ -92,7 +92,7 @@ namespace DotMAPI
       nint hFilter = objTypeFilter.MarshalToNative(null);
       int hr = FlatMAPI.GetAddressEntries(hList, hFilter, out hItemTable);
       HrCheck(hr, "Getting Address entries with ObjectValue filter");
-      addrItemCollection = new FilteredEntryCollection(store, hItemTable);
+      addrItemCollection = new FilteredEntryCollection(store, this, hItemTable, hFilter);
 
       return addrItemCollection;
     }
@@ -105,7 +105,7 @@ namespace DotMAPI
       nint hFilter = filter.MarshalToNative(null);
       int hr = FlatMAPI.GetAddressEntries(hList, hFilter, out hItemTable);
       HrCheck(hr, "Getting Address entries with filter");
-      addrItemCollection = new FilteredEntryCollection(store, hItemTable);
+      addrItemCollection = new FilteredEntryCollection(store, this, hItemTable, hFilter);
 
       return addrItemCollection;
     }

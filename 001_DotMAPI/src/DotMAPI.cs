@@ -300,9 +300,10 @@ namespace DotMAPI
 
 			if ( allocations == null )  //marshalling property for mapi
 			{
-				// Length + 1 counts one byte per character plus the terminator. This only holds
-				// when every character encodes to one ANSI byte.
-				int len = name.Length + 1;
+				// Every encoded byte up to and with the terminator: the 8-bit encoding (UTF-8 under
+				// Mono) can take more than one byte for a character.
+				int len = 0;
+				while ( Marshal.ReadByte( ptr, len++ ) != 0 ) { }
 
 				IntPtr hAlloc = Allocate( len, null );
 				CopyMemory( hAlloc, ptr, len );
@@ -351,9 +352,9 @@ namespace DotMAPI
 			}
 			else
 			{
-				// The 16-byte slot is allocated first, so it is the first entry in allocations and
+				// The 24-byte slot is allocated first, so it is the first entry in allocations and
 				// is freed together with the value buffers.
-				hProp = Allocate( 16, allocations );
+				hProp = Allocate( 24, allocations );
 				FirstMemoryAlloc = IntPtr.Zero;
 			}
 
@@ -486,7 +487,6 @@ namespace DotMAPI
 				break;
 
 				case 0x1005: // PT_MV_DOUBLE
-				case 0x1006: // PT_MV_CURRENCY
 				Double[] doubles = (Double[])obj;
 				nElem = doubles.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -495,8 +495,9 @@ namespace DotMAPI
 				Marshal.Copy( doubles, 0, hAlloc, nElem );
 				break;
 
+				case 0x1006: // PT_MV_CURRENCY
 				case 0x1014: // PT_MV_I8
-				Int64[] ints64 = (Int64[])obj;
+				Int64[] ints64 = pType == 0x1006 ? Array.ConvertAll( (Decimal[])obj, Decimal.ToOACurrency ) : (Int64[])obj;
 				nElem = ints64.Length;
 				Marshal.WriteInt32( hVal, nElem );
 				hAlloc = Allocate( nElem*sizeof(Int64), allocations );
@@ -780,7 +781,6 @@ namespace DotMAPI
 				break;
 
 				case 0x1005: // PT_MV_DOUBLE
-				case 0x1006: // PT_MV_CURRENCY
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				doubles = new Double[nElem];
@@ -788,12 +788,13 @@ namespace DotMAPI
 				obj = doubles;
 				break;
 
+				case 0x1006: // PT_MV_CURRENCY
 				case 0x1014: // PT_MV_I8
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				longs = new Int64[nElem];
 				Marshal.Copy( hData, longs, 0, nElem );
-				obj = longs;
+				obj = pType == 0x1006 ? (object)Array.ConvertAll( longs, Decimal.FromOACurrency ) : longs;
 				break;
 
 				case 0x1040: // PT_MV_SYSTIME
@@ -936,8 +937,10 @@ namespace DotMAPI
 				obj = new Single[0];
 				break;
 				case 0x1005: // PT_MV_DOUBLE
-				case 0x1006: // PT_MV_CURRENCY
 				obj = new Double[0];
+				break;
+				case 0x1006: // PT_MV_CURRENCY
+				obj = new Decimal[0];
 				break;
 				case 0x1014: // PT_MV_I8
 				obj = new Int64[0];

@@ -1,3 +1,5 @@
+using System;
+
 namespace DotMAPI
 {
   /// <summary>
@@ -6,8 +8,8 @@ namespace DotMAPI
   public class EntryCollection : FilteredEntryCollection
   {
 
-    public EntryCollection(Store store, nint hAddressItemTable)
-      : base(store, hAddressItemTable)
+    public EntryCollection(Store store, AddressList parent, nint hAddressItemTable)
+      : base(store, parent, hAddressItemTable, IntPtr.Zero)
     {
     }
   }

@@ -4,18 +4,21 @@ using System.Collections;
 namespace DotMAPI
 {
   /// <summary>
-  /// Owns an address entry table; the enumerator receives the same handle, so disposing either one
-  /// closes the table for both.
+  /// Owns an address entry table; the enumerator gets a table of its own.
   /// </summary>
   public class FilteredEntryCollection : IEnumerable, IDisposable
   {
     protected Store store;
+    protected AddressList parent;
     protected nint hAddressItemTable;
+    protected nint hFilter;
 
-    public FilteredEntryCollection(Store store, nint hAddressItemTable)
+    public FilteredEntryCollection(Store store, AddressList parent, nint hAddressItemTable, nint hFilter)
     {
       this.hAddressItemTable = hAddressItemTable;
       this.store = store;
+      this.parent = parent;
+      this.hFilter = hFilter;
     }
 
     public int Count
@@ -64,7 +67,10 @@ namespace DotMAPI
 
     public IEnumerator GetEnumerator()
     {
-      return new AddrItemEnumerator(store, hAddressItemTable);
+      nint hEnumTable;
+      int hr = FlatMAPI.GetAddressEntries(parent.hList, hFilter, out hEnumTable);
+      PropertyBag.HrCheck(hr, "Getting addritem enumerator");
+      return new AddrItemEnumerator(store, hEnumTable);
     }
 
     private int GetCount()

@@ -4,8 +4,7 @@ using System.Collections;
 namespace DotMAPI
 {
   /// <summary>
-  /// The table handle is owned here and closed by Dispose; the enumerator gets the same handle, so
-  /// disposing it also closes this collection's table.
+  /// The table handle is owned here and closed by Dispose; the enumerator gets a table of its own.
   /// </summary>
   public class FilteredItemCollection : IEnumerable, IDisposable
   {
@@ -87,7 +86,10 @@ namespace DotMAPI
 
     public IEnumerator GetEnumerator()
     {
-      return new ItemEnumerator(store, hItemTable);
+      nint hEnumTable;
+      int hr = FlatMAPI.GetItems(parent.hFolder, hFilter, 0, null, out hEnumTable);
+      PropertyBag.HrCheck(hr, "Getting item enumerator");
+      return new ItemEnumerator(store, hEnumTable);
     }
 
     private int GetCount()
@@ -109,8 +111,7 @@ namespace DotMAPI
     }
 
     /// <summary>
-    /// Resets the table cursor first, which also moves any enumerator sharing this table back to
-    /// the start. Returns null when the table runs out; any other error throws.
+    /// Resets the table cursor first. Returns null when the table runs out; any other error throws.
     /// </summary>
     public Item Find(string subject)
     {

@@ -440,6 +440,7 @@ namespace DotMAPI
 					{
 						rex.StartTime = startDate;
 						rex.EndTime = endDate;
+						rex.Deleted = false;
 						break;
 					}
 				}
@@ -619,12 +620,12 @@ namespace DotMAPI
 				{
 					// normalize everything to the beginning of the pattern start date
 					int weeksPassed = CalcWeeksFromStart(start);
-					// Example: with interval 3 and 4 weeks passed, the gap is 2, and start moves
-					// forward 14 days. A gap equal to the interval means start is already in an
-					// active week.
+					// Example: with interval 3 and 4 weeks passed, the gap is 2, and start moves to
+					// the Sunday 2 weeks on. A gap equal to the interval means start is already in
+					// an active week.
 					int deltaWeeks = interval - weeksPassed % interval;
 					if (deltaWeeks < interval)
-						start = start.AddDays(deltaWeeks * 7);
+						start = start.AddDays(deltaWeeks * 7 - (int)start.DayOfWeek);
 				}
 			}
 
@@ -661,8 +662,6 @@ namespace DotMAPI
 		private void GenMonthlyDayNum(List<AppointInst> list, DateTime dtStart, DateTime dtEnd)
 		{
 			DateTime start = startDate;
-			if (start < dtStart)
-				start = dtStart.Date;
 			// AddDays can cross into another month when dayOfMonth is larger than that month's
 			// length.
 			if (start.Day != dayOfMonth)
@@ -670,6 +669,10 @@ namespace DotMAPI
 				int deltaDays = dayOfMonth - start.Day;
 				start = start.AddDays(deltaDays);
 			}
+			// Every month is stepped from the first, so the interval keeps its phase and a day
+			// that a short month lacks moves to its last day in that month only.
+			DateTime first = start;
+			int months = 0;
 
 			DateTime end = dtEnd.Date;
 			if (termType != TerminationType.Never && endDate < end)
@@ -681,7 +684,8 @@ namespace DotMAPI
 				GenerateForDay(start, end, list, dtStart, dtEnd, ref done);
 				if (done)
 					break;
-				start = start.AddMonths(interval);
+				months += interval;
+				start = first.AddMonths(months);
 			}
 		}
 
@@ -755,9 +759,8 @@ namespace DotMAPI
 				return;
 			}
 
+			// Months are stepped from the pattern's start, so the interval keeps its phase.
 			DateTime start = startDate;
-			if (start < dtStart)
-				start = dtStart.Date;
 
 			DateTime end = dtEnd.Date;
 			if (termType != TerminationType.Never && endDate < end)

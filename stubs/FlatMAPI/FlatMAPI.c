@@ -9,8 +9,9 @@
  * ~/.mono/registry. Sending moves the message to Sent Items and writes it as a .eml file into the
  * spool folder $FLATMAPI_SPOOL (default ~/.flatmapi/spool). Messages carry attachments. The address
  * book is the store's own: a root container holding the Global Address List (the profile's user) and
- * Contacts (the contacts and distribution lists of the store's Contacts folder). Tables evaluate the
- * restrictions DotMAPI builds (Filter.2.cs, 24-byte records). ShowAddressDialog and
+ * Contacts (the contacts and distribution lists of the store's Contacts folder); OpenItem opens its
+ * entries and one-off addresses as well as messages. The profile has no public folders store. Tables
+ * evaluate the restrictions DotMAPI builds (Filter.2.cs, 24-byte records). ShowAddressDialog and
  * SelectUsersFromDialog stand in for the MAPI host's own address dialogs: they show none, the first
  * returns S_OK and the second an empty recipient list. An item exported to a "doc file" is this
  * stand-in's own item file, which ImportItemFromDocFile reads back; GenerateXML writes a folder's
@@ -71,6 +72,9 @@ typedef int32_t HRESULT;
 #define PR_SENDER_ADDRTYPE      0x0C1E001E
 #define PR_SENDER_EMAIL_ADDRESS 0x0C1F001E
 #define PR_RECIPIENT_TYPE       0x0C150003
+#define PR_DISPLAY_BCC          0x0E02001E
+#define PR_DISPLAY_CC           0x0E03001E
+#define PR_DISPLAY_TO           0x0E04001E
 #define PR_MESSAGE_DELIVERY_TIME 0x0E060040
 #define PR_MESSAGE_FLAGS        0x0E070003
 #define PR_MESSAGE_SIZE         0x0E080003
@@ -499,8 +503,9 @@ static void entry_id(const Obj *o, uint8_t id[24])
 	memcpy(id + 20, &o->no, 4);
 }
 
-/* The live object an entry id names, of the given type and in the given store. */
-static Obj *obj_from_id(const uint8_t *id, int len, int type, Obj *store, HRESULT *hr)
+/* The live object an entry id names, of one of the given types (a mask of 1 << type) and in the
+ * given store. */
+static Obj *obj_from_id(const uint8_t *id, int len, int types, Obj *store, HRESULT *hr)
 {
 	uint32_t no;
 	Obj *o;
@@ -510,7 +515,7 @@ static Obj *obj_from_id(const uint8_t *id, int len, int type, Obj *store, HRESUL
 	*hr = MAPI_E_NOT_FOUND;
 	if (no == 0 || no > (uint32_t)nobjs) return NULL;
 	o = objs[no - 1];
-	if (o->type != type || o->deleted || o->store != store) return NULL;
+	if (!(types >> o->type & 1) || o->deleted || o->store != store) return NULL;
 	*hr = S_OK;
 	return o;
 }
@@ -627,6 +632,23 @@ static Obj *child_named(const Obj *parent, const char *name, const Obj *except)
 	return NULL;
 }
 
+/* PR_DISPLAY_TO, _CC or _BCC (by id): the display names of the message's recipients of that type,
+ * joined by "; ". */
+static Prop display_names(const Obj *m, uint32_t id)
+{
+	int type = id == PROP_ID(PR_DISPLAY_TO) ? MAPI_TO : id == PROP_ID(PR_DISPLAY_CC) ? MAPI_CC : MAPI_BCC;
+	char *s = calloc(1, 1), *name;
+	size_t n = 0;
+	for (int i = 0; i < m->recips.n; i++) {
+		if (pl_long(&m->recips.v[i], PROP_ID(PR_RECIPIENT_TYPE)) != type) continue;
+		if (!(name = pl_str(&m->recips.v[i], PROP_ID(PR_DISPLAY_NAME)))) continue;
+		s = realloc(s, n + strlen(name) + 3);
+		n += (size_t)sprintf(s + n, "%s%s", n ? "; " : "", name);
+		free(name);
+	}
+	return (Prop){ id << 16 | PT_STRING8, (uint32_t)n + 1, 0, (unsigned char *)s };
+}
+
 /* Properties the store works out itself; their data is malloc'd into out. */
 static int computed(const Obj *o, uint32_t id, Prop *out)
 {
@@ -664,6 +686,11 @@ static int computed(const Obj *o, uint32_t id, Prop *out)
 	if (o->type == O_MESSAGE && id == PROP_ID(PR_HASATTACH)) {
 		b = o->attachs.n > 0;
 		*out = mk_prop(PR_HASATTACH, &b, 2);
+		return 1;
+	}
+	/* only with recipients: items without them (journal, task) keep their own multi-valued names there */
+	if (o->type == O_MESSAGE && o->recips.n > 0 && id >= PROP_ID(PR_DISPLAY_BCC) && id <= PROP_ID(PR_DISPLAY_TO)) {
+		*out = display_names(o, id);
 		return 1;
 	}
 	return 0;
@@ -1042,14 +1069,14 @@ int GetStores(void *hSession, void *hFilter, void **hStoreTable)
 	return table_new(T_STORES, NULL, s->profile, hFilter, hStoreTable);
 }
 
-static int open_entry(void *hSession, const uint8_t *id, int len, int type, void **out)
+static int open_entry(void *hSession, const uint8_t *id, int len, int types, void **out)
 {
 	Handle *s = handle_of(hSession, H_SESSION);
 	HRESULT hr;
 	Obj *o;
 	*out = NULL;
 	if (!s) return MAPI_E_INVALID_OBJECT;
-	o = obj_from_id(id, len, type, s->profile->store, &hr);
+	o = obj_from_id(id, len, types, s->profile->store, &hr);
 	if (o) *out = obj_handle(o);
 	return hr;
 }
@@ -1057,13 +1084,62 @@ static int open_entry(void *hSession, const uint8_t *id, int len, int type, void
 int OpenStore(void *hSession, const uint8_t *id, int idLen, void **hStore)
 {
 	LOCKED;
-	return open_entry(hSession, id, idLen, O_STORE, hStore);
+	return open_entry(hSession, id, idLen, 1 << O_STORE, hStore);
 }
 
+/* The mail user of a one-off entry id as resolve_row builds it: after the flags, the one-off uid and
+ * 4 zero bytes, the display name, address type and address, each ending in NUL. */
+static Obj *one_off_user(const uint8_t *id, int len, Obj *store)
+{
+	const char *f[3], *at = (const char *)id + 24, *end = (const char *)id + len, *nul;
+	int32_t zero = 0;
+	Obj *u;
+	for (int i = 0; i < 3; i++, at = nul + 1) {
+		if (at >= end || !(nul = memchr(at, 0, (size_t)(end - at)))) return NULL;
+		f[i] = at;
+	}
+	u = obj_new(O_MAILUSER, store);
+	set_str(&u->props, PR_DISPLAY_NAME, f[0]);
+	set_str(&u->props, PR_ADDRTYPE, f[1]);
+	set_str(&u->props, PR_EMAIL_ADDRESS, f[2]);
+	if (strcmp(f[1], "SMTP") == 0) set_str(&u->props, PR_SMTP_ADDRESS, f[2]);
+	set_bin(&u->props, PR_DISPLAY_TYPE, &zero, 4);
+	return u;
+}
+
+/* A message, or an address book entry: one of the address book's, or a one-off address. */
 int OpenItem(void *hSession, const uint8_t *id, int idLen, void **hItem)
 {
 	LOCKED;
-	return open_entry(hSession, id, idLen, O_MESSAGE, hItem);
+	Handle *s = handle_of(hSession, H_SESSION);
+	Obj *u;
+	if (s && idLen > 24 && !memcmp(id + 4, one_off_uid, 16)) {
+		*hItem = (u = one_off_user(id, idLen, s->profile->store)) ? obj_handle(u) : NULL;
+		return u ? S_OK : MAPI_E_INVALID_ENTRYID;
+	}
+	return open_entry(hSession, id, idLen, 1 << O_MESSAGE | 1 << O_MAILUSER | 1 << O_DISTLIST, hItem);
+}
+
+int OpenFolder(void *hSession, const uint8_t *id, int idLen, void **hFolder)
+{
+	LOCKED;
+	return open_entry(hSession, id, idLen, 1 << O_FOLDER, hFolder);
+}
+
+/* The profile has its personal store only: no public folders store to open. */
+int GetPublicFolderStore(void *hSession, void **hStore)
+{
+	LOCKED;
+	*hStore = NULL;
+	return handle_of(hSession, H_SESSION) ? MAPI_E_NOT_FOUND : MAPI_E_INVALID_OBJECT;
+}
+
+/* Every row of this store's tables has a good entry id, so there are none to skip. */
+int SetSkipOverBadEntryIdRowsOption(void *hSession, int skip)
+{
+	LOCKED;
+	(void)skip;
+	return handle_of(hSession, H_SESSION) ? S_OK : MAPI_E_INVALID_OBJECT;
 }
 
 /* ---------------------------------------------------------------- tables */
@@ -1206,7 +1282,8 @@ static HRESULT value_of(const Obj *o, const PropList *pl, uint32_t tag, void **o
 }
 
 static const uint32_t computed_tags[] = { PR_ENTRYID, PR_STORE_ENTRYID, PR_OBJECT_TYPE, PR_PARENT_ENTRYID,
-	PR_CONTENT_COUNT, PR_CONTENT_UNREAD, PR_FOLDER_CHILD_COUNT, PR_SUBFOLDERS, PR_MESSAGE_SIZE, PR_HASATTACH, PR_ATTACH_SIZE };
+	PR_CONTENT_COUNT, PR_CONTENT_UNREAD, PR_FOLDER_CHILD_COUNT, PR_SUBFOLDERS, PR_MESSAGE_SIZE, PR_HASATTACH, PR_ATTACH_SIZE,
+	PR_DISPLAY_TO, PR_DISPLAY_CC, PR_DISPLAY_BCC };
 
 /* A 32-bit count followed by the tags, computed ones first. */
 static void *tag_list(const Obj *o, const PropList *pl)
@@ -1698,7 +1775,7 @@ int SendItem(void *hItem)
 	set_str(&m->props, PR_SENDER_EMAIL_ADDRESS, m->store->profile->email);
 	/* the sent copy goes where PR_SENTMAIL_ENTRYID points, else to Sent Items */
 	if ((sentId = pl_get(&m->props, PROP_ID(PR_SENTMAIL_ENTRYID))) && PROP_TYPE(sentId->tag) == PT_BINARY)
-		dest = obj_from_id(sentId->data, (int)sentId->cb, O_FOLDER, m->store, &hr);
+		dest = obj_from_id(sentId->data, (int)sentId->cb, 1 << O_FOLDER, m->store, &hr);
 	msg_move(m, dest ? dest : m->store->sent);
 	return S_OK;
 }
