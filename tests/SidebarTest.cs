@@ -29,7 +29,7 @@ using Proxy = STUtils.STService.STService;
 [Collection("Test collection for BrowserTests")]
 public abstract class SidebarTest : IDisposable
 {
-    protected const string ProfilesKey = @"Software\Microsoft\Windows NT\CurrentVersion\Windows Messaging Subsystem\Profiles";
+    protected const string ProfilesKey = DotMAPITests.ProfilesKey;
     protected readonly Proxy Service = new Proxy();
     protected readonly string Data = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "sidebar-" + Guid.NewGuid().ToString("N"))).FullName;
     protected readonly List<string> Expected = new List<string>(), Shown = new List<string>();
