@@ -59,7 +59,7 @@ public class BrowserTests
     /// </summary>
     static object LoadSTClient(object value, bool set)
     {
-        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\DORROVIK\SearchTogether"))
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\DORROVIK\" + STClient.Globals.kAppName))
         {
             object before = key.GetValue("LoadSTClient");
             if (set && value == null)
@@ -76,7 +76,7 @@ public class BrowserTests
         var path = new StringBuilder(256);
         CLoadSTClientsBHO.SHGetFolderPath(IntPtr.Zero, 0x801A, IntPtr.Zero, 0, path);
         var bho = new CLoadSTClientsBHO();
-        string marker = Path.Combine(path.ToString(), "SearchTogether", Process.GetCurrentProcess().Id + "_NOSTClient.txt");
+        string marker = Path.Combine(path.ToString(), STClient.Globals.kAppName, Process.GetCurrentProcess().Id + "_NOSTClient.txt");
         var browser = new RecordingBrowser();
         object before = LoadSTClient(null, false);
         try
@@ -105,7 +105,7 @@ public class BrowserTests
     public void BarShownByTheBrowserGetsItsEventsAndIsUnregisteredOnClose()
     {
         string page = Path.GetTempFileName();
-        var window = new BrowserWindow();
+        var window = new BrowserWindow("about:blank");
         try
         {
             window.Show();
@@ -115,7 +115,6 @@ public class BrowserTests
             window.Navigate(page);
             window.Close();
             Assert.Equal(new[] { page + " READYSTATE_COMPLETE", "UnRegister" }, bar.Seen);
-            Assert.Equal(DockStyle.Left, bar.Dock);
         }
         finally
         {

@@ -5,6 +5,8 @@ using DotMAPI;
 using Microsoft.Win32;
 using Xunit;
 
+// The sidebar tests set the same mail profile key and spool folder, so these run in their collection.
+[Collection("Test collection for BrowserTests")]
 public class DotMAPITests
 {
     internal const string ProfilesKey = @"Software\Microsoft\Windows NT\CurrentVersion\Windows Messaging Subsystem\Profiles";

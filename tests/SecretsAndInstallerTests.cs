@@ -26,7 +26,7 @@ public class SecretsAndInstallerTests
     {
         var appData = new StringBuilder(256);
         STInstaller.SHGetFolderPath(IntPtr.Zero, 0x1A | 0x8000, IntPtr.Zero, 0, appData);
-        string dir = Path.Combine(appData.ToString(), "SearchTogether");
+        string dir = Path.Combine(appData.ToString(), STClient.Globals.kAppName);
         Directory.CreateDirectory(dir);
         string page = Path.Combine(dir, "split" + Guid.NewGuid().ToString("N") + ".htm");
         string other = Path.Combine(dir, "keep" + Guid.NewGuid().ToString("N") + ".txt");

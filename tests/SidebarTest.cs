@@ -29,7 +29,6 @@ using Proxy = STUtils.STService.STService;
 [Collection("Test collection for BrowserTests")]
 public abstract class SidebarTest : IDisposable
 {
-    protected const string ProfilesKey = DotMAPITests.ProfilesKey;
     protected readonly Proxy Service = new Proxy();
     protected readonly string Data = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "sidebar-" + Guid.NewGuid().ToString("N"))).FullName;
     protected readonly List<string> Expected = new List<string>(), Shown = new List<string>();
@@ -83,6 +82,13 @@ public abstract class SidebarTest : IDisposable
         object clsid = Globals.kSTClientGuid, show = true, size = null;
         window.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
         return All(window).OfType<STClientControl>().Single();
+    }
+
+    /// <summary>Opens another window of the browser from File > New Window, and the sidebar in it.</summary>
+    protected STClientControl NewWindow()
+    {
+        Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First(m => m.Text == "&File").DropDownItems[0].PerformClick();
+        return ShowSidebar(Application.OpenForms.OfType<BrowserWindow>().Last());
     }
 
     /// <summary>Calls the control's protected On... method, as its event from the user does.</summary>
@@ -171,16 +177,16 @@ public abstract class SidebarTest : IDisposable
         var settings = (ApplicationSettingsBase)typeof(Globals).Assembly.GetType("STUtils.Properties.Settings").GetProperty("Default").GetValue(null);
         settings["STUtils_ralriro_STService"] = Service.Url;
         settings["LiveContactsUrl"] = "http://127.0.0.1:" + web;
-        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProfilesKey)) {
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(DotMAPITests.ProfilesKey)) {
             key.CreateSubKey("Outlook").Close();
             key.SetValue("DefaultProfile", "Outlook");
         }
         Environment.SetEnvironmentVariable("FLATMAPI_SPOOL", Path.Combine(Data, "spool"));
-        File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SearchTogether", "ann@example.orgContacts.xml"));
+        File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Globals.kAppName, "ann@example.orgContacts.xml"));
         // The next sign-in makes the service proxy and checks the version again, for no user yet.
         Globals.g_fInited = false;
         Globals.g_oSTLogin.STUserInfo.Clear();
-        Window = new BrowserWindow();
+        Window = new BrowserWindow("about:blank");
         Bar = ShowSidebar(Window);
         Until(() => Globals.g_oActiveClient == Bar);
         _timer.Start();

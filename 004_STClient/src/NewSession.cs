@@ -100,7 +100,7 @@ namespace STClient
             base.Name = "NewSession";
             base.SizeGripStyle = SizeGripStyle.Hide;
             base.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "SearchTogether - Create New Search Session";
+            this.Text = Globals.kAppName + " - Create New Search Session";
             base.Load += new EventHandler(this.NewSession_Load);
             base.FormClosed += new FormClosedEventHandler(this.NewSession_FormClosed);
             base.ResumeLayout(false);
@@ -133,7 +133,7 @@ namespace STClient
             string sessionName = tbSessionName.Text.Trim();
             if (sessionName.Length == 0)
             {
-                MessageBox.Show("Enter a name for the search session.", "SearchTogether", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show("Enter a name for the search session.", Globals.kAppName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
 
@@ -161,7 +161,7 @@ namespace STClient
 
             if (session == null)
             {
-                MessageBox.Show("Unable to create the search session.", "SearchTogether", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Unable to create the search session.", Globals.kAppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
@@ -186,12 +186,11 @@ namespace STClient
                 return;
             }
 
-            string subject = "Invitation to the SearchTogether session " + session.Name;
-            string body = string.Format("{0} ({1}) has invited you to the SearchTogether search session \"{2}\".  " +
-                                        "SearchTogether allows groups of people to collaborate on Web search. " +
-                                        "To join, sign in to SearchTogether and choose the session; to download or learn more, please visit {3}\n",
+            string subject = "Invitation to the " + Globals.kAppName + " session " + session.Name;
+            string body = string.Format("{0} ({1}) has invited you to the {4} search session \"{2}\".  " +
+                                        "To join, sign in to {4} and choose the session; to download or learn more, please visit {3}\n",
                                         Globals.g_oSTLogin.STUserInfo.DisplayName, Globals.g_oSTLogin.STUserInfo.EmailAddress,
-                                        session.Name, Globals.HelpUrl);
+                                        session.Name, Globals.HelpUrl, Globals.kAppName);
             try
             {
                 DotMAPI.Session mapiSession = new DotMAPI.Session();
@@ -214,7 +213,7 @@ namespace STClient
                 }
                 catch (Exception)
                 {
-                    MessageBox.Show("Error sending email notification to new users.", "SearchTogether", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show("Error sending email notification to new users.", Globals.kAppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
             catch
@@ -237,7 +236,7 @@ namespace STClient
                 }
                 catch (Exception)
                 {
-                    MessageBox.Show("Error sending email notification to new users.", "SearchTogether", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show("Error sending email notification to new users.", Globals.kAppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }

@@ -37,7 +37,7 @@ namespace STClient
             this.lblPrivacy.Location = new System.Drawing.Point(0x10, 0x13);
             this.lblPrivacy.Name = "lblPrivacy";
             this.lblPrivacy.TabIndex = 0;
-            this.lblPrivacy.Text = "The SearchTogether privacy statement is published at:";
+            this.lblPrivacy.Text = "The " + Globals.kAppName + " privacy statement is published at:";
             this._privacyLinkLabel.AutoSize = true;
             this._privacyLinkLabel.Location = new System.Drawing.Point(0x10, 0x2c);
             this._privacyLinkLabel.Name = "_privacyLinkLabel";
@@ -68,7 +68,7 @@ namespace STClient
             base.MinimizeBox = false;
             base.Name = "PrivacyDialog";
             base.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "SearchTogether - Privacy Statement";
+            this.Text = Globals.kAppName + " - Privacy Statement";
             base.ResumeLayout(false);
             base.PerformLayout();
         }

@@ -82,7 +82,7 @@ namespace STClient
             base.Name = "SendSummary";
             base.SizeGripStyle = SizeGripStyle.Hide;
             base.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "SearchTogether - Email Session Summary";
+            this.Text = Globals.kAppName + " - Email Session Summary";
             base.Load += new EventHandler(this.SendSummary_Load);
             base.ResumeLayout(false);
             base.PerformLayout();
@@ -106,7 +106,7 @@ namespace STClient
         {
             if (clbMembers.CheckedItems.Count == 0)
             {
-                MessageBox.Show("Choose at least one member to send the summary to.", "SearchTogether", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show("Choose at least one member to send the summary to.", Globals.kAppName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
 

@@ -13,7 +13,7 @@ namespace STAuxClient {
 	/// multi-engine searches; choosing one opens its result in the browser. The sidebar shows it
 	/// while in a session.
 	/// </summary>
-	[Guid("176FC6D8-3912-4577-B5F2-9A83B5BAA7CB"), GalvoTor.DORROVIKExplorerBarAttribute("SearchTogether Searches", GalvoTor.ExplorerBarStyle.Horizontal, HelpText = "SearchTogether split and multi-engine searches")]
+	[Guid("176FC6D8-3912-4577-B5F2-9A83B5BAA7CB"), GalvoTor.DORROVIKExplorerBarAttribute("Searches", GalvoTor.ExplorerBarStyle.Horizontal, HelpText = "The session's split and multi-engine searches")]
 	public class STAuxClientControl : GalvoTor.DORROVIKExplorerBar {
 		private Label _splitLabel = new Label();
 		private ComboBox _splitCombo = new ComboBox();
@@ -49,7 +49,7 @@ namespace STAuxClient {
 			Controls.Add(_meCombo);
 			BackColor = Color.WhiteSmoke;
 			Size = new Size(820, 30);
-			Title = "SearchTogether";
+			Title = Globals.kAppName;
 			ResumeLayout(false);
 		}
 

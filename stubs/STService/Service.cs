@@ -61,15 +61,13 @@ namespace STServiceStandIn
             "Url", typeof(string), "Time", typeof(DateTime));
         readonly DataTable _permissions = Table("SessionId", typeof(int), "GranterId", typeof(int),
             "GranteeId", typeof(int), "PermissionType", typeof(byte), "Allowed", typeof(bool));
-        readonly DataTable _log = Table("Id", typeof(int), "LogItemType", typeof(string), "UserId", typeof(int),
-            "ContactId", typeof(int), "SessionId", typeof(int), "ItemId", typeof(int), "Time", typeof(DateTime));
         readonly DataTable _engines = Table("Id", typeof(ushort), "Name", typeof(string), "Url", typeof(string));
 
         public Service(string latestVersion)
         {
             _latestVersion = latestVersion ?? AssemblyName.GetAssemblyName(Path.Combine(
                 Path.GetDirectoryName(typeof(Service).Assembly.Location), "STClient.dll")).Version.ToString();
-            foreach (DataTable table in new[] { _users, _queries, _urls, _clickedUrls, _history, _log }) {
+            foreach (DataTable table in new[] { _users, _queries, _urls, _clickedUrls, _history }) {
                 table.Columns["Id"].AutoIncrement = true;
                 table.Columns["Id"].AutoIncrementSeed = 1;
             }
@@ -369,7 +367,6 @@ namespace STServiceStandIn
 
         public void ST_AddLogItem(LogItemType logItemType, int userId, [XmlElement(IsNullable = true)] int? contactId, [XmlElement(IsNullable = true)] int? sessionId, [XmlElement(IsNullable = true)] int? itemId)
         {
-            _log.Rows.Add(null, logItemType.ToString(), userId, contactId, sessionId, itemId, DateTime.Now);
             Console.WriteLine("{0} {1} user {2} contact {3} session {4} item {5}", DateTime.Now, logItemType, userId, contactId, sessionId, itemId);
         }
     }

@@ -15,7 +15,6 @@ typedef struct {
 
 static const uint8_t magic[4] = { 'S', 'T', 'D', 'P' };
 #define MASK 0x5A
-#define ERROR_INVALID_DATA 13
 
 static void mask(uint8_t *p, size_t n)
 {

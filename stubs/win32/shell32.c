@@ -25,8 +25,3 @@ int SHGetFolderPath(void *hwnd, int csidl, void *token, unsigned flags, char *pa
 		mkdir(path, 0700);
 	return 0;
 }
-
-int SHGetFolderPathA(void *hwnd, int csidl, void *token, unsigned flags, char *path)
-{
-	return SHGetFolderPath(hwnd, csidl, token, flags, path);
-}

@@ -96,6 +96,7 @@ namespace STClient
             this._inputTextBox.MouseLeave += new System.EventHandler(this._MouseChange);
             this._inputTextBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this._inputTextBox_KeyDown);
             this._inputTextBox.Leave += new System.EventHandler(this._inputTextBox_FocusChanged);
+            // Mono raises Enter before the box is Focused, which left the hint in it to be typed after.
             this._inputTextBox.GotFocus += new System.EventHandler(this._inputTextBox_FocusChanged);
             this._inputTextBox.MouseEnter += new System.EventHandler(this._MouseChange);
             // 

@@ -13,7 +13,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Web.Services;
 
-
 namespace STClient {
     /// <summary>
     /// Marked serializable so query records can be copied or sent whole. All fields are value types

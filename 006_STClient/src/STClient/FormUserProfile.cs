@@ -289,8 +289,8 @@ namespace STClient
 
 			Icon = Resources.ApplicationIcon;
 			pbUserPhoto.SizeMode = PictureBoxSizeMode.StretchImage;
-			//是否已经在注册过
 			tbPrimaryEmail.Text = Globals.g_oSTLogin.STUserInfo.EmailAddress;
+			//是否已经在注册过
 			if (User.IsValid(Globals.g_oSTLogin.STUserInfo))
 			{
 				bool isBlank = string.IsNullOrEmpty(Globals.g_oSTLogin.STUserInfo.NickName);

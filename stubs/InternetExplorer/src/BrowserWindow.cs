@@ -34,10 +34,6 @@ namespace IExplore
         private readonly List<IObjectWithSite> helpers = new List<IObjectWithSite>();
         private uint nextBandId;
 
-        public BrowserWindow() : this("about:blank")
-        {
-        }
-
         public BrowserWindow(string url)
         {
             startUrl = url;
@@ -47,7 +43,8 @@ namespace IExplore
 
             MenuStrip menu = new MenuStrip();
             ToolStripMenuItem file = new ToolStripMenuItem("&File");
-            file.DropDownItems.Add(new ToolStripMenuItem("&New Window", null, delegate { OpenWindow(browser.LocationURL, false); }, Keys.Control | Keys.N));
+            // Mono takes the shortcut from the property, not from the constructor.
+            file.DropDownItems.Add(new ToolStripMenuItem("&New Window", null, delegate { OpenWindow(browser.LocationURL, false); }) { ShortcutKeys = Keys.Control | Keys.N });
             menu.Items.Add(file);
             ToolStripMenuItem view = new ToolStripMenuItem("&View");
             view.DropDownItems.Add(barsMenu);

@@ -11,15 +11,15 @@ using STClient;
 using STUtils;
 using Xunit;
 
-// Ratings, comments, the summary and mailing it, help and the auxiliary bar (issue 9): Ann's sidebar
+// Ratings, comments, the summary and mailing it, help and the auxiliary bar: Ann's sidebar
 // in the session "trip", with Bob acting on the service.
 [Collection("Test collection for BrowserTests")]
-public class Issue9Tests : SidebarTest
+public class SummaryTests : SidebarTest
 {
     const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
     const string Page = "http://www.example.org/foxes/red-fox-habitat-and-diet-in-the-northern-hemisphere.html";
 
-    public Issue9Tests()
+    public SummaryTests()
     {
         SignInWithTrip("trip");
     }
@@ -123,7 +123,7 @@ public class Issue9Tests : SidebarTest
         Process.Start("chmod", "+x " + opener).WaitForExit();
         string path = Environment.GetEnvironmentVariable("PATH");
         Environment.SetEnvironmentVariable("PATH", Data + ":" + path);
-        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProfilesKey))
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(DotMAPITests.ProfilesKey))
             key.SetValue("DefaultProfile", "No Such Profile");
         try {
             Expect("SendSummary", send);

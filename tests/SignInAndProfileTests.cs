@@ -12,9 +12,9 @@ using Microsoft.Win32;
 using STClient;
 using Xunit;
 
-// Signing in, out and the profile (issue 6).
+// Signing in, out and the profile.
 [Collection("Test collection for BrowserTests")]
-public class Issue6Tests : SidebarTest
+public class SignInAndProfileTests : SidebarTest
 {
     static Action<Form> Login(string user, string password)
     {
@@ -149,7 +149,7 @@ public class Issue6Tests : SidebarTest
     {
         Open("0.0.0.1");
         Known("ann@example.org", "Ann", null, 1);
-        Expect("A new version of SearchTogether is available.", f => f.Close());
+        Expect("A new version of " + Globals.kAppName + " is available.", f => f.Close());
         MenuItem("Sign In").PerformClick();
 
         Assert.Equal(Expected, Shown);
@@ -169,7 +169,7 @@ public class Issue6Tests : SidebarTest
         Assert.True(Globals.g_fSignedOut);
         Assert.Equal("", GalraVia.Trustee.GetUserSecret(Globals.g_strSTToken));
         // Read as Globals and the secret store open the key: Mono keeps one copy of a key per spelling of its path.
-        Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\Software\DORROVIK\SearchTogether", "LoadSTClient", null));
+        Assert.Equal("False", Registry.GetValue(@"HKEY_CURRENT_USER\Software\DORROVIK\" + Globals.kAppName, "LoadSTClient", null));
         show = true;
         window.Browser.ShowBrowserBar(ref clsid, ref show, ref size);
         Assert.Equal("Sign In", SignInOrOut);

@@ -8,13 +8,13 @@ using STClient;
 using STUtils;
 using Xunit;
 
-// Sessions, members, contacts, peek and follow (issue 7): Ann's sidebar, with Bob acting on the service.
+// Sessions, members, contacts, peek and follow: Ann's sidebar, with Bob acting on the service.
 [Collection("Test collection for BrowserTests")]
-public class Issue7Tests : SidebarTest
+public class SessionTests : SidebarTest
 {
     const string Warning = "Warning: enabling \"peek\" and \"follow\"";
 
-    public Issue7Tests()
+    public SessionTests()
     {
         SignInWithTrip();
     }
@@ -102,15 +102,17 @@ public class Issue7Tests : SidebarTest
         Until(() => Panels.Length == 2);
         Assert.Equal(new[] { "ann@example.org", "cal@example.org" }, Panels.Select(p => p.User.EmailAddress));
         Assert.Contains("To: cal@example.org", Mail());
-        Assert.Contains("Subject: Invitation to the SearchTogether session books", Mail());
+        Assert.Contains("Subject: Invitation to the " + Globals.kAppName + " session books", Mail());
     }
 
     [Fact]
     public async Task JoinedSessionsShowWhoIsOnlineAndSwitchingSwapsTheMembers()
     {
         Join("trip");
-        Until(() => Online(Bob));
+        Until(() => Online(Bob) && Part<Label>(Member(Bob), "_nameLabel").Text == "Bob");
         Assert.Equal(new[] { Ann, Bob }, Panels.Select(p => p.User.Id));
+        Service.ST_UpdateLoginStatus(Trip, Bob, false);
+        Until(() => !Online(Bob));
 
         // A session that Bob adds Ann to appears within the refresh.
         int books = Service.ST_AddSession("books", Bob);
@@ -142,7 +144,7 @@ public class Issue7Tests : SidebarTest
         Assert.Contains("To: cal@example.org", Mail());
 
         Globals.g_Contacts.Clear();
-        Expect("You do not have any contacts in Windows Live Messenger. Please add new contacts through Live Messenger and then Refresh the contacts list by clicking Action / Refresh contacts in SearchTogether.");
+        Expect("You do not have any contacts in Windows Live Messenger. Please add new contacts through Live Messenger and then Refresh the contacts list by clicking Action / Refresh contacts in " + Globals.kAppName + ".");
         MenuItem("Add Users to Session").PerformClick();
         Assert.Equal(Expected, Shown);
         Assert.False(Application.OpenForms.OfType<UpdateSession>().Any());
@@ -231,22 +233,10 @@ public class Issue7Tests : SidebarTest
     }
 
     [Fact]
-    public async Task MembersNicknameAndPresenceShow()
-    {
-        Service.ST_UpdateUser(Bob, "bob@example.org", "Bobby", true, null, 1, true);
-        Join("trip");
-        Until(() => Part<Label>(Member(Bob), "_nameLabel").Text == "Bobby" && Online(Bob));
-        Service.ST_UpdateLoginStatus(Trip, Bob, false);
-        Until(() => !Online(Bob));
-    }
-
-    [Fact]
     public async Task WithTwoWindowsOnlyTheActiveSidebarPolls()
     {
         Join("trip");
-        // File > New Window opens the second window in this process.
-        Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First(m => m.Text == "&File").DropDownItems[0].PerformClick();
-        STClientControl other = ShowSidebar(Application.OpenForms.OfType<IExplore.BrowserWindow>().Last());
+        STClientControl other = NewWindow();
         Func<STClientControl, bool> polls = bar => ((Timer)typeof(STClientControl).GetField("_formUpdateTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar)).Enabled;
         // A new sidebar takes the active slot once it has registered, a second after it opens.
         Until(() => Globals.g_oSTClients.Contains(other) && Globals.g_oActiveClient == other && polls(other) && !polls(Bar));

@@ -8,14 +8,14 @@ using STClient;
 using STUtils;
 using Xunit;
 
-// Searching together (issue 8): Ann's sidebar, in the session "trip" with Bob acting on the service.
+// Searching together: Ann's sidebar, in the session "trip" with Bob acting on the service.
 [Collection("Test collection for BrowserTests")]
-public class Issue8Tests : SidebarTest
+public class SearchTests : SidebarTest
 {
     const string Live = "http://search.live.com/results.aspx?q=", Google = "http://www.google.com/search?q=";
     readonly ActionCombo _box;
 
-    public Issue8Tests()
+    public SearchTests()
     {
         SignInWithTrip("trip");
         _box = All(Bar).OfType<ActionCombo>().Single();
