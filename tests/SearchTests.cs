@@ -75,6 +75,12 @@ public class SearchTests : SidebarTest
         Assert.Equal(new[] { "LIVE", "*GOOGLE", "YAHOO", "WIKIPEDIA", "-", "*Standard", "Split", "Multi-Engine" }, menu());
         Assert.Equal("GOOGLE", Globals.SearchEngine.Name);
         Assert.Equal("GOOGLE", All(_box).OfType<TextBox>().Single().Text);
+        // A sidebar opening in another window takes the choice and changes nobody's.
+        ActionCombo other = All(NewWindow()).OfType<ActionCombo>().Single();
+        Application.DoEvents();
+        Assert.Equal("GOOGLE", Globals.SearchEngine.Name);
+        Assert.Contains(other.ActionMenu.MenuItems.Cast<MenuItem>(), m => m.Checked && m.Text == "GOOGLE");
+        Assert.Equal("*GOOGLE", menu()[1]);
         Mode("Split");
         Assert.Equal(new[] { "Standard", "*Split", "Multi-Engine" }, menu());
     }

@@ -34,6 +34,7 @@ namespace STClient {
 		bool _signingIn = false;
 		bool _contactsUILoaded = false;
 		bool _ddlExistingSessionsLoading = true;
+		bool _searchEnginesLoading = false;
 		bool _updating = false;
 		bool _active = false;
 		EventHandler _sessionChanged;
@@ -167,12 +168,16 @@ namespace STClient {
 		void RefreshSearchComboSearchEngines() {
 			SearchEngineInfo eng = _searchActionCombo.SelectedSearchEngine;
 
+			// Refilling selects the first engine, then this box's own one: neither is a choice
+			// that the other windows should follow.
+			_searchEnginesLoading = true;
 			_searchActionCombo.ClearSearchEngines();
 			foreach (SearchEngineInfo sei in Globals.g_rgSearchEngines) {
 				_searchActionCombo.AddSearchEngine(sei);
 			}
 
 			_searchActionCombo.SelectedSearchEngine = eng;
+			_searchEnginesLoading = false;
 		}
 
 		private void FormLoad() {
@@ -1535,7 +1540,8 @@ namespace STClient {
 		#endregion
 		#endregion
 		private void _searchActionCombo_SelectedItemChanged(object sender, EventArgs e) {
-			Globals.SearchEngine = _searchActionCombo.SelectedSearchEngine;
+			if (!_searchEnginesLoading)
+				Globals.SearchEngine = _searchActionCombo.SelectedSearchEngine;
 		}
 		private void flpSTContactData_Resize(object sender, System.EventArgs e) {
 			//Resize the contact info control
