@@ -750,7 +750,6 @@ namespace DotMAPI
 
 		private void GenMonthlyDayWeek(List<AppointInst> list, DateTime dtStart, DateTime dtEnd)
 		{
-			// Determine the starting date (if the dtStart range start mid way through)
 			int dayMask = (int)this.dayOfWeekMask;
 			if ((dayMask & 0x7f) == 0)
 			{
