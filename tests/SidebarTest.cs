@@ -235,6 +235,10 @@ public abstract class SidebarTest : IDisposable
         if (Bar != null && !Globals.g_fSignedOut)
             MenuItem("Sign Out").PerformClick();
         foreach (BrowserWindow window in Application.OpenForms.OfType<BrowserWindow>().ToList()) {
+            // A sidebar registers a second after it opens and then takes the active slot: one
+            // closed before that would take it from the next test's sidebar.
+            foreach (STClientControl bar in All(window).OfType<STClientControl>())
+                Until(() => { lock (Globals.g_oThreadSafe) return Globals.g_oSTClients.Contains(bar); });
             window.Close();
             window.Dispose();
         }
