@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -108,8 +109,13 @@ public class SessionTests : SidebarTest
     [Fact]
     public async Task JoinedSessionsShowWhoIsOnlineAndSwitchingSwapsTheMembers()
     {
+        // Members shown while the summary tab is selected are still updated by the browser's thread.
+        All(Bar).OfType<TabControl>().Single().SelectedIndex = 1;
+        var threads = new List<int>();
+        Named(Bar, "flpSTContactData").ControlAdded += (s, e) => Named(e.Control, "_nameLabel").TextChanged += delegate { threads.Add(System.Threading.Thread.CurrentThread.ManagedThreadId); };
         Join("trip");
         Until(() => Online(Bob) && Part<Label>(Member(Bob), "_nameLabel").Text == "Bob");
+        Assert.Equal(new[] { System.Threading.Thread.CurrentThread.ManagedThreadId }, threads.Distinct());
         Assert.Equal(new[] { Ann, Bob }, Panels.Select(p => p.User.Id));
         Service.ST_UpdateLoginStatus(Trip, Bob, false);
         Until(() => !Online(Bob));

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -59,13 +61,17 @@ public class SummaryTests : SidebarTest
     [Fact]
     public async Task SummaryShowsEachPageOnceWithEveryMembersRatingsAndComments()
     {
-        All(Bar).OfType<TabControl>().Single().SelectedIndex = 1;
         Service.ST_AddClickedUrl(Bob, Trip, 1, 2, Page, "Red fox", "", "", new byte[8], new byte[1]);
         Service.ST_AddClickedUrl(Ann, Trip, 1, 1, Page, "Red fox", "", "where they live and what they eat", new byte[8], new byte[1]);
         STList list = Field<STList>("_summaryList");
         Until(() => All(list).OfType<STUserItem>().Count() == 2);
+        // A comment that comes while the summary tab is hidden is still shown by the browser's thread.
+        var threads = new List<int>();
+        ((Control)typeof(STItem).GetField("_userItemsFlowPanel", Private).GetValue(list.Controls[0])).ControlAdded += delegate { threads.Add(Thread.CurrentThread.ManagedThreadId); };
         Service.ST_AddClickedUrl(Bob, Trip, 1, 3, Page, "Red fox", "", "too long", new byte[8], new byte[1]);
         Until(() => All(list).OfType<STUserItem>().Count() == 3);
+        Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, threads.Distinct());
+        All(Bar).OfType<TabControl>().Single().SelectedIndex = 1;
 
         STItem item = list.Controls.Cast<STItem>().Single();
         Assert.Equal(Page.Substring(0, 50) + "...", UrlLine(item).Text);

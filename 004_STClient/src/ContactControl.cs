@@ -281,10 +281,13 @@ namespace STClient
 		{
 			try 
 			{
+				// Mono answers InvokeRequired from the control's own handle, which a contact on the
+				// hidden tab does not have yet: its window answers for it.
+				Control owner = FindForm() ?? (Control)this;
 				// Control.Invoke is called through a Delegate cast so it is not resolved back to
 				// this overload and recursing forever.
-				if (this.InvokeRequired)
-					this.Invoke((Delegate)method);
+				if (owner.InvokeRequired)
+					owner.Invoke((Delegate)method);
 				else
 					method();
 			} 

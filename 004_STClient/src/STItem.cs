@@ -193,13 +193,16 @@ namespace STClient
         /// </summary>
         private void _cUrl_CommentAdded(object sender, EventArgs e)
         {
-            if (InvokeRequired)
+            // Mono answers InvokeRequired from the control's own handle, which an item on the
+            // hidden summary tab does not have yet: its window answers for it.
+            Control owner = FindForm() ?? (Control)this;
+            if (owner.InvokeRequired)
             {
                 ThreadPool.QueueUserWorkItem(delegate
                 {
                     try
                     {
-                        Invoke(new MethodInvoker(UpdateComments));
+                        owner.Invoke(new MethodInvoker(UpdateComments));
                     }
                     catch (Exception)
                     {
