@@ -20,9 +20,10 @@ managed:
 	for p in $(CSPROJ) tests/Tests.csproj; do dotnet build -nologo -v q "$$p" || exit 1; done
 
 # The tests run in their own AppDomain: unloading it ends the threads that the sidebar leaves
-# running, as the browser's process end does.
+# running, as the browser's process end does. A native crash ends the run with its stack traces
+# rather than in Mono's crash dump, which can hang; the run is bounded in time all the same.
 test: all
-	cd bin && MONO_IOMAP=all xvfb-run -a mono $(XUNIT) Tests.dll -noshadow
+	cd bin && MONO_IOMAP=all MONO_DEBUG=no-gdb-backtrace xvfb-run -a timeout -k 10 1800 mono $(XUNIT) Tests.dll -noshadow
 
 clean:
 	rm -rf bin */obj */*/obj
