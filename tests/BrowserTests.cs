@@ -52,6 +52,11 @@ public class BrowserTests
     {
     }
 
+    [Guid("3F4B8D27-1C6E-4A90-B2D5-7E0A9C3B5F18"), DORROVIKExplorerBar("Test toolbar", ExplorerBarStyle.ExplorerToolbar)]
+    class TestToolbar : DORROVIKExplorerBar
+    {
+    }
+
     /// <summary>
     /// Reads the value, or sets it (null removes it), through a key opened only meanwhile: under Mono,
     /// closing one key of a path invalidates the others open on it, and the key is spelt as the code
@@ -162,6 +167,12 @@ public class BrowserTests
         Assert.Null(Registry.ClassesRoot.OpenSubKey(@"CLSID\" + clsid));
         using (RegistryKey approved = Registry.LocalMachine.OpenSubKey(approvedPath))
             Assert.Null(approved.GetValue(clsid));
+
+        // A toolbar is not approved as a bar is, and unregisters all the same.
+        string toolbar = typeof(TestToolbar).GUID.ToString("B");
+        DORROVIKExplorerBar.RegisterSideBar(typeof(TestToolbar));
+        DORROVIKExplorerBar.UnRegisterSideBar(typeof(TestToolbar));
+        Assert.Null(Registry.ClassesRoot.OpenSubKey(@"CLSID\" + toolbar));
     }
 
     [Fact]

@@ -664,7 +664,7 @@ namespace GalvoTor
       {
           if ( lpMsg.message == WM_KEYDOWN)
         {
-                    if ( lpMsg.wParam == (uint) (Keys.Back) || lpMsg.wParam == (uint) (Keys.Delete) )
+                    if ( lpMsg.wParam == (uint) (Keys.Back) )
                     {
             // Let WebBrwoser handle the key            
             int ret = SendMessage(lpMsg.hwnd, WM_CHAR, (uint)Keys.Back, lpMsg.lParam);
@@ -682,7 +682,8 @@ namespace GalvoTor
 
           // Let WebBrwoser handle the key            
           if ( lpMsg.wParam == (uint) (Keys.Left) || lpMsg.wParam == (uint) (Keys.Right) ||
-                        lpMsg.wParam == (uint) (Keys.Home) || lpMsg.wParam == (uint) (Keys.End)
+                        lpMsg.wParam == (uint) (Keys.Home) || lpMsg.wParam == (uint) (Keys.End) ||
+                        lpMsg.wParam == (uint) (Keys.Delete)
                         )
           {
             int ret = SendMessage(lpMsg.hwnd, WM_KEYDOWN, lpMsg.wParam, lpMsg.lParam);
@@ -883,7 +884,7 @@ namespace GalvoTor
         RegistryKey cat = key.CreateSubKey("Implemented Categories");
         key.SetValue(null, title);
         key.SetValue("MenuText", title);
-        key.SetValue("HelpText", title);
+        key.SetValue("HelpText", helptext);
         cat.CreateSubKey("{00021492-0000-0000-C000-000000000046}");
         
         RegistryKey ieExplorerBarKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Internet Explorer\Toolbar");
@@ -1078,8 +1079,8 @@ namespace GalvoTor
         RegistryKey approved =
             Registry.LocalMachine.CreateSubKey(
                 @"SOFTWARE\Microsoft\Windows\CurrentVersion\Shell Extensions\Approved\");        
-        // DeleteValue without throwOnMissingValue throws if the Approved entry is missing.
-        approved.DeleteValue(clsid);
+        // Toolbars have no Approved entry, so a missing one is ignored.
+        approved.DeleteValue(clsid, false);
       }
     }
 
