@@ -153,8 +153,8 @@ namespace LoadSTClientsBHO
         {
             _objIE = null;
 
-            // The folder path is read into a 256-character buffer.
-            StringBuilder sbPersonal = new StringBuilder(256);
+            // The folder path is read into a MAX_PATH (260) character buffer.
+            StringBuilder sbPersonal = new StringBuilder(260);
             CLoadSTClientsBHO.SHGetFolderPath(System.IntPtr.Zero, 0x801A, System.IntPtr.Zero, 0, sbPersonal);
             string pathSTClientsDir = Path.Combine(sbPersonal.ToString(), "SearchTogether");
             // The folder is created up front so later checks for the marker file run against an
@@ -196,13 +196,17 @@ namespace LoadSTClientsBHO
             [MarshalAs(UnmanagedType.IUnknown), In]
                 object pUnkSite)
         {
-            // A null site comes when the browser detaches the object, and then nothing is done.
+            // A null site comes when the browser detaches the object, and the browser is let go.
             // Only a non-null site triggers the bar update.
             if (pUnkSite != null)
             {
                 // Attach InternetExplorer object pUnkSite           
                 _objIE = (SHDocVw.InternetExplorer)pUnkSite;
                 ShowSTClients();
+            }
+            else
+            {
+                _objIE = null;
             }
         }
 

@@ -148,10 +148,10 @@ namespace STInstallHelper {
 		
 		private static void DeleteCachedSearches()
 		{
-			StringBuilder path = new StringBuilder(256);
+			StringBuilder path = new StringBuilder(260);
 			// CSIDL_FLAG_CREATE makes the shell create the roaming AppData folder if it is
-			// missing. The return code is not checked, so on failure the buffer may be empty. 256
-			// characters covers MAX_PATH (260) except for the terminator.
+			// missing. The return code is not checked, so on failure the buffer may be empty. The
+			// buffer holds MAX_PATH (260) characters, as the shell call asks.
 			SHGetFolderPath(IntPtr.Zero, CSIDL_APPDATA | CSIDL_FLAG_CREATE, IntPtr.Zero, 0, path);
 						
 			// append on our directory

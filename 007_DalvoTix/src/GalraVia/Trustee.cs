@@ -42,6 +42,7 @@ namespace GalraVia
                 Key=Registry.LocalMachine.CreateSubKey(KeyRoot);
             KeyValue = Cryptor.ProtectData(KeyValue, "");
             Key.SetValue(KeyName, KeyValue);
+            Key.Close();
         }
 
         /// <summary> 
@@ -74,6 +75,7 @@ namespace GalraVia
                     Secret = Cryptor.UnprotectData(Secret, out v);
                 else
                     Secret = "";
+                Key.Close();
             }
             return Secret;
         }
@@ -88,6 +90,7 @@ namespace GalraVia
                 Key = Registry.CurrentUser.CreateSubKey(KeyRoot);
             KeyValue = Cryptor.ProtectData(KeyValue, "");
             Key.SetValue(KeyName, KeyValue);
+            Key.Close();
         }
         public static string GetUserSecret(string KeyName)
         {
@@ -104,6 +107,7 @@ namespace GalraVia
                     Secret = Cryptor.UnprotectData(Secret, out v);
                 else
                     Secret = "";
+                Key.Close();
             }
             return Secret;
         }
