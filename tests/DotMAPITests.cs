@@ -136,6 +136,9 @@ public class DotMAPITests
                 Assert.Equal("item " + seen++, item.Subject);
             Assert.Equal(wrappers.Length, seen);
             Assert.Null(items.Find("no such subject"));
+            PostItem post = (PostItem)items.Find("item 6");
+            post.HTMLBody = "<p>café</p>";
+            Assert.Equal("<p>café</p>", post.HTMLBody);
 
             DateTime start = new DateTime(2026, 3, 4, 9, 30, 0);
             AppointmentItem meeting = (AppointmentItem)folder.Items.Find("item 1");
@@ -172,7 +175,7 @@ public class DotMAPITests
             string subject = Unique("Summary");
             MailItem mail = session.NewMailItem();
             mail.Subject = subject;
-            mail.HTMLBody = "<p>results</p>";
+            mail.HTMLBody = "<p>résultats</p>";
             RecipientList recipients = new RecipientList(session);
             recipients.AddTo("ann@example.com");
             recipients.AddCc("bob@example.com");
@@ -193,7 +196,7 @@ public class DotMAPITests
             mail.Send();
             Assert.True(mail.Sent);
             Assert.False(mail.Submitted);
-            Assert.Equal("<p>results</p>", ((MailItem)session.GetSent().Items.Find(subject)).HTMLBody);
+            Assert.Equal("<p>résultats</p>", ((MailItem)session.GetSent().Items.Find(subject)).HTMLBody);
             Assert.Null(session.GetOutbox().Items.Find(subject));
             string spooled = null;
             foreach (string file in Directory.GetFiles(Spool, "*.eml"))
@@ -201,7 +204,7 @@ public class DotMAPITests
                     spooled = File.ReadAllText(file);
             Assert.Contains("To: ann@example.com", spooled);
             Assert.Contains("Bcc: cy@example.com", spooled);
-            Assert.Contains("<p>results</p>", spooled);
+            Assert.Contains("<p>résultats</p>", spooled);
             Directory.Delete(Spool, true);
 
             RecipientList unknown = new RecipientList(session);

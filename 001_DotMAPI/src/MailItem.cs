@@ -75,15 +75,12 @@ namespace DotMAPI
 		/// </summary>
 		public string HTMLBody {
 			get {
-				// The stored body is read as raw bytes and decoded as ASCII, so any byte above
-				// 0x7F becomes '?' and the source charset is lost.
 				byte[] array = (byte[])GetProperty((uint)MailProps.HTMLBody);
-				return System.Text.Encoding.ASCII.GetString(array);
+				return System.Text.Encoding.UTF8.GetString(array);
 			}
 			set {
-				// Encoding as ASCII replaces every non-ASCII character with '?', so "café" is
-				// saved as "caf?"; a null value throws before anything is written.
-				SetProperty((uint)MailProps.HTMLBody, System.Text.Encoding.ASCII.GetBytes(value));
+				// The body is stored as UTF-8; a null value throws before anything is written.
+				SetProperty((uint)MailProps.HTMLBody, System.Text.Encoding.UTF8.GetBytes(value));
 			}
 		}
 

@@ -18,10 +18,9 @@ namespace DotMAPI
 
 		public String HTMLBody
 		{
-			// The body is stored as bytes and decoded as ASCII, so characters outside ASCII do not
-			// survive a round trip.
-			get { return ASCIIEncoding.ASCII.GetString((byte[])GetProperty(0x10130102u)); }
-			set { SetProperty(0x10130102u, ASCIIEncoding.ASCII.GetBytes(value)); }
+			// The body is stored as UTF-8 bytes.
+			get { return Encoding.UTF8.GetString((byte[])GetProperty(0x10130102u)); }
+			set { SetProperty(0x10130102u, Encoding.UTF8.GetBytes(value)); }
 		}
 
 		public String SenderEmailAddress
