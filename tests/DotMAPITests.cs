@@ -247,9 +247,11 @@ public class DotMAPITests
             meeting.SetProperty(0x0042001Eu, "Dana");   // PR_SENT_REPRESENTING_NAME
             RecipientList attendees = new RecipientList(session);
             attendees.AddTo("ann@example.com");
+            attendees.AddBcc("room@example.com");
             attendees.ResolveNames(false, null);
             meeting.SetRecipients(attendees);
             Assert.Equal("Dana", meeting.Organizer);
+            Assert.Equal("room@example.com", meeting.Resources);
             meeting.Delete();
         }
     }

@@ -155,12 +155,11 @@ namespace DotMAPI
       set { SetProperty(AppointmentProps.ReplyTime, value); }
     }
 
-    public string[] Resources
+    public string Resources
     {
-      // The 0x101E type is a multi-valued 8-bit string, read as string[]; it shares its id with
-      // Bcc, which uses the single-valued 0x001E type.
-      get { return (string[])GetProperty(0x0E02101Eu); }
-      set { SetProperty(0x0E02101Eu, value); }
+      // Resources are the meeting's Bcc recipients, so this is their display names, as Bcc is.
+      get { return (string)GetProperty(0x0E02001Eu); }
+      set { SetProperty(0x0E02001Eu, value); }
     }
 
     public bool ResponseRequired

@@ -1408,7 +1408,7 @@ namespace DotMAPI
 		///<summary>
 		/// Specifies a string for the recipients of a contact's appointment.
 		///</summary>
-		public const uint Resources					= 0x0E02101E;
+		public const uint Resources					= 0x0E02001E;
 		///<summary>
 		/// Calendar item notification control. Set to true if a response is requested.
 		///</summary>
