@@ -13,6 +13,7 @@ public class DotMAPITests
     const string Profile = "DotMAPITests";
     static readonly string Spool = Path.Combine(Path.GetTempPath(), "dotmapi-spool-" + Guid.NewGuid().ToString("N"));
     static readonly Guid Ours = new Guid("6ED8DA90-450B-101B-98DA-00AA003F1305");
+    static readonly Guid Common = new Guid("00062008-0000-0000-C000-000000000046");
     const uint Name = 0x3001001E, Subject = 0x0037001E, Email = 0x3003001E;
 
     // A machine with a mail profile has the profile's key and names it as DefaultProfile.
@@ -182,8 +183,10 @@ public class DotMAPITests
             recipients.AddBcc("cy@example.com");
             recipients.ResolveNames(false, null);
             mail.SetRecipients(recipients);
+            mail.VotingResponse = "Yes";
             mail.SaveChanges();
             Assert.False(mail.Sent);
+            Assert.Equal("Yes", mail.GetProperty(Common, 0x8524u));   // PidLidVerbResponse
             Assert.Equal(new[] { "ann@example.com", "bob@example.com", "cy@example.com" }, new[] { mail.To, mail.Cc, mail.Bcc });
 
             RecipientList stored = mail.GetRecipients();

@@ -1369,7 +1369,7 @@ namespace DotMAPI
 		private static PB reminderMinsBeforeStart	= new PB (4, 0x8510, PropType.IntProp );
 		private static PB reminderTime				= new PB (4, 0x8502, PropType.DateTimeProp );
 		private static PB replyTime					= new PB (1, 0x8222, PropType.DateTimeProp );
-		private static PB votingResponse			= new PB (4, 0x8254, PropType.StringProp );
+		private static PB votingResponse			= new PB (4, 0x8524, PropType.StringProp );
 
 	}
 
