@@ -56,13 +56,13 @@ public class SearchTests : SidebarTest
     [Fact]
     public async Task StandardSearchGoesToTheEngineAndIsStoredOnceForBothPanels()
     {
-        Search("red fox");
-        Assert.Equal(Live + "red fox", Window.Browser.LocationURL);
-        Until(() => Panel(Ann).Items.Count == 1 && Panel(Ann).Items[0].Text == "red fox");
-        Search("red fox");
+        Search("c# & c++");
+        Assert.Equal(Live + "c%23+%26+c%2b%2b", Window.Browser.LocationURL);
+        Until(() => Panel(Ann).Items.Count == 1 && Panel(Ann).Items[0].Text == "c# & c++");
+        Search("c# & c++");
         Service.ST_AddSearchQuery(1, 2, Trip, Bob, "grey wolf");
         Until(() => Panel(Bob).Items.Count == 1 && Panel(Bob).Items[0].Text == "grey wolf");
-        Assert.Equal(new[] { "red fox@1" }, Queries(Ann));
+        Assert.Equal(new[] { "c# & c++@1" }, Queries(Ann));
     }
 
     [Fact]
@@ -118,20 +118,20 @@ public class SearchTests : SidebarTest
             ((Button)picker.Controls["btnSearch"]).PerformClick();
         };
         pick.Start();
-        Search("paris");
-        Assert.Equal(Live + "paris", Window.Browser.LocationURL);
+        Search("paris & rome");
+        Assert.Equal(Live + "paris+%26+rome", Window.Browser.LocationURL);
 
-        OpenQuery(Bob, "paris");
-        Assert.Equal("http://search.yahoo.com/search?p=paris", Window.Browser.LocationURL);
-        Assert.Equal(new[] { "paris@1" }, Queries(Ann));
+        OpenQuery(Bob, "paris & rome");
+        Assert.Equal("http://search.yahoo.com/search?p=paris+%26+rome", Window.Browser.LocationURL);
+        Assert.Equal(new[] { "paris & rome@1" }, Queries(Ann));
     }
 
     [Fact]
     public async Task OpeningAMembersQueryGoesThereAndIsLoggedButNotReadAsTyped()
     {
-        int query = Service.ST_AddSearchQuery(1, 2, Trip, Bob, "kyoto temples");
-        OpenQuery(Bob, "kyoto temples");
-        Assert.Equal(Google + "kyoto temples", Window.Browser.LocationURL);
+        int query = Service.ST_AddSearchQuery(1, 2, Trip, Bob, "kyoto & nara");
+        OpenQuery(Bob, "kyoto & nara");
+        Assert.Equal(Google + "kyoto+%26+nara", Window.Browser.LocationURL);
         Until(() => ServiceLog.Contains("QueryItemClicked user " + Ann + " contact  session " + Trip + " item " + query));
         Assert.Empty(Queries(Ann));
     }

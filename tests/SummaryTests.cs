@@ -157,13 +157,13 @@ public class SummaryTests : SidebarTest
     public async Task AuxiliaryBarListsTheSessionsSearchesOpensTheChosenOneAndLeavesWithTheSession()
     {
         Service.ST_AddMESearchQuery(3, 1, Trip, Bob, new[] {
-            new SearchUtils.MEContactSearchEngInfo { _contactId = Ann, _searchEngineId = 2 } }, "red fox");
+            new SearchUtils.MEContactSearchEngInfo { _contactId = Ann, _searchEngineId = 2 } }, "fox & hound");
         ComboBox[] combos = All(Window).OfType<STAuxClient.STAuxClientControl>().Single().Controls.OfType<ComboBox>().ToArray();
         Until(() => combos[1].Items.Count == 2);
         Assert.Equal(new[] { "Choose split search result" }, combos[0].Items.Cast<STSearchData>().Select(d => d.Query));
-        Assert.Equal(new[] { "Choose multi-engine search result", "red fox" }, combos[1].Items.Cast<STSearchData>().Select(d => d.Query));
+        Assert.Equal(new[] { "Choose multi-engine search result", "fox & hound" }, combos[1].Items.Cast<STSearchData>().Select(d => d.Query));
         combos[1].SelectedIndex = 1;
-        Assert.Equal("http://www.google.com/search?q=red fox", Window.Browser.LocationURL);
+        Assert.Equal("http://www.google.com/search?q=fox+%26+hound", Window.Browser.LocationURL);
 
         MenuItem("Sign Out").PerformClick();
         Assert.All(All(Window).OfType<STAuxClient.STAuxClientControl>(), c => Assert.False(c.Visible));

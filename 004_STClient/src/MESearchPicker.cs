@@ -245,7 +245,7 @@ namespace STClient
                         query);
 
                     // return the query to the parent form, so that it performs the search.
-                    _searchUrl = Globals.GetSearchEngine(nDefaultEngineId).Url + query;
+                    _searchUrl = Globals.GetSearchEngine(nDefaultEngineId).Url + HttpUtility.UrlEncode(query);
 
                     this.Close();
                 }

@@ -835,8 +835,8 @@ namespace STClient {
 				if (sqi.SearchTypeId == (byte)STSearchType.eSplitSearch) { // Split Search
 					url = _localSession.SearchData.FetchSplitSearchResultPage(sqi, userInfo);
 				} else {
-					// The query is appended unchanged to the engine's base URL.
-					url = Globals.GetSearchEngine(sqi.SearchEngineId).Url + sqi.SearchQuery;
+					// The query is appended to the engine's base URL as a query value.
+					url = Globals.GetSearchEngine(sqi.SearchEngineId).Url + HttpUtility.UrlEncode(sqi.SearchQuery);
 				}
 
 				if (!string.IsNullOrEmpty(url)) {
@@ -934,7 +934,7 @@ namespace STClient {
 					if (query.Length > 0) {
 						Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)STSearchType.eStdSearch, sei.EngineId, Globals.g_oSTSession.ActiveSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, query);
 						Globals.g_fFormEventTriggered = true;
-						Navigate(sei.Url + query);
+						Navigate(sei.Url + HttpUtility.UrlEncode(query));
 					}
 				}
 			}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using System.Web;
 using System.Windows.Forms;
 using STClient;
 using STUtils;
@@ -154,7 +155,7 @@ namespace STAuxClient {
 			}
 			SearchEngineInfo engine = Globals.GetSearchEngine(sd.SeacrhEngineId);
 			if (engine != null) {
-				OpenUrl(engine.Url + sd.Query);
+				OpenUrl(engine.Url + HttpUtility.UrlEncode(sd.Query));
 			}
 		}
 
