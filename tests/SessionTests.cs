@@ -249,5 +249,10 @@ public class SessionTests : SidebarTest
         // Clicking the first window activates it (Xvfb has no window manager to do that).
         Raise(Window, "OnActivated", EventArgs.Empty);
         Until(() => Globals.g_oActiveClient == Bar && polls(Bar) && !polls(other));
+        // Closing the other window ends its sidebar's polling thread, which had suspended itself.
+        var state = (System.Threading.Thread)typeof(STClientControl).GetField("_thrdState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(other);
+        Assert.True(state.IsAlive);
+        other.FindForm().Close();
+        Assert.False(state.IsAlive);
     }
 }

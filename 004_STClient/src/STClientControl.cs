@@ -37,6 +37,7 @@ namespace STClient {
 		bool _searchEnginesLoading = false;
 		bool _updating = false;
 		bool _active = false;
+		bool _unregistered = false;
 		EventHandler _sessionChanged;
 		#endregion
 
@@ -151,10 +152,10 @@ namespace STClient {
 
 		[STAThread]
 		private void TabStatChanged() {
-			while (true) {
-				// This polls ten times a second. When another client takes over, it stops this
-				// client's timer and then suspends its own thread. It resumes only from the
-				// activation path in Handle_Browser_WindowStateChanged.
+			while (!_unregistered) {
+				// This polls ten times a second until UnRegister. When another client takes over,
+				// it stops this client's timer and then suspends its own thread. It resumes from
+				// the activation path in Handle_Browser_WindowStateChanged, or to end at UnRegister.
 				if (Globals.g_oActiveClient != this) {
 					_formUpdateTimer.Enabled = false;
 					_formUpdateTimer.Stop();
@@ -516,6 +517,15 @@ namespace STClient {
 			// Remove this instance from the global client list
 			lock (Globals.g_oThreadSafe) {
 				Globals.g_oSTClients.Remove(this);
+				_unregistered = true;
+			}
+			Globals.SearchEngineChanged -= new EventHandler(Globals_SearchEngineChanged);
+
+			// The state thread ends at its next turn; one that has suspended itself is woken for it.
+			while (_thrdState.IsAlive && !_thrdState.Join(100)) {
+				if ((_thrdState.ThreadState & System.Threading.ThreadState.Suspended) != 0) {
+					_thrdState.Resume();
+				}
 			}
 
 			// Signal all instances
@@ -1370,6 +1380,10 @@ namespace STClient {
 			Thread.Sleep(1000);
 
 			lock (Globals.g_oThreadSafe) {
+				// A sidebar closed within that second stays out of the list.
+				if (_unregistered) {
+					return;
+				}
 				Globals.g_oSTClients.Add(this);
 				Globals.g_oActiveClient = this;
 				Activate();
