@@ -323,9 +323,10 @@ namespace STClient
 		{
 			this.follow = follow;
 			this._followButton.Image = follow?c_followButtonImageOff:c_followButtonImageOn;
-			// Overwrites the name label, so this expects a non-null User and should run on the UI
-			// thread.
-			this._nameLabel.Text = this.User.DisplayName + (follow?" - ( Following )":"");
+			// Overwrites the name label, so this should run on the UI thread. Without a User the
+			// label stays as RefreshUserInfo left it.
+			if (this.User != null)
+				this._nameLabel.Text = this.User.DisplayName + (follow?" - ( Following )":"");
 		}
 
 		internal void UpdateLoginStatus()

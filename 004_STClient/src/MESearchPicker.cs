@@ -156,9 +156,9 @@ namespace STClient
             // textSize.Height is never set in the loop, so it stays 0 and the Math.Max below
             // always picks 20.
             _nMaxWidth = (int)textSize.Width;
-            // Height is 20 per row times (contacts + 3) plus 36 + 18 + 50. For 2 contacts that is
+            // Height is 20 per row times (rows + 3) plus 36 + 18 + 50. For 2 rows that is
             // 20 * 5 + 104 = 204.
-            this.Height = Math.Max((int)textSize.Height, 20) * (Globals.g_oSTSession.ActiveSession.Contacts.Count + 3) + (nHeaderYOffset + (nHeaderYOffset / 2)) + nLabelWidth;
+            this.Height = Math.Max((int)textSize.Height, 20) * (selectedContacts.Count + 3) + (nHeaderYOffset + (nHeaderYOffset / 2)) + nLabelWidth;
 
             foreach (STUtils.SessionContact oContact in selectedContacts)
             {

@@ -230,8 +230,9 @@ namespace STClient
                     try
                     {
                         // The panel is rebuilt in full each time, so a comment is never shown
-                        // twice.
-                        _userItemsFlowPanel.Controls.Clear();
+                        // twice. Disposing an item also removes it from the panel.
+                        while (_userItemsFlowPanel.Controls.Count > 0)
+                            _userItemsFlowPanel.Controls[0].Dispose();
                         AddSummaryUserItems();
                     }
                     finally

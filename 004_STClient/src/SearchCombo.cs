@@ -282,6 +282,7 @@ namespace STClient
         public void ClearSearchEngines()
         {
             _searchEngineContextMenu.MenuItems.Clear();
+            ChangeSelectedSearchEngine(null);
         }
 
         /// <summary>
