@@ -75,10 +75,8 @@ namespace DotMAPI
 
     public string LastName
     {
-      // This tag ends in 0x001E (8-bit string) while FirstName ends in 0x001F, so the two names
-      // are stored in different string forms.
-      get { return (string)GetProperty(0x3A11001Eu); }
-      set { SetProperty(0x3A11001Eu, value); }
+      get { return (string)GetProperty(0x3A11001Fu); }
+      set { SetProperty(0x3A11001Fu, value); }
     }
 
     public string AccountName

@@ -48,10 +48,10 @@ namespace DotMAPI
         /// <summary>
         /// The value is the primary byte of PR_MSG_EDITOR_FORMAT.
         /// </summary>
-        HTML        =0,         // EDITOR_FORMAT_HTML
+        HTML        =2,         // EDITOR_FORMAT_HTML
         Plain       =1,         // EDITOR_FORMAT_PLAINTEXT
-        RichText    =2,         // EDITOR_FORMAT_RTF
-        Unspecified =3          // EDITOR_FORMAT_DONTKNOW
+        RichText    =3,         // EDITOR_FORMAT_RTF
+        Unspecified =0          // EDITOR_FORMAT_DONTKNOW
     }
     public enum CustomType
     {
