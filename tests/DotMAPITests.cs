@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using DotMAPI;
 using Microsoft.Win32;
 using Xunit;
@@ -150,11 +151,18 @@ public class DotMAPITests
             meeting.ConversationIndex = new byte[] { 1, 2, 3 };
             meeting.SaveChanges();
             AppointmentItem opened = (AppointmentItem)session.OpenItem(meeting.EntryId);
+            Assert.Same(session.DefaultStore, opened.Store);
             Assert.Equal("Room 12", opened.Location);
             Assert.Equal(start, opened.Start);
             Assert.True(opened.AllDayEvent);
             Assert.Equal(45, opened.Duration);
             Assert.Equal(new byte[] { 1, 2, 3 }, opened.ConversationIndex);
+            // An application time is an OLE automation date: a double count of days.
+            var blocks = new List<IntPtr>();
+            IntPtr appTime = PropValWriter.MarshalToNative(start, 0x80000007u, blocks);
+            PropValReader.GetPropValObj(appTime, 0, false, out object back);
+            Assert.Equal(new object[] { start.ToOADate(), start }, new[] { BitConverter.Int64BitsToDouble(Marshal.ReadInt64(appTime, 8)), back });
+            blocks.ForEach(Marshal.FreeHGlobal);
             Assert.Equal(folder.Name, opened.Parent.Name);
 
             opened.CopyToFolder(session.GetDeleted());
@@ -303,8 +311,12 @@ public class DotMAPITests
             DistListItem list = (DistListItem)contacts.Items.Add(ItemType.DistributionList);
             list.DisplayName = name + " team";
 
-            Assert.Equal("Global Address List", session.AddressLists[0].DisplayName);
-            Assert.Equal(0, session.AddressLists["Contacts"].AddressLists.Count);
+            AddressListCollection lists = session.AddressLists;
+            int seen = 0;
+            foreach (AddressList l in lists) seen++;
+            Assert.Equal(new[] { 2, 2 }, new[] { seen, lists.Count });
+            Assert.Equal("Global Address List", lists[0].DisplayName);
+            Assert.Equal(0, lists["Contacts"].AddressLists.Count);
             ContactEntry user = session.GetCurrentUser();
             EntryCollection gal = session.GetDefaultAddressList().Entries;
             foreach (ContactEntry entry in gal)

@@ -71,7 +71,7 @@ namespace DotMAPI
 
       int hr = FlatMAPI.GetAddressLists(hList, out hItemTable);
       HrCheck(hr, "Getting Address lists");
-      addessListCollection = new AddressListCollection(store, hItemTable);
+      addessListCollection = new AddressListCollection(store, this, hItemTable);
 
       return addessListCollection;
     }

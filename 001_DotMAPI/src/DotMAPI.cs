@@ -8,12 +8,14 @@ namespace DotMAPI
 	public class FilteredAddressListCollection : IEnumerable, IDisposable
 	{
 		protected Store store;
+		protected AddressList parent;
 		protected IntPtr hTable = IntPtr.Zero; //opaque table handle
 
-		public FilteredAddressListCollection( Store store, IntPtr hTable )
+		public FilteredAddressListCollection( Store store, AddressList parent, IntPtr hTable )
 		{
 			this.hTable = hTable;
 			this.store = store;
+			this.parent = parent;
 		}
 
 		public void Dispose()
@@ -28,13 +30,14 @@ namespace DotMAPI
 		}
 
 		/// <summary>
-		/// The enumerator gets the same table handle and closes it in its own Dispose. Disposing
-		/// both, or enumerating after the enumerator is disposed, uses a handle that is already
-		/// closed.
+		/// The enumerator gets a table of its own, which it closes in its own Dispose.
 		/// </summary>
 		public IEnumerator GetEnumerator()
 		{
-			return new AddrListEnumerator(store, hTable );
+			IntPtr hEnumTable;
+			int hr = FlatMAPI.GetAddressLists( parent.hList, out hEnumTable );
+			PropertyBag.HrCheck( hr, "Getting AddressList enumerator" );
+			return new AddrListEnumerator(store, hEnumTable );
 		}
 
 		public int Count
@@ -93,9 +96,8 @@ namespace DotMAPI
 		}
 
 		/// <summary>
-		/// Find rewinds the shared table cursor, so it disturbs any enumeration in progress on the
-		/// same handle. It returns null only when the table runs out. Any other GetNextItem error
-		/// throws.
+		/// Find rewinds the table cursor first. It returns null only when the table runs out. Any
+		/// other GetNextItem error throws.
 		/// </summary>
 		public AddressList Find( string name )
 		{
@@ -138,8 +140,8 @@ namespace DotMAPI
 
 	public class AddressListCollection : FilteredAddressListCollection
 	{
-		public AddressListCollection( Store store, IntPtr hTable )
-			: base( store, hTable) {}
+		public AddressListCollection( Store store, AddressList parent, IntPtr hTable )
+			: base( store, parent, hTable) {}
 	}
 
 	//implements IEnumerator over a virtual MAPI table of addritem objects
@@ -230,7 +232,7 @@ namespace DotMAPI
 		private static IntPtr FirstMemoryAlloc = IntPtr.Zero;
 
 		//CopyMemory is the native win32 api mem copy function.
-		[DllImport( "Kernel32.dll", EntryPoint = "MoveMemory", CharSet = CharSet.Ansi )]
+		[DllImport( "Kernel32.dll", EntryPoint = "RtlMoveMemory", CharSet = CharSet.Ansi )]
 		public static extern void CopyMemory( IntPtr dest, IntPtr source, int len );
 
 		static private Int16 BoolToShort( bool bValue )
@@ -421,9 +423,10 @@ namespace DotMAPI
 				case 0x0040: // PT_SYSTIME
 				case 0x0007: // PT_APPTIME
 				DateTime dt = (DateTime)obj;
-				// Dates are stored as FILETIME, 100-nanosecond ticks since 1601 UTC. ToFileTime
-				// converts from local time, and it throws for dates before 1601.
-				Marshal.WriteInt64( hVal, dt.ToFileTime() );
+				// A PT_SYSTIME is a FILETIME, 100-nanosecond ticks since 1601 UTC (ToFileTime
+				// converts from local time, and it throws for dates before 1601); a PT_APPTIME is
+				// an OLE automation date, a double count of days since 1899-12-30.
+				Marshal.WriteInt64( hVal, pType == 0x0007 ? BitConverter.DoubleToInt64Bits( dt.ToOADate() ) : dt.ToFileTime() );
 				break;
 
 				case 0x001E: // PT_STRING8
@@ -514,7 +517,7 @@ namespace DotMAPI
 				Marshal.WriteIntPtr( hVal, 4, hAlloc );
 				for ( int j = 0; j < nElem; ++j )
 				{
-					Marshal.WriteInt64( hAlloc, j*sizeof(Int64), dates[ j ].ToFileTime() );
+					Marshal.WriteInt64( hAlloc, j*sizeof(Int64), pType == 0x1007 ? BitConverter.DoubleToInt64Bits( dates[ j ].ToOADate() ) : dates[ j ].ToFileTime() );
 				}
 				break;
 
@@ -727,8 +730,9 @@ namespace DotMAPI
 				case 0x0040: // PT_SYSTIME
 				case 0x0007: // PT_APPTIME
 				val64 = Marshal.ReadInt64( hVal );
-				// FromFileTime returns local time, which inverts the ToFileTime used when writing.
-				obj = DateTime.FromFileTime( val64 );
+				// FromFileTime returns local time, which inverts the ToFileTime used when writing;
+				// a PT_APPTIME holds an OLE automation date.
+				obj = pType == 0x0007 ? DateTime.FromOADate( BitConverter.Int64BitsToDouble( val64 ) ) : DateTime.FromFileTime( val64 );
 				break;
 
 				case 0x001E: // PT_STRING8
@@ -805,7 +809,7 @@ namespace DotMAPI
 				for ( j = 0; j < nElem; ++j )
 				{
 					val64 = Marshal.ReadInt64( hData, j * 8 );
-					dates[ j ] = DateTime.FromFileTime( val64 );
+					dates[ j ] = pType == 0x1007 ? DateTime.FromOADate( BitConverter.Int64BitsToDouble( val64 ) ) : DateTime.FromFileTime( val64 );
 				}
 				obj = dates;
 				break;

@@ -25,7 +25,7 @@ namespace DotMAPI
       this.filterType = filterType;
     }
 
-    [DllImport("kernel32.dll", EntryPoint = "CopyMemory", CharSet = CharSet.Ansi)]
+    [DllImport("kernel32.dll", EntryPoint = "RtlMoveMemory", CharSet = CharSet.Ansi)]
     public static extern void CopyMemory(nint hDest, nint hSrc, int lenInBytes);
 
     protected void FreeAllocatons()

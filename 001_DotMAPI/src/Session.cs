@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 
@@ -49,11 +50,10 @@ namespace DotMAPI
 	public class Session : IDisposable
 	{
 		/// <summary>
-		/// Static, so each constructor call with autoCleanupOnExit set replaces the reference. The
-		/// earlier instance's ApplicationExit handler stays subscribed, so Terminate can run once
-		/// per instance created.
+		/// This session's ApplicationExit handler, so Terminate runs at exit once for each session
+		/// that was not disposed.
 		/// </summary>
-		protected static CleanUpOnExit cleanupOnExit;
+		protected CleanUpOnExit cleanupOnExit;
 		
 		/// <summary>
 		/// Null until LogOn succeeds. Every folder, GetFolder and GetPropId shortcut below
@@ -279,8 +279,9 @@ namespace DotMAPI
 			// MAPI is terminated. Reversing the order would call LogOff on an uninitialised
 			// subsystem.
 			LogOff();
-			// Terminate has no guard, so disposing twice, or disposing and then exiting with
-			// CleanUpOnExit registered, calls it more than once.
+			// This session's initialisation is balanced here, so its exit handler must not
+			// terminate again. Terminate has no guard, so disposing twice calls it twice.
+			if (cleanupOnExit != null) { cleanupOnExit.Cancel(); cleanupOnExit = null; }
 			Terminate();
 		}
 
@@ -394,7 +395,7 @@ namespace DotMAPI
 			byte[] propBytes = (byte[]) val;
 			// Only when neither test holds is another store opened, and that adds a new Store
 			// wrapper for each call.
-			if (hr != NSMapi.S_OK || propBytes.Equals(defaultStore.EntryId))
+			if (hr != NSMapi.S_OK || propBytes.SequenceEqual(defaultStore.EntryId))
 			{
 				store = this.defaultStore;
 			}
@@ -626,6 +627,11 @@ namespace DotMAPI
 			// Calls the static Terminate without logging off any session first.
 			Session.Terminate();
 			Debug.WriteLine("DotMAPI CleanUpOnExit() completed");
+		}
+
+		public void Cancel()
+		{
+			System.Windows.Forms.Application.ApplicationExit -= new EventHandler( Application_ApplicationExit );
 		}
 
 	}
