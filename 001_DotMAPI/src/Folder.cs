@@ -251,30 +251,35 @@ namespace DotMAPI
         /// </summary>
         private void ExportFolder(string dirName) {
             int i = 1;
-            foreach (Item itm in Items) {
+            ItemCollection items = Items;
+            foreach (Item itm in items) {
                 string itemName = dirName + "\\item" + i + ".msg";
                 itm.ExportToDocFile(itemName);
+                itm.Dispose();
                 i++;
             }
+            items.Dispose();
             //
             // folder.xml
             //
             string folderXmlName = dirName + "\\folder.xml";
-            // The result of GenerateXML is not checked, so a failure leaves no folder.xml and only
-            // shows up when the archive is imported.
             int hr = FlatMAPI.GenerateXML(hFolder, folderXmlName);
+            HrCheck(hr, "Generating folder.xml");
             //
             // subfolders
             //
             int j = 1;
-            foreach (Folder subfolder in Folders) {
+            FolderCollection folders = Folders;
+            foreach (Folder subfolder in folders) {
                 string subdirName = dirName + "\\folder" + j;
                 // The subdirectory must exist before the recursive call writes item and folder.xml
                 // files into it.
                 Directory.CreateDirectory(subdirName);
                 subfolder.ExportFolder(subdirName);
+                subfolder.Dispose();
                 j++;
             }
+            folders.Dispose();
         }
 
         /// <summary>
@@ -476,10 +481,10 @@ namespace DotMAPI
             // 3. apply properties
             //
             Debug.WriteLine("---- starting property import on folder ----");
-            // Properties set here are not followed by SaveChanges on the subfolder in this method.
             foreach (System.Xml.XmlElement xe in xd.GetElementsByTagName("prop")) {
                 subfolder.ApplyXmlProperty(xe);
             }
+            subfolder.SaveChanges();
 
             return subfolder;
         }
@@ -517,7 +522,7 @@ namespace DotMAPI
 
             FileInfo[] msgFileNames = di.GetFiles("item*.msg");
             foreach (FileInfo fi in msgFileNames) {
-                ImportItemFromDocFile(fi.FullName);
+                ImportItemFromDocFile(fi.FullName).Dispose();
             }
             //
             // folder[n]  -> subfolders
@@ -527,6 +532,7 @@ namespace DotMAPI
                 string folderXmlPath = d.FullName+"\\folder.xml";
                 Folder f = CreateSubfolderFromXML(folderXmlPath, null);
                 f.ImportFolderContents(d.FullName);
+                f.Dispose();
             }
         }
 

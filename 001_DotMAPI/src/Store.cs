@@ -214,8 +214,8 @@ namespace DotMAPI
 		{
 			// name is split on '\' and each part is matched, case-insensitively, one level deeper
 			// from the root. With searchSubFolders set, only the first part may be found at any
-			// depth. The root object is disposed before return; the returned folder, if any, is
-			// not.
+			// depth. The root and every folder matched on the way are disposed before return;
+			// the returned folder, if any, is not.
 			Folder getFolder = null;
 			Folder root = GetRoot();
 			if (root != null)
@@ -225,8 +225,10 @@ namespace DotMAPI
 				foreach (string fname in names)
 				{
 					FolderCollection folders = folder.Folders;
+					Folder parent = folder;
 					folder = GetFolderCore(folders, fname, searchSubFolders);
 					folders.Dispose();
+					if (parent != root) parent.Dispose();
 					if (folder == null)
 					{
 						break;
