@@ -18,8 +18,7 @@ namespace DotMAPI
 		/// The Mapi error code related to this exception instance.
 		/// </summary>
 		public MapiErrorCode MapiErrorCode {
-			// Reads 0 for instances built from message only, from an inner exception, or by
-			// deserialization.
+			// Reads 0 for instances built from message only or from an inner exception.
 			get {
 					return mapiErrorCode;
 			}
@@ -46,10 +45,13 @@ namespace DotMAPI
 		internal MapiException(string message, Exception inner) : base(message, inner) {
 		}
 
-		/// <summary>
-		/// mapiErrorCode is not restored from info, so a deserialized exception reports 0.
-		/// </summary>
 		protected MapiException(SerializationInfo info, StreamingContext context) : base(info, context) {
+			mapiErrorCode = (MapiErrorCode) info.GetInt32("MapiErrorCode");
+		}
+
+		public override void GetObjectData(SerializationInfo info, StreamingContext context) {
+			base.GetObjectData(info, context);
+			info.AddValue("MapiErrorCode", (int) mapiErrorCode);
 		}
 
 		/// <summary>

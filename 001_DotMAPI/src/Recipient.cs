@@ -98,9 +98,10 @@ namespace DotMAPI
 			{
 				// The cast throws InvalidCastException if the entry opens as something other than
 				// a ContactItem.
-				ContactItem ab = (ContactItem)session.OpenItem(entryId);
-				smtpEmail = ab.SmtpEmail;
-				ab.Dispose();
+				using (ContactItem ab = (ContactItem)session.OpenItem(entryId))
+				{
+					smtpEmail = ab.SmtpEmail;
+				}
 			}
 
 			return smtpEmail;

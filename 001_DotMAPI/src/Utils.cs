@@ -111,11 +111,13 @@ namespace DotMAPI
 
             try
             {
-                Process p = System.Diagnostics.Process.Start(psi);
-                success = true;
-                if (wait)
+                using (Process p = System.Diagnostics.Process.Start(psi))
                 {
-                    p.WaitForExit();
+                    success = true;
+                    if (wait)
+                    {
+                        p.WaitForExit();
+                    }
                 }
             }
             catch (Exception ex)
