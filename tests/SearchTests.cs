@@ -71,6 +71,10 @@ public class SearchTests : SidebarTest
         Func<string[]> menu = () => _box.ActionMenu.MenuItems.Cast<MenuItem>().Select(m => (m.Checked ? "*" : "") + m.Text).ToArray();
         Assert.Equal(new[] { "*LIVE", "GOOGLE", "YAHOO", "WIKIPEDIA", "-", "*Standard", "Split", "Multi-Engine" }, menu());
         Assert.Equal("LIVE", All(_box).OfType<TextBox>().Single().Text);
+        // Redrawing the box keeps its font.
+        System.Drawing.Font font = All(_box).OfType<TextBox>().Single().Font;
+        _box.Invalidate();
+        Assert.Same(font, All(_box).OfType<TextBox>().Single().Font);
         Mode("GOOGLE");
         Assert.Equal(new[] { "LIVE", "*GOOGLE", "YAHOO", "WIKIPEDIA", "-", "*Standard", "Split", "Multi-Engine" }, menu());
         Assert.Equal("GOOGLE", Globals.SearchEngine.Name);
@@ -96,9 +100,27 @@ public class SearchTests : SidebarTest
         Assert.Equal(new[] { "red-fox", "fox-diet" }, page.Split('"').Where(s => s.EndsWith(".htm")).Select(Path.GetFileNameWithoutExtension).Distinct());
         Assert.Equal(new[] { "fox@1" }, Queries(Bob));
 
+        // While the engine fails no page is shown, and the member's page is built when opened again.
+        string corpus = Path.Combine(Data, "corpus.txt"), shown = Window.Browser.LocationURL;
+        File.Move(corpus, corpus + ".off");
+        Search("wolf");
+        OpenQuery(Bob, "fox");
+        Assert.Equal(shown, Window.Browser.LocationURL);
+        File.Move(corpus + ".off", corpus);
+
         OpenQuery(Bob, "fox");
         page = File.ReadAllText(Window.Browser.LocationURL);
         Assert.Equal(new[] { "arctic-fox" }, page.Split('"').Where(s => s.EndsWith(".htm")).Select(Path.GetFileNameWithoutExtension).Distinct());
+
+        // Markup in the query and the results shows as text, also in a session whose members are not loaded yet.
+        File.AppendAllText(corpus, "http://www.example.org/animals/vixen.htm?a=1&b=2\t<i>Vixen</i>\tA vixen & her <b>cubs</b>.\n");
+        Service.ST_AddSession("books", Ann);
+        Until(() => Sessions.Items.Cast<Session>().Any(s => s.Name == "books"));
+        Sessions.SelectedItem = Sessions.Items.Cast<Session>().First(s => s.Name == "books");
+        Search("vixen <u>");
+        page = File.ReadAllText(Window.Browser.LocationURL);
+        Assert.Contains("query \"<b>vixen &lt;u&gt;</b>\"", page);
+        Assert.Contains("<a href=\"http://www.example.org/animals/vixen.htm?a=1&amp;b=2\">&lt;i&gt;Vixen&lt;/i&gt;</a><br/><span style=\"font-size:10pt\">A vixen &amp; her &lt;b&gt;cubs&lt;/b&gt;.", page);
     }
 
     [Fact]

@@ -31,6 +31,10 @@ namespace STClient
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                _actionToolTip.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -203,18 +207,30 @@ namespace STClient
                 String.IsNullOrEmpty(base.Text))
             {
                 _inputTextBox.Text = _altText;
-                // Deriving from the current font keeps its family and size and changes only the
-                // style.
-                _inputTextBox.Font = new System.Drawing.Font(
-                    _inputTextBox.Font, System.Drawing.FontStyle.Italic);
+                SetInputFontStyle(System.Drawing.FontStyle.Italic);
                 _inputTextBox.ForeColor = System.Drawing.Color.Gray;
             }
             else
             {
                 _inputTextBox.Text = base.Text;
-                _inputTextBox.Font = new System.Drawing.Font(
-                    _inputTextBox.Font, System.Drawing.FontStyle.Regular);
+                SetInputFontStyle(System.Drawing.FontStyle.Regular);
                 _inputTextBox.ForeColor = System.Drawing.Color.Black;
+            }
+        }
+
+        /// <summary>
+        /// Deriving from the current font keeps its family and size and changes only the style. A
+        /// font is made only when the style changes, and the one it replaces is disposed unless
+        /// it is this control's own.
+        /// </summary>
+        private void SetInputFontStyle(System.Drawing.FontStyle style)
+        {
+            System.Drawing.Font old = _inputTextBox.Font;
+            if (old.Style != style)
+            {
+                _inputTextBox.Font = new System.Drawing.Font(old, style);
+                if (old != Font)
+                    old.Dispose();
             }
         }
 

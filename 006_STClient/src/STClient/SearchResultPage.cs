@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Text;
 using System.Collections.Generic;
+using System.Web;
 using STUtils;
 
 namespace STClient
@@ -17,11 +18,11 @@ namespace STClient
             StringBuilder sb = new StringBuilder();            
             sb.Append("<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">\n");
             sb.Append("<html xmlns=\"http://www.w3.org/1999/xhtml\">\n");
-            sb.Append("<head><title>" + title + "</title></head>\n");
+            sb.Append("<head><title>" + HttpUtility.HtmlEncode(title) + "</title></head>\n");
             sb.Append("<body>\n");
 
             sb.Append("<table cellspacing=\"0\" cellpadding=\"0\" border=\"0\" width=\"800\">\n");
-            sb.Append("<tr><td><h3>Split search results for the query \"<b>" + query + "</b>\" from <i>" + engine + "</i> sent by " + user + "</h3></td></tr>\n");
+            sb.Append("<tr><td><h3>Split search results for the query \"<b>" + HttpUtility.HtmlEncode(query) + "</b>\" from <i>" + HttpUtility.HtmlEncode(engine) + "</i> sent by " + HttpUtility.HtmlEncode(user) + "</h3></td></tr>\n");
             sb.Append("<tr>\n");
             sb.Append("<td>\n");
             sb.Append("<table>\n");
@@ -50,12 +51,19 @@ namespace STClient
         {
             StringBuilder sb = new StringBuilder();
             sb.Append("<tr><td>");
-            sb.Append("<span style=\"font-family:Arial,Sans-Serif;font-size:12pt\"><a href=\"" + url + "\">" + title + "</a><br/>" +
-                    "<span style=\"font-size:10pt\">" + desc + "<br/>" +
-                    "<span style=\"color:Green\">" + url + "<br/></span></span></span>");
+            sb.Append("<span style=\"font-family:Arial,Sans-Serif;font-size:12pt\"><a href=\"" + HttpUtility.HtmlAttributeEncode(url) + "\">" + HttpUtility.HtmlEncode(title) + "</a><br/>" +
+                    "<span style=\"font-size:10pt\">" + HttpUtility.HtmlEncode(desc) + "<br/>" +
+                    "<span style=\"color:Green\">" + HttpUtility.HtmlEncode(url) + "<br/></span></span></span>");
             sb.Append("</td></tr>");
             if (_txtWriteResults != null)
                 _txtWriteResults.Write(sb.ToString());
+        }
+
+        // A page whose search failed is still open; it is closed so that it can be written again.
+        private void CloseFailedPage()
+        {
+            if (_txtWriteResults != null)
+                _txtWriteResults.Close();
         }
         #endregion
         #region Public Members
@@ -72,13 +80,13 @@ namespace STClient
             {
                 sbSummaryHtml.Append("<!DOCTYPE html PUBLIC \"-//W3C//DTD XHTML 1.0 Transitional//EN\" \"http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd\">\n");
                 sbSummaryHtml.Append("<html xmlns=\"http://www.w3.org/1999/xhtml\">\n");
-                sbSummaryHtml.Append("<head><title>SearchTogether summary for " + Globals.g_oSTSession.ActiveSession.Name + "</title></head>\n");
+                sbSummaryHtml.Append("<head><title>SearchTogether summary for " + HttpUtility.HtmlEncode(Globals.g_oSTSession.ActiveSession.Name) + "</title></head>\n");
                 sbSummaryHtml.Append("<body>\n");
                 sbSummaryHtml.AppendFormat("{0} (<a href=\"mailto:{1}\">{1}</a>) has sent you this summary from a SearchTogether session on {2}.  " +
                                         "SearchTogether is a new tool from Fabrikam Labs that allows groups of people to collaborate on Web search. " +
                                         "If you would like to download or learn more about SearchTogether, please visit <a href=\"{3}\">{3}</a>.<br/><br/>",
-                                        Globals.g_oSTLogin.STUserInfo.DisplayName, Globals.g_oSTLogin.STUserInfo.EmailAddress,
-                                        Globals.g_oSTSession.ActiveSession.Name, Globals.HelpUrl);
+                                        HttpUtility.HtmlEncode(Globals.g_oSTLogin.STUserInfo.DisplayName), HttpUtility.HtmlAttributeEncode(Globals.g_oSTLogin.STUserInfo.EmailAddress),
+                                        HttpUtility.HtmlEncode(Globals.g_oSTSession.ActiveSession.Name), Globals.HelpUrl);
                 sbSummaryHtml.Append("Summary:<br/><br/>");
                 sbSummaryHtml.Append("<table cellspacing=\"0\" cellpadding=\"0\" border=\"0\" width=\"800\">\n");
                 sbSummaryHtml.Append("<tr><td></td></tr>\n");
@@ -91,7 +99,7 @@ namespace STClient
                     ClickedUrl curl = Globals.g_oSTSession.ActiveSession.SearchSummary.GetNthClickedUrl(i);
 
                     sbSummaryHtml.Append("<tr><td colspan=\"4\">");
-                    sbSummaryHtml.Append("<a href=\"" + curl.Url + "\"><b>" + curl.Title + "</b></a>");
+                    sbSummaryHtml.Append("<a href=\"" + HttpUtility.HtmlAttributeEncode(curl.Url) + "\"><b>" + HttpUtility.HtmlEncode(curl.Title) + "</b></a>");
                     sbSummaryHtml.Append("</td></tr>");
 
                     if (curl.GetCountOfComments() > 0)
@@ -102,7 +110,7 @@ namespace STClient
 
                             IUserInfo contact = Globals.g_Contacts.GetUserInfo(cmt._nUserId);
                             sbSummaryHtml.Append("<tr><td>&nbsp;&nbsp;&nbsp;</td>");
-                            sbSummaryHtml.Append("<td align=\"left\"><a href=\"mailto:" + contact.EmailAddress + "\">" + contact.DisplayName + "</a></td>"); ;
+                            sbSummaryHtml.Append("<td align=\"left\"><a href=\"mailto:" + HttpUtility.HtmlAttributeEncode(contact.EmailAddress) + "\">" + HttpUtility.HtmlEncode(contact.DisplayName) + "</a></td>"); ;
 
                             String label = "";
                             if (cmt._nRecTypeId == (ushort)RECOMMEND_TYPES.rtTHUMBSUP)
@@ -111,7 +119,7 @@ namespace STClient
                                 label = "Thumbs Down";
 
                             sbSummaryHtml.Append(String.Format("<td align=\"left\">{0}</td>",label));
-                            sbSummaryHtml.Append("<td align=\"left\">" + cmt._comment + "</td>");
+                            sbSummaryHtml.Append("<td align=\"left\">" + HttpUtility.HtmlEncode(cmt._comment) + "</td>");
                             sbSummaryHtml.Append("</tr>");
                         }
                     }
@@ -237,6 +245,7 @@ namespace STClient
 
         public void DoSplitSearch(String fileName, String title, String query, int nQueryId, int nSSId)
         {
+            CloseFailedPage();
             _txtWriteResults = new StreamWriter(fileName, false);
             
             CreateHeader(title, query, Globals.SearchEngine.Name, Globals.g_oSTLogin.STUserInfo.DisplayName);
@@ -248,7 +257,8 @@ namespace STClient
             // can change this to all if you want all the links            
             List<SessionContact> onlineContacts = new List<SessionContact>(Globals.g_oSTSession.ActiveSession.Contacts.OnlineContacts);
 
-            for (int i = 0; i < list.Count; i += onlineContacts.Count)
+            // Until the session's members are loaded none is online, and the user alone takes every result.
+            for (int i = 0; i < list.Count; i += Math.Max(1, onlineContacts.Count))
             {
                 SearchUtils.SearchResult sr = list[i];
 
@@ -265,6 +275,7 @@ namespace STClient
 
         public void DoSearch(String fileName, String title, STClient.SearchQueryInfo sqi, STClient.IUserInfo contact)
         {
+            CloseFailedPage();
             _txtWriteResults = new StreamWriter(fileName, false);
 
             CreateHeader(title, sqi.SearchQuery, Globals.GetSearchEngine(sqi.SearchEngineId).Name, Globals.g_Contacts.GetUserInfo(sqi.OwnerId).DisplayName);

@@ -209,15 +209,17 @@ namespace STUtils {
 					url = Path.Combine(Globals.g_PathToAppData, fname);
 					return true;
 				}
-				// The name is cached before the page is generated, so a failed generation is never
-				// retried in this process.
+				// The name is cached before the page is generated, and taken out again if the
+				// generation fails, so that a later call builds the page again.
 				Globals.g_htSrchResultsPageNameCache.Add(fname, null);
 				fname = Path.Combine(Globals.g_PathToAppData, fname);
 				_objSearchResultPage.DoSplitSearch(fname, "Split Search results for " + query, query, nId, nSSId);
 			} catch (Exception) {
+				Globals.g_htSrchResultsPageNameCache.Remove(Path.GetFileName(fname));
+				fname = null;
 			}
-			// On a new page, or after an exception, this returns false with the full path; if
-			// GetSearchResultFileName threw, url is empty.
+			// On a new page this returns false with the full path; after an exception, url is
+			// null.
 			url = fname;
 			return false;
 		}
@@ -237,9 +239,11 @@ namespace STUtils {
 				fname = Path.Combine(Globals.g_PathToAppData, fname);
 				_objSearchResultPage.DoSearch(fname, "Split Search results for " + sqi.SearchQuery, sqi, userInfo);
 			} catch {
+				// A page that failed is built again by a later call.
+				Globals.g_htSrchResultsPageNameCache.Remove(Path.GetFileName(fname));
+				fname = "";
 			}
-			// Returns an empty string if building the file name threw; otherwise the full path,
-			// even if generation failed.
+			// Returns the full path, or an empty string if the page could not be built.
 			return fname;
 		}
 	}
