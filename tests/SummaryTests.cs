@@ -88,6 +88,21 @@ public class SummaryTests : SidebarTest
         Until(() => Sessions.Items.Cast<Session>().Any(s => s.Name == "books"));
         Sessions.SelectedItem = Sessions.Items.Cast<Session>().First(s => s.Name == "books");
         Until(() => Session.GetId(Bar.LocalSession) == books && list.Count == 0);
+
+        // A page new to the summary that comes in one load with a known page's comment is kept.
+        const string Wolf = "http://www.example.org/animals/grey-wolf.htm";
+        Service.ST_AddClickedUrl(Bob, books, 1, 2, Wolf, "Grey wolf", "", "", new byte[8], new byte[1]);
+        Until(() => list.Count == 1);
+        object load = Field<object>("_localSessionLock");
+        Until(() => Monitor.TryEnter(load));
+        try {
+            Service.ST_AddClickedUrl(Bob, books, 1, 1, Page, "Red fox", "", "den", new byte[8], new byte[1]);
+            Service.ST_AddClickedUrl(Ann, books, 1, 2, Wolf, "Grey wolf", "", "", new byte[8], new byte[1]);
+        } finally {
+            Monitor.Exit(load);
+        }
+        Until(() => Bar.LocalSession.SearchSummary.GetNthClickedUrl(0).GetCountOfComments() == 2);
+        Assert.Equal(2, Bar.LocalSession.SearchSummary.GetCountOfClickedUrls());
     }
 
     [Fact]
@@ -107,7 +122,9 @@ public class SummaryTests : SidebarTest
     public async Task TheSummaryIsMailedThroughMapiOrElseHandedOnAsMailtoLink()
     {
         Service.ST_AddClickedUrl(Bob, Trip, 1, 2, Page, "Red fox", "", "see the map", new byte[8], new byte[1]);
+        Service.ST_AddClickedUrl(Ann, Trip, 1, 1, "http://www.example.org/animals/grey-wolf.htm", "<i>Wolf</i>", "", "<b>big</b> & bad", new byte[8], new byte[1]);
         Bar.LocalSession.SearchSummary.Refresh(true);
+        Until(() => Bar.LocalSession.SearchSummary.GetCountOfClickedUrls() == 2);
         Action<Form> send = f => {
             var members = (CheckedListBox)Named(f, "clbMembers");
             members.SetItemChecked(members.Items.IndexOf("ann@example.org"), false);
@@ -122,6 +139,8 @@ public class SummaryTests : SidebarTest
         Assert.Contains("\nTo: bob@example.org\n", mail.Replace("\r", ""));
         Assert.Contains("<b>Red fox</b></a>", mail);
         Assert.Contains(">bob</a></td><td align=\"left\">Thumbs Up</td><td align=\"left\">see the map</td>", mail);
+        Assert.Contains("<b>&lt;i&gt;Wolf&lt;/i&gt;</b></a>", mail);
+        Assert.Contains("<td align=\"left\">&lt;b&gt;big&lt;/b&gt; &amp; bad</td>", mail);
 
         // Without a mail profile the summary goes as a mailto link to the desktop's opener.
         string opened = Path.Combine(Data, "opened"), opener = Path.Combine(Data, "xdg-open");

@@ -50,7 +50,7 @@ namespace STClient
         // comment recommendation
         public bool FCommentExists(Int32 curlId)
         {
-            return _htClikedUrlComment.ContainsKey(curlId);
+            return _htClikedUrlComment != null && _htClikedUrlComment.ContainsKey(curlId);
         }
 
         public CommentInfo GetNthComment(int nIndex)

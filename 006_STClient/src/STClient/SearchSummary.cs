@@ -129,6 +129,11 @@ namespace STClient
                         int nUrlId = Convert.ToInt32(dr[2]);
                         if (_session.SearchSummary.FUrlExists(nUrlId))
                         {
+                            // A new url read just before is added before a known one takes its place.
+                            if (curlLast != null)
+                            {
+                                _session.SearchSummary.AddUrl(lastUrlId, curlLast);
+                            }
                             curlLast = _session.SearchSummary.GetClickedUrl(nUrlId);
                             lastUrlId = nUrlId;
                         }
