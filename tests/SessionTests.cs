@@ -77,6 +77,13 @@ public class SessionTests : SidebarTest
         MenuItem("Refresh Contacts").PerformClick();
         Assert.True(Globals.g_Contacts.Contains("dan@example.org"));
         Assert.Contains("dan@example.org", File.ReadAllText(Globals.g_Contacts.ContactsDataFile));
+
+        // A kept address book that cannot be read is fetched again at the next sign-in.
+        MenuItem("Sign Out").PerformClick();
+        File.WriteAllText(Globals.g_Contacts.ContactsDataFile, "<AddressBook");
+        Known("ann@example.org", "Ann", null, 1);
+        MenuItem("Sign In").PerformClick();
+        Until(() => Globals.g_Contacts.Contains("dan@example.org"));
     }
 
     [Fact]

@@ -230,6 +230,8 @@ namespace STClient {
                     ParseContactsXML(xmlOldContactsData);
                 } catch (XmlException ex) {
                     Console.WriteLine("Exception reading contacts data;" + ex.Message);
+                    // A cache that cannot be read is fetched again, which also replaces it.
+                    GetWLContactList();
                 }
             }
             else {
@@ -312,11 +314,11 @@ namespace STClient {
                     try {
                         //Do the request to get the response
                         // Get the original response.
-                        HttpWebResponse response = (HttpWebResponse)httpRequest.GetResponse();
-
-                        StreamReader reader = new StreamReader(response.GetResponseStream());
-                        // Read the content fully up to the end.
-                        string strResponseText = reader.ReadToEnd();
+                        string strResponseText;
+                        using (HttpWebResponse response = (HttpWebResponse)httpRequest.GetResponse())
+                        using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                            // Read the content fully up to the end.
+                            strResponseText = reader.ReadToEnd();
 
                         // XML Output
                         XmlDocument doc = new XmlDocument();
