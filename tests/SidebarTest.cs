@@ -130,7 +130,7 @@ public abstract class SidebarTest : IDisposable
     }
 
     /// <summary>Starts a stand-in's exe on a free port, once it says that it listens; what it prints goes to the output.</summary>
-    int Start(string exe, string argument, StringBuilder output)
+    protected int Start(string exe, string argument, StringBuilder output)
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -174,9 +174,8 @@ public abstract class SidebarTest : IDisposable
         // The connections per host that the browser's configuration gives the program.
         ServicePointManager.DefaultConnectionLimit = (int)XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "iexplore.exe.config"))
             .Descendants("connectionManagement").Elements("add").Attributes("maxconnection").Single();
-        var settings = (ApplicationSettingsBase)typeof(Globals).Assembly.GetType("STUtils.Properties.Settings").GetProperty("Default").GetValue(null);
-        settings["STUtils_ralriro_STService"] = Service.Url;
-        settings["LiveContactsUrl"] = "http://127.0.0.1:" + web;
+        Settings["STUtils_ralriro_STService"] = Service.Url;
+        Settings["LiveContactsUrl"] = "http://127.0.0.1:" + web;
         using (RegistryKey key = Registry.CurrentUser.CreateSubKey(DotMAPITests.ProfilesKey)) {
             key.CreateSubKey("Outlook").Close();
             key.SetValue("DefaultProfile", "Outlook");
@@ -190,6 +189,12 @@ public abstract class SidebarTest : IDisposable
         Bar = ShowSidebar(Window);
         Until(() => Globals.g_oActiveClient == Bar);
         _timer.Start();
+    }
+
+    /// <summary>The program's settings, as the browser's configuration gives them.</summary>
+    protected static ApplicationSettingsBase Settings
+    {
+        get { return (ApplicationSettingsBase)typeof(Globals).Assembly.GetType("STUtils.Properties.Settings").GetProperty("Default").GetValue(null); }
     }
 
     protected void WriteBook(params string[] contacts)

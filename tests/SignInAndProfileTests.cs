@@ -66,12 +66,32 @@ public class SignInAndProfileTests : SidebarTest
     {
         Open(null);
         Known("bob@example.org", "Bob", Globals.GetImageBytes(new Bitmap(8, 8)), 3);
+        // The service is out of reach at the process's first sign-in: the next one loads the engines.
+        Settings["STUtils_ralriro_STService"] = "http://127.0.0.1:1/STService.asmx";
+        Globals.g_rgSearchEngines.Clear();
+        Globals.g_htSearchers.Clear();
+        Expect("Error initializing application.");
+        Expect("Unable to sign in.");
+        MenuItem("Sign In").PerformClick();
+        Settings["STUtils_ralriro_STService"] = Service.Url;
         MenuItem("Sign In").PerformClick();
 
-        Assert.Empty(Shown);
+        Assert.Equal(Expected, Shown);
         Assert.Equal("Bob (Online)", Nick);
         Assert.Equal(8, ((PictureBox)Named(Bar, "pbUserPhoto")).Image.Width);
         Assert.Equal("YAHOO", Globals.SearchEngine.Name);
+
+        // A service that no longer knows the user refuses an edit, which the profile keeps.
+        Globals.g_oSTService.Url = "http://127.0.0.1:" + Start("STService.exe", null, new System.Text.StringBuilder()) + "/STService.asmx";
+        Expect("FormUserProfile", f => {
+            Named(f, "tbNickName").Text = "Robert";
+            Click(f, "btnSave");
+        });
+        Expect("Unable to update profile.");
+        Expect("FormUserProfile", f => Click(f, "btnCancel"));
+        MenuItem("Edit Profile").PerformClick();
+        Assert.Equal(Expected, Shown);
+        Assert.Equal("Bob (Online)", Nick);
     }
 
     [Fact]
@@ -102,6 +122,11 @@ public class SignInAndProfileTests : SidebarTest
         Assert.Equal("", GalraVia.Trustee.GetUserSecret(Globals.g_strSTToken));
         Assert.Equal(0, ((ComboBox)Named(Bar, "ddlExistingSessions")).Items.Count);
         Assert.Equal("Sign In", SignInOrOut);
+
+        // The service calls name whoever signs in next.
+        Known("bob@example.org", "Bob", null, 1);
+        MenuItem("Sign In").PerformClick();
+        Assert.Equal("bob@example.org", Globals.g_oSTService.WlidSecurityHeaderValue.Id);
     }
 
     [Fact]

@@ -364,7 +364,7 @@ namespace STClient
 				if (User.IsValid(Globals.g_oSTLogin.STUserInfo))
 				{
 					// The local record is changed only when the service reports success; on
-					// failure the form still clears its dirty flag and shows no message.
+					// failure the form says so and keeps its edits.
 					bool bSuccess = Globals.g_oSTService.ST_UpdateUser(
 						Globals.g_oSTLogin.STUserInfo.Id,
 						this.tbPrimaryEmail.Text, 
@@ -384,6 +384,11 @@ namespace STClient
 							pbUserPhoto.Image, 
 							oEngineInfo,
 							_allowContactCheckBox.Checked);
+					}
+					else
+					{
+						MessageBox.Show("Unable to update profile.", Globals.kAppName);
+						return;
 					}
 				}
 				else
@@ -412,6 +417,7 @@ namespace STClient
 					else
 					{
 						MessageBox.Show("Unable add profile, contacts admin.", "SearchTogether");
+						return;
 					}
 				}
 
@@ -420,8 +426,7 @@ namespace STClient
 				Globals.SearchEngine = Globals.g_oSTLogin.STUserInfo.DefaultSearchEngine;
 			}
 
-			// Runs whether or not the service call succeeded, so a failed save is not retried by a
-			// later Apply.
+			// A failed save returns above and stays dirty, so a later Apply or OK tries it again.
 			this.SetDirty(false);
 		}
 
@@ -443,6 +448,7 @@ namespace STClient
 							// Scaled to the picture box size so the stored image is no larger than
 							// what the dialog shows.
 							Image thumbnailImage = origImage.GetThumbnailImage(pbUserPhoto.Width, pbUserPhoto.Height, null, IntPtr.Zero);
+							origImage.Dispose();
 							pbUserPhoto.Image = thumbnailImage;
 							// Sets the field directly rather than SetDirty, so a new picture alone
 							// does not enable Apply, though OK still saves it.
@@ -453,6 +459,7 @@ namespace STClient
 						{
 						}
 					}
+					s.Close();
 
 					if (bInvalidImageFile)
 					{
@@ -465,12 +472,13 @@ namespace STClient
 		}
 
 		/// <summary>
-		/// OK saves (if dirty) and closes even when the save failed.
+		/// OK saves (if dirty) and closes, unless the save failed.
 		/// </summary>
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
 			SaveProfile();
-			this.Close();
+			if (!_isDirty)
+				this.Close();
 		}
 
 		private void btnCancel_Click(object sender, System.EventArgs e)

@@ -817,8 +817,7 @@ namespace STClient
         }
 
         /// <summary>
-        /// Builds the security header only once; later sign-ins keep the first ticket and user
-        /// name.
+        /// Builds the security header once; each sign-in puts its own ticket and user name in it.
         /// </summary>
         public static void UpdateServiceCredentials()
         {
@@ -828,9 +827,9 @@ namespace STClient
                 if (wlidSecurityHeader == null)
                 {
                     g_oSTService.WlidSecurityHeaderValue = wlidSecurityHeader = new Microsoft.WindowsLive.Id.WlidSecurityHeader();
-                    wlidSecurityHeader.Authorization = Microsoft.WindowsLive.Id.WlidUtility.CreateTicket(g_oID);
-                    wlidSecurityHeader.Id = g_oID.UserName;
                 }
+                wlidSecurityHeader.Authorization = Microsoft.WindowsLive.Id.WlidUtility.CreateTicket(g_oID);
+                wlidSecurityHeader.Id = g_oID.UserName;
             }
         }
 
@@ -852,6 +851,8 @@ namespace STClient
                 catch (System.Exception ex)
                 {
                     Console.WriteLine(ex.Message);
+                    // Init is not marked done, so the next sign-in loads them again.
+                    throw;
                 }
                 if (result != null)
                 {

@@ -204,8 +204,8 @@ namespace STClient
 							_thumbnail = User.StandardContactThumbnailImage;
 						}
 					}
+					return _thumbnail;
 				}
-				return _thumbnail;
 			}
 		}
 

@@ -94,6 +94,8 @@ namespace Wlid
             }
             catch (Exception)
             {
+                // An identity that failed here, or one left from before, signs nobody in.
+                _identity = null;
             }
             finally
             {
