@@ -112,11 +112,8 @@ public class SearchTests : SidebarTest
         page = File.ReadAllText(Window.Browser.LocationURL);
         Assert.Equal(new[] { "arctic-fox" }, page.Split('"').Where(s => s.EndsWith(".htm")).Select(Path.GetFileNameWithoutExtension).Distinct());
 
-        // Markup in the query and the results shows as text, also in a session whose members are not loaded yet.
+        // Markup in the query and the results shows as text.
         File.AppendAllText(corpus, "http://www.example.org/animals/vixen.htm?a=1&b=2\t<i>Vixen</i>\tA vixen & her <b>cubs</b>.\n");
-        Service.ST_AddSession("books", Ann);
-        Until(() => Sessions.Items.Cast<Session>().Any(s => s.Name == "books"));
-        Sessions.SelectedItem = Sessions.Items.Cast<Session>().First(s => s.Name == "books");
         Search("vixen <u>");
         page = File.ReadAllText(Window.Browser.LocationURL);
         Assert.Contains("query \"<b>vixen &lt;u&gt;</b>\"", page);

@@ -257,7 +257,7 @@ namespace STClient
             // can change this to all if you want all the links            
             List<SessionContact> onlineContacts = new List<SessionContact>(Globals.g_oSTSession.ActiveSession.Contacts.OnlineContacts);
 
-            // Until the session's members are loaded none is online, and the user alone takes every result.
+            // With no member online the user alone takes every result.
             for (int i = 0; i < list.Count; i += Math.Max(1, onlineContacts.Count))
             {
                 SearchUtils.SearchResult sr = list[i];
