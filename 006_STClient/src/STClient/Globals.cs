@@ -715,7 +715,7 @@ namespace STClient
         /// </summary>
         static Globals()
         {
-            StringBuilder sb = new StringBuilder(256);
+            StringBuilder sb = new StringBuilder(260);
             Win32API.SHGetFolderPath(IntPtr.Zero, (int)CSIDL.APPDATA | CSIDL_FLAG_CREATE, IntPtr.Zero, 0, sb);
             g_PathToAppData = System.IO.Path.Combine(sb.ToString(), "SearchTogether");
 
