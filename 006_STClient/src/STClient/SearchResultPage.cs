@@ -60,7 +60,7 @@ namespace STClient
         }
 
         // A page whose search failed is still open; it is closed so that it can be written again.
-        private void CloseFailedPage()
+        public void CloseFailedPage()
         {
             if (_txtWriteResults != null)
                 _txtWriteResults.Close();
@@ -245,7 +245,6 @@ namespace STClient
 
         public void DoSplitSearch(String fileName, String title, String query, int nQueryId, int nSSId)
         {
-            CloseFailedPage();
             _txtWriteResults = new StreamWriter(fileName, false);
             
             CreateHeader(title, query, Globals.SearchEngine.Name, Globals.g_oSTLogin.STUserInfo.DisplayName);
@@ -275,7 +274,6 @@ namespace STClient
 
         public void DoSearch(String fileName, String title, STClient.SearchQueryInfo sqi, STClient.IUserInfo contact)
         {
-            CloseFailedPage();
             _txtWriteResults = new StreamWriter(fileName, false);
 
             CreateHeader(title, sqi.SearchQuery, Globals.GetSearchEngine(sqi.SearchEngineId).Name, Globals.g_Contacts.GetUserInfo(sqi.OwnerId).DisplayName);

@@ -215,6 +215,7 @@ namespace STUtils {
 				fname = Path.Combine(Globals.g_PathToAppData, fname);
 				_objSearchResultPage.DoSplitSearch(fname, "Split Search results for " + query, query, nId, nSSId);
 			} catch (Exception) {
+				_objSearchResultPage.CloseFailedPage();
 				Globals.g_htSrchResultsPageNameCache.Remove(Path.GetFileName(fname));
 				fname = null;
 			}
@@ -240,6 +241,7 @@ namespace STUtils {
 				_objSearchResultPage.DoSearch(fname, "Split Search results for " + sqi.SearchQuery, sqi, userInfo);
 			} catch {
 				// A page that failed is built again by a later call.
+				_objSearchResultPage.CloseFailedPage();
 				Globals.g_htSrchResultsPageNameCache.Remove(Path.GetFileName(fname));
 				fname = "";
 			}
