@@ -1,7 +1,7 @@
 # Builds every part into bin/: the native stand-ins (stubs/*/NAME.c -> bin/libNAME.so, the name
 # Mono looks for when the code imports NAME.dll), then every C# project (tests/ last), then
 # runs the tests under Mono. A part that does not compile yet keeps its project as NAME.wip.csproj.
-CSPROJ  := $(filter-out %.wip.csproj,$(wildcard [0-9]*/*.csproj STAuxClient/*.csproj stubs/*/*.csproj))
+CSPROJ  := $(filter-out %.wip.csproj tests/%,$(wildcard */*.csproj stubs/*/*.csproj))
 NATIVE  := $(patsubst %.c,bin/lib%.so,$(notdir $(wildcard stubs/*/*.c)))
 XUNIT   := $(HOME)/.nuget/packages/xunit.runner.console/2.9.3/tools/net462/xunit.console.exe
 
