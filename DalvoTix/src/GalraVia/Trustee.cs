@@ -70,9 +70,9 @@ namespace GalraVia
             if (Key!=null )
             {
                 Secret = (string)Key.GetValue(KeyName);
-                string v;
+                string description;
                 if (Secret != null)
-                    Secret = Cryptor.UnprotectData(Secret, out v);
+                    Secret = Cryptor.UnprotectData(Secret, out description);
                 else
                     Secret = "";
                 Key.Close();
@@ -102,9 +102,9 @@ namespace GalraVia
             if (Key != null)
             {
                 Secret = (string)Key.GetValue(KeyName);
-                string v;
+                string description;
                 if (Secret != null)
-                    Secret = Cryptor.UnprotectData(Secret, out v);
+                    Secret = Cryptor.UnprotectData(Secret, out description);
                 else
                     Secret = "";
                 Key.Close();
