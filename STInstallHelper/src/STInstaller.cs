@@ -162,12 +162,10 @@ namespace STInstallHelper {
 				// Only *.htm files at the top level are removed. Subfolders, other files and the
 				// SearchTogether folder itself stay.
 				String[] htmFileNames = Directory.GetFiles(dirPath, "*.htm");
-				List<String> fileNames = new List<String>();
-				fileNames.AddRange(htmFileNames);
 				
 				// Each file is deleted on its own, so one locked or read-only file doesn't stop
 				// the others.
-				foreach (String fileName in fileNames)
+				foreach (String fileName in htmFileNames)
 				{
 					// don't let exceptions get in the way - just skip that file
 					try
@@ -192,16 +190,16 @@ namespace STInstallHelper {
         /// </summary>
         private static IWin32Window MainWindow {
 			get {
-				IWin32Window x = null;
+				IWin32Window owner = null;
 				
 				IntPtr hwnd = GetForegroundWindow();
 				
 				// did we find one?
 				if (hwnd != IntPtr.Zero) {
-					x = new Window(hwnd);
+					owner = new Window(hwnd);
 				}
 				
-	            return x;
+	            return owner;
 			}
         }
 
