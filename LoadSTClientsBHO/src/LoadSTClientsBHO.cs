@@ -59,8 +59,7 @@ namespace LoadSTClientsBHO
 
         private int GetCurrentProcessId()
         {
-            Process p = Process.GetCurrentProcess();
-            return p.Id;
+            return Process.GetCurrentProcess().Id;
         }
 
         private bool FExistsSTClientsFile()
@@ -97,13 +96,11 @@ namespace LoadSTClientsBHO
                 if (FExistsSTClientsFile() == false)
                 {
                     // TXT file does not exist, load STClients
-                    bool showSTbool = false;
-
                     // Format "B" produces the braced CLSID string that ShowBrowserBar takes to
                     // name a bar.
                     object strSTClsid = c_STClsid.ToString("B");
                     object strSTAUXClsid = c_STAUXClsid.ToString("B");
-                    object varshow = showSTbool;
+                    object varshow = false;
                     // A null size leaves the bar at its current size.
                     object varBarSize = null;
 
@@ -111,18 +108,15 @@ namespace LoadSTClientsBHO
                     // never appear together.
                     _objIE.ShowBrowserBar(ref strSTAUXClsid, ref varshow, ref varBarSize);
 
-                    showSTbool = true;
-                    varshow = showSTbool;
+                    varshow = true;
                     _objIE.ShowBrowserBar(ref strSTClsid, ref varshow, ref varBarSize);
                 }
                 else
                 {
                     // DON'T Load STClients and Unload SearchTogether
-                    bool showSTbool = false;
-
                     object strSTClsid = c_STClsid.ToString("B");
                     object strSTAUXClsid = c_STAUXClsid.ToString("B");
-                    object varshow = showSTbool;
+                    object varshow = false;
                     object varBarSize = null;
 
                     _objIE.ShowBrowserBar(ref strSTClsid, ref varshow, ref varBarSize);
@@ -132,11 +126,9 @@ namespace LoadSTClientsBHO
             else
             {
                 // DON'T Load STClients and Unload SearchTogether
-                bool showSTbool = false;
-
                 object strSTClsid = c_STClsid.ToString("B");
                 object strSTAUXClsid = c_STAUXClsid.ToString("B");
-                object varshow = showSTbool;
+                object varshow = false;
                 object varBarSize = null;
 
                 _objIE.ShowBrowserBar(ref strSTClsid, ref varshow, ref varBarSize);
