@@ -215,7 +215,7 @@ namespace STClient
         public ClickedUrl GetNthClickedUrl(int nIndex)
         {
             if (nIndex >= 0 && nIndex < _listClickedUrls.Count)
-                return (ClickedUrl)_listClickedUrls[nIndex];
+                return _listClickedUrls[nIndex];
             return null;
         }
 
@@ -223,7 +223,7 @@ namespace STClient
         {
             if (nIndex >= 0 && nIndex < _listClickedUrls.Count)
             {
-                return ((ClickedUrl)_listClickedUrls[nIndex]).GetNthComment(nthComment);
+                return _listClickedUrls[nIndex].GetNthComment(nthComment);
             }
             return null;
         }
@@ -232,7 +232,7 @@ namespace STClient
         {
             if (nIndex >= 0 && nIndex < _listClickedUrls.Count)
             {
-                return ((ClickedUrl)_listClickedUrls[nIndex]).Comments;
+                return _listClickedUrls[nIndex].Comments;
             }
             return null;
         }
@@ -250,7 +250,7 @@ namespace STClient
         {
             if (_mapUrlsClicked.ContainsKey(urlId))
             {
-                ClickedUrl url = (ClickedUrl)_mapUrlsClicked[urlId];
+                ClickedUrl url = _mapUrlsClicked[urlId];
                 url.AddComment(nClickedUrlId, nUserId, nRecTypeId, comment);
             }
         }
