@@ -153,7 +153,7 @@ namespace STClient
             List<WindowInfo> winInfo = Win32API.GetChildWindows(hBaseBar1);
             if (winInfo.Count > 0)
             {
-                WindowInfo win = (WindowInfo)winInfo[0];
+                WindowInfo win = winInfo[0];
                 return win.hWnd;
             }
             return IntPtr.Zero;
@@ -284,7 +284,7 @@ namespace STClient
             List<WindowInfo> winInfo = Win32API.GetChildWindows(hBaseBar1);
             if (winInfo.Count > 0)
             {
-                WindowInfo win = (WindowInfo)winInfo[0];
+                WindowInfo win = winInfo[0];
                 return win.hWnd;
             }
             return IntPtr.Zero;
