@@ -12,17 +12,17 @@ namespace STUtils {
 		}
 
 		private Session _session;
-		private Int32 g_nMaxSessionId = 0;
+		private Int32 _nMaxSessionId = 0;
 
 		/// <summary>
 		/// Gets and sets this objects MaxSessionId value
 		/// </summary>
 		public Int32 MaxSessionId {
 			get {
-				return g_nMaxSessionId;
+				return _nMaxSessionId;
 			}
 			set {
-				g_nMaxSessionId = value;
+				_nMaxSessionId = value;
 			}
 		}
 

@@ -61,11 +61,10 @@ namespace STUtils {
 
 		public string SessionQuery {
 			get {
-				// Stored per instance despite the g_ prefix.
-				return g_curSessionQuery;
+				return _curSessionQuery;
 			}
 			set {
-				g_curSessionQuery = value;
+				_curSessionQuery = value;
 			}
 		}
 
@@ -89,7 +88,7 @@ namespace STUtils {
 		public readonly Permissions OwnerPermissions = new Permissions();
 		public readonly Permissions ApplicantPermissions = new Permissions();
 
-		private string g_curSessionQuery;
+		private string _curSessionQuery;
 		private object _loadPermissionsLock = new object();
 		private bool _loadingPermissions = false;
 
