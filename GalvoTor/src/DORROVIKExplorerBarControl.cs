@@ -88,11 +88,11 @@ namespace GalvoTor
         pfwi.hwnd    = hWnd;
         if (onlyIfInBackground)
         {
-          pfwi.dwFlags = (uint)(0x00000002 | 0x0000000C);
+          pfwi.dwFlags = 0x00000002 | 0x0000000C;
         }
         else
         {
-          pfwi.dwFlags = (uint)(0x00000003);
+          pfwi.dwFlags = 0x00000003;
         }
         // numFlashes gives the flash count and flashMs the interval in milliseconds; both go to
         // the API unchanged.
@@ -120,11 +120,11 @@ namespace GalvoTor
         pfwi.hwnd    = m_ParHwnd;
         if (onlyIfInBackground)
         {
-          pfwi.dwFlags = (uint)(0x00000002 | 0x0000000C);
+          pfwi.dwFlags = 0x00000002 | 0x0000000C;
         }
         else
         {
-          pfwi.dwFlags = (uint)(0x00000003);
+          pfwi.dwFlags = 0x00000003;
         }
         pfwi.uCount     = numFlashes;
         pfwi.dwTimeout  = flashMs;
