@@ -99,8 +99,7 @@ namespace GalvoTor
         pfwi.uCount     = numFlashes;
         pfwi.dwTimeout  = flashMs;
 
-        bool bRet = FlashWindowEx( ref pfwi ); 
-        return bRet;
+        return FlashWindowEx( ref pfwi ); 
       }
       return false;
     }
@@ -129,8 +128,7 @@ namespace GalvoTor
         pfwi.uCount     = numFlashes;
         pfwi.dwTimeout  = flashMs;
 
-        bool bRet = FlashWindowEx( ref pfwi ); 
-        return bRet;
+        return FlashWindowEx( ref pfwi ); 
       }
       return false;
     }
