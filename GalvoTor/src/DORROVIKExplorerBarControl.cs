@@ -653,7 +653,7 @@ namespace GalvoTor
       // translated.
       if (this.PreProcessMessages(ref lpMsg) == true)
       {
-        return 0; // return S_OK
+        return (int)HResults.S_OK; // return S_OK
       }
 
       // Only messages from WM_KEYDOWN through WM_KEYLAST are inspected, and of those only
@@ -670,7 +670,7 @@ namespace GalvoTor
             // falls through to the checks below.
             if (ret == 1)
             {
-              return 0;
+              return (int)HResults.S_OK;
             }
             else
             {
@@ -687,7 +687,7 @@ namespace GalvoTor
             int ret = SendMessage(lpMsg.hwnd, WM_KEYDOWN, lpMsg.wParam, lpMsg.lParam);
             if (ret == 1)
             {
-                            return 0;
+                            return (int)HResults.S_OK;
             }
           }
 
