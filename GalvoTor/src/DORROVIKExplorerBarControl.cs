@@ -935,13 +935,13 @@ namespace GalvoTor
         {
           foreach (string catid in new string[] { "{00021494-0000-0000-C000-000000000046}"})
           {
-            string approvedExplorerBarPath = @"Software\Microsoft\Windows\CurrentVersion\Explorer\Discardable\" +
+            string componentCategoriesPath = @"Software\Microsoft\Windows\CurrentVersion\Explorer\Discardable\" +
                                                @"PostSetup\Component Categories";
 
-            string toolbarRegistryPath = approvedExplorerBarPath + "\\" + catid + "\\Enum";
+            string categoryEnumPath = componentCategoriesPath + "\\" + catid + "\\Enum";
             // The Enum subkey is deleted with throwOnMissingSubKey set to false, so registering
             // when no cached list exists does not throw.
-            Registry.CurrentUser.DeleteSubKey(toolbarRegistryPath, false);
+            Registry.CurrentUser.DeleteSubKey(categoryEnumPath, false);
           }
         }
       }      
@@ -989,11 +989,11 @@ namespace GalvoTor
           foreach (string catid in new string[] {
             "{00021493-0000-0000-C000-000000000046}"})
           {
-            string approvedExplorerBarPath = @"Software\Microsoft\Windows\CurrentVersion\Explorer\Discardable\" +
+            string componentCategoriesPath = @"Software\Microsoft\Windows\CurrentVersion\Explorer\Discardable\" +
                                                @"PostSetup\Component Categories";
 
-            string toolbarRegistryPath = approvedExplorerBarPath + "\\" + catid + "\\Enum";
-            Registry.CurrentUser.DeleteSubKey(toolbarRegistryPath, false);
+            string categoryEnumPath = componentCategoriesPath + "\\" + catid + "\\Enum";
+            Registry.CurrentUser.DeleteSubKey(categoryEnumPath, false);
           }
         }
         
