@@ -11,7 +11,7 @@
  * book is the store's own: a root container holding the Global Address List (the profile's user) and
  * Contacts (the contacts and distribution lists of the store's Contacts folder); OpenItem opens its
  * entries and one-off addresses as well as messages. The profile has no public folders store. Tables
- * evaluate the restrictions DotMAPI builds (Filter.2.cs, 24-byte records). ShowAddressDialog and
+ * evaluate the restrictions DotMAPI builds (FilterKinds.cs, 24-byte records). ShowAddressDialog and
  * SelectUsersFromDialog stand in for the MAPI host's own address dialogs: they show none, the first
  * returns S_OK and the second an empty recipient list. An item exported to a "doc file" is this
  * stand-in's own item file, which ImportItemFromDocFile reads back; GenerateXML writes a folder's
