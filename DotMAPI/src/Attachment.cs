@@ -63,8 +63,8 @@ namespace DotMAPI
 		/// </summary>
 		public byte[] Contents
 		{
-			get { return (byte[]) GetProperty((uint)AttachmentProps.Contents); }
-			set { SetProperty((uint)AttachmentProps.Contents, value); }
+			get { return (byte[]) GetProperty(AttachmentProps.Contents); }
+			set { SetProperty(AttachmentProps.Contents, value); }
 		}
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace DotMAPI
 		/// </summary>
 		public int Size
 		{
-			get { return (int) GetProperty((uint)AttachmentProps.Size); }
+			get { return (int) GetProperty(AttachmentProps.Size); }
 		}
 
 		#endregion

@@ -17,8 +17,8 @@ namespace DotMAPI
 		/// </summary>
 		public string EmailAddress
 		{
-			get { return (string) this.GetProperty((uint) RecipientProps.EmailAddress); }
-			set { this.SetProperty((uint) RecipientProps.EmailAddress, value); }
+			get { return (string) this.GetProperty(RecipientProps.EmailAddress); }
+			set { this.SetProperty(RecipientProps.EmailAddress, value); }
 		}
 
 		/// <summary>
@@ -26,8 +26,8 @@ namespace DotMAPI
 		/// </summary>
 		public string AddressType
 		{
-			get { return (string) this.GetProperty((uint) RecipientProps.AddressType); }
-			set { this.SetProperty((uint) RecipientProps.AddressType, value); }
+			get { return (string) this.GetProperty(RecipientProps.AddressType); }
+			set { this.SetProperty(RecipientProps.AddressType, value); }
 		}
 
 		/// <summary>
@@ -36,8 +36,8 @@ namespace DotMAPI
 		public int ObjectType
 		{
 			// Unboxing to int throws when the property is missing and the result is null.
-			get { return ((int) this.GetProperty((uint) RecipientProps.ObjectType)); }
-			set { this.SetProperty((uint) RecipientProps.ObjectType, value);}
+			get { return ((int) this.GetProperty(RecipientProps.ObjectType)); }
+			set { this.SetProperty(RecipientProps.ObjectType, value);}
 		}
 
 		/// <summary>
@@ -45,8 +45,8 @@ namespace DotMAPI
 		/// </summary>
 		public string AccountName
 		{
-			get { return (string) this.GetProperty((uint)ContactProps.Account); }
-			set { this.SetProperty((uint)ContactProps.Account, value); }
+			get { return (string) this.GetProperty(ContactProps.Account); }
+			set { this.SetProperty(ContactProps.Account, value); }
 		}
 	}
 }

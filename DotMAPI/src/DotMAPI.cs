@@ -846,7 +846,7 @@ namespace DotMAPI
 				for ( j = 0; j < nElem; ++j )
 				{
 					buf = new byte[ 16 ];
-					hAddr = (IntPtr)hData + j*16;
+					hAddr = hData + j*16;
 					Marshal.Copy( hAddr, buf, 0, 16 );
 					guids[ j ] = new Guid( buf );
 				}
@@ -866,7 +866,7 @@ namespace DotMAPI
 					buf = new byte[cb];
 					Marshal.Copy( hBin, buf, 0, cb );
 					bins[ j ] = buf;
-					hData = (IntPtr)hData + 4 + IntPtr.Size;
+					hData = hData + 4 + IntPtr.Size;
 				}
 				obj = bins;
 				break;
@@ -894,7 +894,7 @@ namespace DotMAPI
 				obj = (Int16)0;
 				break;
 				case 0x000B: // PT_BOOLEAN
-				obj = (bool)false;
+				obj = false;
 				break;
 				case 0x000D: // PT_OBJECT
 				break;

@@ -32,9 +32,9 @@ namespace DotMAPI
             allocations.Add(lpFilter);
 
             Marshal.WriteInt32(lpFilter, 0, (int)this.filterType);
-            Marshal.WriteInt32(lpFilter, 4, (int)0);
+            Marshal.WriteInt32(lpFilter, 4, 0);
             Marshal.WriteInt32(lpFilter, 8, (int)propId);
-            Marshal.WriteInt32(lpFilter, 12, (int)0);
+            Marshal.WriteInt32(lpFilter, 12, 0);
 
             return lpFilter;
         }
@@ -70,7 +70,7 @@ namespace DotMAPI
             IntPtr lpTarget = this.target.MarshalToNative(allocations);
 
             Marshal.WriteInt32(lpFilter, 0, (int)this.filterType);
-            Marshal.WriteInt32(lpFilter, 4, (int)0);
+            Marshal.WriteInt32(lpFilter, 4, 0);
             Marshal.WriteIntPtr(lpFilter, 8, lpTarget);
 
             return lpFilter;
@@ -110,7 +110,7 @@ namespace DotMAPI
             allocations.Add(lpFilters);
 
             Marshal.WriteInt32(lpFilter, 0, (int)this.filterType);
-            Marshal.WriteInt32(lpFilter, 4, (int)cFilters);
+            Marshal.WriteInt32(lpFilter, 4, cFilters);
             Marshal.WriteIntPtr(lpFilter, 8, lpFilters);
 
             // Each child is marshalled into its own block and then copied by value into its slot.
@@ -163,7 +163,7 @@ namespace DotMAPI
             allocations.Add(lpFilters);
 
             Marshal.WriteInt32(lpFilter, 0, (int)this.filterType);
-            Marshal.WriteInt32(lpFilter, 4, (int)cFilters);
+            Marshal.WriteInt32(lpFilter, 4, cFilters);
             Marshal.WriteIntPtr(lpFilter, 8, lpFilters);
 
             for (int i = 0; i < cFilters; i++)

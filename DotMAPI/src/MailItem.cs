@@ -21,8 +21,8 @@ namespace DotMAPI
 		{
 			// The value comes back as an object and is cast directly, so a property of another
 			// type throws InvalidCastException instead of converting.
-			get { return (string) GetProperty((uint) MailProps.Bcc); }
-			set { SetProperty((uint) MailProps.Bcc, value); }
+			get { return (string) GetProperty(MailProps.Bcc); }
+			set { SetProperty(MailProps.Bcc, value); }
 		}
 
 		/// <summary>
@@ -30,8 +30,8 @@ namespace DotMAPI
 		/// </summary>
 		public string Cc
 		{
-			get { return (string) GetProperty((uint)MailProps.Cc); }
-			set { SetProperty((uint) MailProps.Cc, value);}
+			get { return (string) GetProperty(MailProps.Cc); }
+			set { SetProperty(MailProps.Cc, value);}
 		}
 
 		/// <summary>
@@ -57,8 +57,8 @@ namespace DotMAPI
 		/// </summary>
 		public int FlagStatus
 		{
-			get { return (int) GetProperty((uint) MailProps.FlagStatus); }
-			set { SetProperty((uint) MailProps.FlagStatus, value); }
+			get { return (int) GetProperty(MailProps.FlagStatus); }
+			set { SetProperty(MailProps.FlagStatus, value); }
 		}
 
 		/// <summary>
@@ -75,12 +75,12 @@ namespace DotMAPI
 		/// </summary>
 		public string HTMLBody {
 			get {
-				byte[] array = (byte[])GetProperty((uint)MailProps.HTMLBody);
+				byte[] array = (byte[])GetProperty(MailProps.HTMLBody);
 				return System.Text.Encoding.UTF8.GetString(array);
 			}
 			set {
 				// The body is stored as UTF-8; a null value throws before anything is written.
-				SetProperty((uint)MailProps.HTMLBody, System.Text.Encoding.UTF8.GetBytes(value));
+				SetProperty(MailProps.HTMLBody, System.Text.Encoding.UTF8.GetBytes(value));
 			}
 		}
 
@@ -89,32 +89,32 @@ namespace DotMAPI
 		/// </summary>
 		public bool HasAttachment
 		{
-			get	{return (bool)GetProperty((uint)MailProps.HasAttachment);}
-			set	{SetProperty((uint) MailProps.HasAttachment, value);}
+			get	{return (bool)GetProperty(MailProps.HasAttachment);}
+			set	{SetProperty(MailProps.HasAttachment, value);}
 		}
 
 		/// <summary>
 		/// ReadReceiptRequested.
 		/// </summary>
 		public bool ReadReceiptRequested {
-			get { return (bool)GetProperty((uint)MailProps.ReadReceiptRequested); }
-			set { SetProperty((uint)MailProps.ReadReceiptRequested, value); }
+			get { return (bool)GetProperty(MailProps.ReadReceiptRequested); }
+			set { SetProperty(MailProps.ReadReceiptRequested, value); }
 		}
 
 		/// <summary>
 		/// Targetted person for the mail message.
 		/// </summary>
 		public string ReceivedBy {
-			get {return (string) GetProperty((uint) MailProps.ReceivedBy);}
-			set {SetProperty((uint) MailProps.ReceivedBy, value);}
+			get {return (string) GetProperty(MailProps.ReceivedBy);}
+			set {SetProperty(MailProps.ReceivedBy, value);}
 		}
 
 		/// <summary>
 		/// ReplyRequested.
 		/// </summary>
 		public bool ReplyRequested {
-			get{return (bool) GetProperty((uint)MailProps.ReplyRequested);}
-			set{SetProperty((uint )MailProps.ReplyRequested, value);}
+			get{return (bool) GetProperty(MailProps.ReplyRequested);}
+			set{SetProperty(MailProps.ReplyRequested, value);}
 		}
 
 		/// <summary>
@@ -153,8 +153,8 @@ namespace DotMAPI
 		/// Original author's email address.
 		/// </summary>
 		public string SenderEmailAddress {
-			get {return (string) GetProperty((uint) MailProps.SenderEmailAddress);}
-			set {SetProperty((uint) MailProps.SenderEmailAddress, value);}
+			get {return (string) GetProperty(MailProps.SenderEmailAddress);}
+			set {SetProperty(MailProps.SenderEmailAddress, value);}
 		}
 
 		/// <summary>
@@ -193,8 +193,8 @@ namespace DotMAPI
 		/// </summary>
 		public DateTime SentOn
 		{
-			get { return (DateTime) GetProperty((uint) MailProps.SentOn); }
-			set { SetProperty((uint) MailProps.SentOn, value); }
+			get { return (DateTime) GetProperty(MailProps.SentOn); }
+			set { SetProperty(MailProps.SentOn, value); }
 		}
 
 		/// <summary>
@@ -202,8 +202,8 @@ namespace DotMAPI
 		/// </summary>
 		public string SentOnBehalfOf
 		{
-			get { return (string) GetProperty((uint) MailProps.SentOnBehalfOf); }
-			set { SetProperty((uint) MailProps.SentOnBehalfOf, value); }
+			get { return (string) GetProperty(MailProps.SentOnBehalfOf); }
+			set { SetProperty(MailProps.SentOnBehalfOf, value); }
 		}
 
 		/// <summary>
@@ -218,15 +218,15 @@ namespace DotMAPI
 		/// Main send-to recipient (RecipientType.TO)
 		/// </summary>
 		public string To {
-			get { return (string) GetProperty((uint) MailProps.To);}
-			set {SetProperty((uint) MailProps.To, value);}
+			get { return (string) GetProperty(MailProps.To);}
+			set {SetProperty(MailProps.To, value);}
 		}
 
 		/// <summary>
 		/// Mail's SMTP headers.
 		/// </summary>
 		public string TransportMessageHeaders {
-			get { return (string) GetProperty((uint) MailProps.TransportMessageHeaders);}
+			get { return (string) GetProperty(MailProps.TransportMessageHeaders);}
 		}
 
 		/// <summary>
@@ -244,8 +244,8 @@ namespace DotMAPI
 		/// </summary>
 		public byte[] SentMailEntryId
 		{
-			get { return (byte[]) GetProperty((uint) MailProps.SentMailEntryId); }
-			set {SetProperty((uint) MailProps.SentMailEntryId, value);}
+			get { return (byte[]) GetProperty(MailProps.SentMailEntryId); }
+			set {SetProperty(MailProps.SentMailEntryId, value);}
 		}
 
 		#region MailItem Methods

@@ -238,8 +238,8 @@ namespace DotMAPI
 				hP = Marshal.ReadIntPtr(hP); // Skip pointer to size
 
 				IntPtr hGuid = Marshal.ReadIntPtr(hP, 0 * IntPtr.Size);
-				int iKind = (int)Marshal.ReadInt32(hP, 1 * IntPtr.Size);
-				int iID = (int)Marshal.ReadInt32(hP, 2 * IntPtr.Size);
+				int iKind = Marshal.ReadInt32(hP, 1 * IntPtr.Size);
+				int iID = Marshal.ReadInt32(hP, 2 * IntPtr.Size);
 
 				propInfo.guid = (Guid)Marshal.PtrToStructure(hGuid, typeof(Guid));
 

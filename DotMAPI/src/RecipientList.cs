@@ -174,7 +174,7 @@ namespace DotMAPI
             int hr = FlatMAPI.GetRecipientListCount(this.handle, out retVal);
             PropertyBag.HrCheck(hr, "Getting RecipientList Count");
 
-            return (int)retVal;
+            return retVal;
         }
         /// <summary>
         /// Get a single recipient from the list
@@ -265,7 +265,7 @@ namespace DotMAPI
 
             if (hr == 0)
             {
-                retVal = (bool)(index < recipientCount);
+                retVal = (index < recipientCount);
             }
             return retVal;
         }
