@@ -45,8 +45,8 @@ namespace DotMAPI
 		/// </summary>
 		public string DisplayName
 		{
-			get { return (string) GetProperty(0x3001001Fu); }
-			set { SetProperty(0x3001001Fu, value); }
+			get { return (string) GetProperty(AttachmentProps.DisplayName); }
+			set { SetProperty(AttachmentProps.DisplayName, value); }
 		}
 
 		/// <summary>
@@ -54,8 +54,8 @@ namespace DotMAPI
 		/// </summary>
 		public string FileName
 		{
-			get { return (string) GetProperty(0x3707001Fu); }
-			set { SetProperty(0x3707001Fu, value); }
+			get { return (string) GetProperty(AttachmentProps.LongFileName); }
+			set { SetProperty(AttachmentProps.LongFileName, value); }
 		}
 
 		/// <summary>
@@ -80,8 +80,8 @@ namespace DotMAPI
 		/// </summary>
 		public int Position
 		{
-			get { return (int) GetProperty(0x370B0003u); }
-			set { SetProperty(0x370B0003u, value); }
+			get { return (int) GetProperty(AttachmentProps.Position); }
+			set { SetProperty(AttachmentProps.Position, value); }
 		}
 
 		/// <summary>

@@ -44,8 +44,8 @@ namespace DotMAPI
 			// The display name is read here as a Unicode property, while folder.xml import looks
 			// it up under its 8-bit string tag, so both forms of the same name must be kept in
 			// mind when changing either place.
-			get { return (string) GetProperty(0x3001001Fu); }
-			set { SetProperty(0x3001001Fu, value); }
+			get { return (string) GetProperty(FolderProps.Name); }
+			set { SetProperty(FolderProps.Name, value); }
 		}
 
 		/// <summary>
@@ -53,8 +53,8 @@ namespace DotMAPI
 		/// </summary>
 		public string Description
 		{
-			get { return (string) GetProperty(0x3004001Eu); }
-			set { SetProperty(0x3004001Eu, value); }
+			get { return (string) GetProperty(FolderProps.Description); }
+			set { SetProperty(FolderProps.Description, value); }
 		}
 
 		/// <summary>
@@ -62,8 +62,8 @@ namespace DotMAPI
 		/// </summary>
 		public string ContainerClass
 		{
-			get { return (string) GetProperty(0x3613001Eu); }
-			set { SetProperty(0x3613001Eu, value); }
+			get { return (string) GetProperty(FolderProps.ContainerClass); }
+			set { SetProperty(FolderProps.ContainerClass, value); }
 		}
 
 		/// <summary>
@@ -135,8 +135,8 @@ namespace DotMAPI
 		/// </remarks>
 		public string DefaultMessageClass
 		{
-			get { return (string) GetProperty(0x36E5001Fu); }
-			set { SetProperty(0x36E5001Fu, value); }
+			get { return (string) GetProperty(FolderProps.DefaultMessageClass); }
+			set { SetProperty(FolderProps.DefaultMessageClass, value); }
 		}
 
 		/// <summary>
@@ -152,8 +152,8 @@ namespace DotMAPI
 		{
             // This 8-bit string tag differs from DefaultMessageClass; setting one does not change
             // the other.
-            get { return (string)GetProperty(0x3107001Eu); }
-            set { SetProperty(0x3107001Eu, value); }
+            get { return (string)GetProperty(FolderProps.DefaultMessageClass2); }
+            set { SetProperty(FolderProps.DefaultMessageClass2, value); }
 		}
 		
 		/// <summary>
@@ -162,8 +162,8 @@ namespace DotMAPI
 		/// </summary>
         public string MsgClass
         {
-            get { return (string)GetProperty(0x001A001Eu); }
-            set { SetProperty(0x001A001Eu, value); }
+            get { return (string)GetProperty(ItemProps.MsgClass); }
+            set { SetProperty(ItemProps.MsgClass, value); }
         }
 
 		/// <summary>
@@ -174,8 +174,8 @@ namespace DotMAPI
 		/// </remarks>
 		public string DefaultFormName
 		{
-			get { return (string) GetProperty(0x36E6001Fu); }
-			set { SetProperty(0x36E6001Fu, value); }
+			get { return (string) GetProperty(FolderProps.DefaultFormName); }
+			set { SetProperty(FolderProps.DefaultFormName, value); }
 		}
 
 		/// <summary>
@@ -191,8 +191,8 @@ namespace DotMAPI
 		/// </summary>
 		public bool ShowInAddressBook
 		{
-			get { return (bool) GetProperty(0x3FE6000Bu); }
-			set { SetProperty(0x3FE6000Bu, value); }
+			get { return (bool) GetProperty(FolderProps.ShowInAddressBook); }
+			set { SetProperty(FolderProps.ShowInAddressBook, value); }
 		}
 
 		#region Method Calls
@@ -631,13 +631,13 @@ namespace DotMAPI
                 foreach(string s in mcnames) {
                     // Case-insensitive substring match, so a class that only contains a known
                     // name, such as a derived class, counts as that type.
-                    Filter f0 = Filter.Text(0x001A001Eu, TextMatch.Substring, AnsiFlags.IgnoreCase, s);
+                    Filter f0 = Filter.Text(ItemProps.MsgClass, TextMatch.Substring, AnsiFlags.IgnoreCase, s);
                     fs[i++] = Filter.Not(f0);
                 }
                 f = Filter.And(fs);
             } else {
                 string mc = Item.GetMessageClassFromItemType(itemType);
-                f = Filter.Text(0x001A001Eu, TextMatch.Substring, AnsiFlags.IgnoreCase, mc);
+                f = Filter.Text(ItemProps.MsgClass, TextMatch.Substring, AnsiFlags.IgnoreCase, mc);
             }
             // The native restriction is handed to the FilteredItemCollection, which keeps it with
             // the table.
@@ -659,7 +659,7 @@ namespace DotMAPI
             string mc = Item.GetMessageClassFromItemType(itemType);
             // Unlike GetItems(ItemType), this overload uses exact equality on the message class,
             // so derived classes do not match, and Unknown gets no special handling.
-            Filter f = Filter.Value(0x001A001Eu, PropOp.Eql, mc);
+            Filter f = Filter.Value(ItemProps.MsgClass, PropOp.Eql, mc);
             IntPtr hResrMain = f.MarshalToNative(null);
             int hr = FlatMAPI.GetItems(hFolder, hResrMain, propIds.Length, propIds, out hResultTable);
             HrCheck(hr, "Getting folder items with MsgClass filter");

@@ -43,8 +43,8 @@ namespace DotMAPI
 
 		public int MarkForDownload
 		{
-			get { return (int)GetProperty(0x85710003u); }
-			set { this.SetProperty(0x85710003u, value); }
+			get { return (int)GetProperty(ItemProps.MarkForDownload); }
+			set { this.SetProperty(ItemProps.MarkForDownload, value); }
 		}
 
 		public int MsgFlags

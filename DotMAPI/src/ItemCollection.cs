@@ -34,7 +34,7 @@ namespace DotMAPI
       int hr = FlatMAPI.AddItem(parent.hFolder, msgFlags, setMsgFlags, out hItem);
       PropertyBag.HrCheck(hr, "Adding an item");
       string strMsgClass = Item.GetMessageClassFromItemType(type);
-      hr = PropValWriter.SetProperty(hItem, 0x001A001Eu, strMsgClass);
+      hr = PropValWriter.SetProperty(hItem, ItemProps.MsgClass, strMsgClass);
       PropertyBag.HrCheck(hr, "Setting 'MsgClass' property");
       hr = FlatMAPI.SaveChanges(hItem);
       PropertyBag.HrCheck(hr, "Saving item changes");

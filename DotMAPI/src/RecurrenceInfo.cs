@@ -431,8 +431,8 @@ namespace DotMAPI
 		{
 			foreach (Attachment att in appointmentItem.Attachments)
 			{
-				DateTime startDate = (DateTime)att.GetProperty(0x7FFB0040u);
-				DateTime endDate = (DateTime)att.GetProperty(0x7FFC0040u);
+				DateTime startDate = (DateTime)att.GetProperty(RecurExceptionProps.Start);
+				DateTime endDate = (DateTime)att.GetProperty(RecurExceptionProps.End);
 				DateTime origDate = (DateTime)att.GetProperty(RecurExceptionProps.OriginalDate);
 				foreach (RecurException rex in exceptionList)
 				{

@@ -33,8 +33,8 @@ namespace DotMAPI
 		/// </summary>
 		public string Name
 		{
-			get { return (string) GetProperty(0x3001001Fu); }
-			set { SetProperty(0x3001001Fu, value); }
+			get { return (string) GetProperty(StoreProps.Name); }
+			set { SetProperty(StoreProps.Name, value); }
 		}
 
 		/// <summary>
@@ -51,8 +51,8 @@ namespace DotMAPI
 		/// </summary>
 		public byte[] ProviderId
 		{
-			get { return (byte[]) GetProperty(0x34140102u);	}
-			set { SetProperty(0x34140102u, value);	}
+			get { return (byte[]) GetProperty(StoreProps.ProviderId);	}
+			set { SetProperty(StoreProps.ProviderId, value);	}
 		}
 
 		/// <summary>
