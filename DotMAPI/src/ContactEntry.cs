@@ -11,20 +11,20 @@ namespace DotMAPI
     {
       // The low 16 bits of each tag give the value type: 0x001E is an 8-bit string and 0x001F a
       // Unicode string, so the tag must match the string form the store holds.
-      get { return (string)GetProperty(0x3003001Eu); }
-      set { SetProperty(0x3003001Eu, value); }
+      get { return (string)GetProperty(RecipientProps.EmailAddress); }
+      set { SetProperty(RecipientProps.EmailAddress, value); }
     }
 
     public string SmtpEmail
     {
-      get { return (string)GetProperty(0x39FE001Fu); }
-      set { SetProperty(0x39FE001Fu, value); }
+      get { return (string)GetProperty(RecipientProps.SmtpEmail); }
+      set { SetProperty(RecipientProps.SmtpEmail, value); }
     }
 
     public string AddressType
     {
-      get { return (string)GetProperty(0x3002001Eu); }
-      set { SetProperty(0x3002001Eu, value); }
+      get { return (string)GetProperty(RecipientProps.AddressType); }
+      set { SetProperty(RecipientProps.AddressType, value); }
     }
 
     /// <summary>
@@ -33,44 +33,44 @@ namespace DotMAPI
     /// </summary>
     public int ObjectType
     {
-      get { return (int)GetProperty(0x0FFE0003u); }
-      set { SetProperty(0x0FFE0003u, value); }
+      get { return (int)GetProperty(RecipientProps.ObjectType); }
+      set { SetProperty(RecipientProps.ObjectType, value); }
     }
 
     public string DeptName
     {
-      get { return (string)GetProperty(0x3A18001Fu); }
-      set { SetProperty(0x3A18001Fu, value); }
+      get { return (string)GetProperty(ContactProps.DeptName); }
+      set { SetProperty(ContactProps.DeptName, value); }
     }
 
     public string OfficeLocation
     {
-      get { return (string)GetProperty(0x3A19001Fu); }
-      set { SetProperty(0x3A19001Fu, value); }
+      get { return (string)GetProperty(ContactProps.OfficeLocation); }
+      set { SetProperty(ContactProps.OfficeLocation, value); }
     }
 
     public string BusinessPhone
     {
-      get { return (string)GetProperty(0x3A08001Fu); }
-      set { SetProperty(0x3A08001Fu, value); }
+      get { return (string)GetProperty(ContactProps.BusinessPhone); }
+      set { SetProperty(ContactProps.BusinessPhone, value); }
     }
 
     public string Title
     {
-      get { return (string)GetProperty(0x3A17001Fu); }
-      set { SetProperty(0x3A17001Fu, value); }
+      get { return (string)GetProperty(ContactProps.Title); }
+      set { SetProperty(ContactProps.Title, value); }
     }
 
     public string CompanyName
     {
-      get { return (string)GetProperty(0x3A16001Fu); }
-      set { SetProperty(0x3A16001Fu, value); }
+      get { return (string)GetProperty(ContactProps.CompanyName); }
+      set { SetProperty(ContactProps.CompanyName, value); }
     }
 
     public string FirstName
     {
-      get { return (string)GetProperty(0x3A06001Fu); }
-      set { SetProperty(0x3A06001Fu, value); }
+      get { return (string)GetProperty(ContactProps.GivenName); }
+      set { SetProperty(ContactProps.GivenName, value); }
     }
 
     public string LastName
@@ -81,14 +81,14 @@ namespace DotMAPI
 
     public string AccountName
     {
-      get { return (string)GetProperty(0x3A00001Eu); }
-      set { SetProperty(0x3A00001Eu, value); }
+      get { return (string)GetProperty(ContactProps.Account); }
+      set { SetProperty(ContactProps.Account, value); }
     }
 
     public string MobilePhone
     {
-      get { return (string)GetProperty(0x3A1C001Fu); }
-      set { SetProperty(0x3A1C001Fu, value); }
+      get { return (string)GetProperty(ContactProps.MobilePhone); }
+      set { SetProperty(ContactProps.MobilePhone, value); }
     }
   }
 }

@@ -20,8 +20,8 @@ namespace DotMAPI
         {
             // The cast to DateTime unboxes, so it throws when GetProperty returns null for a
             // property that is not set.
-            get { return (DateTime)GetProperty(0x0E060040); }
-            set { SetProperty(0x0E060040, value); }
+            get { return (DateTime)GetProperty(ContactProps.DeliveryTime); }
+            set { SetProperty(ContactProps.DeliveryTime, value); }
         }
 
 
@@ -31,8 +31,8 @@ namespace DotMAPI
         public string FullName
         {
             // Uses the same tag as DisplayName, so setting either property changes both.
-            get { return (string)GetProperty(0x3001001F); }
-            set { SetProperty(0x3001001F, value); }
+            get { return (string)GetProperty(ContactProps.FullName); }
+            set { SetProperty(ContactProps.FullName, value); }
         }
 
         /// <summary>
@@ -40,8 +40,8 @@ namespace DotMAPI
         /// </summary>
         public string DisplayName
         {
-            get { return (string)GetProperty(0x3001001F); }
-            set { SetProperty(0x3001001F, value); }
+            get { return (string)GetProperty(ContactProps.DisplayName); }
+            set { SetProperty(ContactProps.DisplayName, value); }
         }
 
         /// <summary>
@@ -49,8 +49,8 @@ namespace DotMAPI
         /// </summary>
         public string SmtpEmail
         {
-            get { return (string)GetProperty(0x39FE001F); }
-            set { SetProperty(0x39FE001F, value); }
+            get { return (string)GetProperty(ContactProps.SmtpEmail); }
+            set { SetProperty(ContactProps.SmtpEmail, value); }
         }
 
         /// <summary>
@@ -58,8 +58,8 @@ namespace DotMAPI
         /// </summary>
         public string Title
         {
-            get { return (string)GetProperty(0x3A17001F); }
-            set { SetProperty(0x3A17001F, value); }
+            get { return (string)GetProperty(ContactProps.Title); }
+            set { SetProperty(ContactProps.Title, value); }
         }
 
         /// <summary>
@@ -67,8 +67,8 @@ namespace DotMAPI
         /// </summary>
         public string CompanyName
         {
-            get { return (string)GetProperty(0x3A16001F); }
-            set { SetProperty(0x3A16001F, value); }
+            get { return (string)GetProperty(ContactProps.CompanyName); }
+            set { SetProperty(ContactProps.CompanyName, value); }
         }
 
         /// <summary>
@@ -78,8 +78,8 @@ namespace DotMAPI
         {
             // Tags ending in 001E are 8-bit strings and tags ending in 001F are Unicode strings;
             // this class mixes the two.
-            get { return (string)GetProperty(0x3A45001E); }
-            set { SetProperty(0x3A45001E, value); }
+            get { return (string)GetProperty(ContactProps.DisplayNamePrefix); }
+            set { SetProperty(ContactProps.DisplayNamePrefix, value); }
         }
 
         /// <summary>
@@ -87,8 +87,8 @@ namespace DotMAPI
         /// </summary>
         public string Surname
         {
-            get { return (string)GetProperty(0x3A11001E); }
-            set { SetProperty(0x3A11001E, value); }
+            get { return (string)GetProperty(ContactProps.Surname); }
+            set { SetProperty(ContactProps.Surname, value); }
         }
 
         /// <summary>
@@ -96,8 +96,8 @@ namespace DotMAPI
         /// </summary>
         public string MiddleName
         {
-            get { return (string)GetProperty(0x3A44001F); }
-            set { SetProperty(0x3A44001F, value); }
+            get { return (string)GetProperty(ContactProps.MiddleName); }
+            set { SetProperty(ContactProps.MiddleName, value); }
         }
 
         /// <summary>
@@ -105,8 +105,8 @@ namespace DotMAPI
         /// </summary>
         public string GivenName
         {
-            get { return (string)GetProperty(0x3A06001F); }
-            set { SetProperty(0x3A06001F, value); }
+            get { return (string)GetProperty(ContactProps.GivenName); }
+            set { SetProperty(ContactProps.GivenName, value); }
         }
 
         /// <summary>
@@ -114,8 +114,8 @@ namespace DotMAPI
         /// </summary>
         public string Generation
         {
-            get { return (string)GetProperty(0x3A05001E); }
-            set { SetProperty(0x3A05001E, value); }
+            get { return (string)GetProperty(ContactProps.Generation); }
+            set { SetProperty(ContactProps.Generation, value); }
         }
 
         /// <summary>
@@ -123,8 +123,8 @@ namespace DotMAPI
         /// </summary>
         public string BusinessHomePage
         {
-            get { return (string)GetProperty(0x3A51001F); }
-            set { SetProperty(0x3A51001F, value); }
+            get { return (string)GetProperty(ContactProps.BusinessHomePage); }
+            set { SetProperty(ContactProps.BusinessHomePage, value); }
         }
 
         /// <summary>
@@ -132,8 +132,8 @@ namespace DotMAPI
         /// </summary>
         public string PersonalHomePage
         {
-            get { return (string)GetProperty(0x3A50001F); }
-            set { SetProperty(0x3A50001F, value); }
+            get { return (string)GetProperty(ContactProps.PersonalHomePage); }
+            set { SetProperty(ContactProps.PersonalHomePage, value); }
         }
 
         /// <summary>
@@ -141,8 +141,8 @@ namespace DotMAPI
         /// </summary>
         public string FtpSite
         {
-            get { return (string)GetProperty(0x3A4C001E); }
-            set { SetProperty(0x3A4C001E, value); }
+            get { return (string)GetProperty(ContactProps.FtpSite); }
+            set { SetProperty(ContactProps.FtpSite, value); }
         }
 
         /// <summary>
@@ -150,8 +150,8 @@ namespace DotMAPI
         /// </summary>
         public string Initials
         {
-            get { return (string)GetProperty(0x3A0A001E); }
-            set { SetProperty(0x3A0A001E, value); }
+            get { return (string)GetProperty(ContactProps.Initials); }
+            set { SetProperty(ContactProps.Initials, value); }
         }
 
         /// <summary>
@@ -303,8 +303,8 @@ namespace DotMAPI
         /// </summary>
         public string AssistantPhoneNumber
         {
-            get { return (string)GetProperty(0x3A2E001F); }
-            set { SetProperty(0x3A2E001F, value); }
+            get { return (string)GetProperty(ContactProps.AssistantPhone); }
+            set { SetProperty(ContactProps.AssistantPhone, value); }
         }
 
         /// <summary>
@@ -312,8 +312,8 @@ namespace DotMAPI
         /// </summary>
         public string BusinessPhoneNumber
         {
-            get { return (string)GetProperty(0x3A08001F); }
-            set { SetProperty(0x3A08001F, value); }
+            get { return (string)GetProperty(ContactProps.BusinessPhone); }
+            set { SetProperty(ContactProps.BusinessPhone, value); }
         }
 
         /// <summary>
@@ -321,8 +321,8 @@ namespace DotMAPI
         /// </summary>
         public string Business2PHoneNumber
         {
-            get { return (string)GetProperty(0x3A1B001F); }
-            set { SetProperty(0x3A1B001F, value); }
+            get { return (string)GetProperty(ContactProps.Business2Phone); }
+            set { SetProperty(ContactProps.Business2Phone, value); }
         }
 
         /// <summary>
@@ -330,8 +330,8 @@ namespace DotMAPI
         /// </summary>
         public string BusinessFaxNumber
         {
-            get { return (string)GetProperty(0x3A24001F); }
-            set { SetProperty(0x3A24001F, value); }
+            get { return (string)GetProperty(ContactProps.BusinessFax); }
+            set { SetProperty(ContactProps.BusinessFax, value); }
         }
 
         /// <summary>
@@ -339,8 +339,8 @@ namespace DotMAPI
         /// </summary>
         public string CallbackPhoneNumber
         {
-            get { return (string)GetProperty(0x3A02001F); }
-            set { SetProperty(0x3A02001F, value); }
+            get { return (string)GetProperty(ContactProps.CallbackPhone); }
+            set { SetProperty(ContactProps.CallbackPhone, value); }
         }
 
         /// <summary>
@@ -348,8 +348,8 @@ namespace DotMAPI
         /// </summary>
         public string CarPhoneNumber
         {
-            get { return (string)GetProperty(0x3A1E001F); }
-            set { SetProperty(0x3A1E001F, value); }
+            get { return (string)GetProperty(ContactProps.CarPhone); }
+            set { SetProperty(ContactProps.CarPhone, value); }
         }
 
         /// <summary>
@@ -357,8 +357,8 @@ namespace DotMAPI
         /// </summary>
         public string ISDNNumber
         {
-            get { return (string)GetProperty(0x3A2D001F); }
-            set { SetProperty(0x3A2D001F, value); }
+            get { return (string)GetProperty(ContactProps.ISDNNumber); }
+            set { SetProperty(ContactProps.ISDNNumber, value); }
         }
 
         /// <summary>
@@ -366,8 +366,8 @@ namespace DotMAPI
         /// </summary>
         public string MobilePhoneNumber
         {
-            get { return (string)GetProperty(0x3A1C001F); }
-            set { SetProperty(0x3A1C001F, value); }
+            get { return (string)GetProperty(ContactProps.MobilePhone); }
+            set { SetProperty(ContactProps.MobilePhone, value); }
         }
 
         /// <summary>
@@ -375,8 +375,8 @@ namespace DotMAPI
         /// </summary>
         public string OtherPhoneNumber
         {
-            get { return (string)GetProperty(0x3A1F001F); }
-            set { SetProperty(0x3A1F001F, value); }
+            get { return (string)GetProperty(ContactProps.OtherPhone); }
+            set { SetProperty(ContactProps.OtherPhone, value); }
         }
 
         /// <summary>
@@ -384,8 +384,8 @@ namespace DotMAPI
         /// </summary>
         public string PrimaryFaxNumber
         {
-            get { return (string)GetProperty(0x3A23001F); }
-            set { SetProperty(0x3A23001F, value); }
+            get { return (string)GetProperty(ContactProps.PrimaryFax); }
+            set { SetProperty(ContactProps.PrimaryFax, value); }
         }
 
         /// <summary>
@@ -393,8 +393,8 @@ namespace DotMAPI
         /// </summary>
         public string PagerPhoneNumber
         {
-            get { return (string)GetProperty(0x3A21001F); }
-            set { SetProperty(0x3A21001F, value); }
+            get { return (string)GetProperty(ContactProps.Pager); }
+            set { SetProperty(ContactProps.Pager, value); }
         }
 
         /// <summary>
@@ -402,8 +402,8 @@ namespace DotMAPI
         /// </summary>
         public string PrimaryPhoneNumber
         {
-            get { return (string)GetProperty(0x3A1A001F); }
-            set { SetProperty(0x3A1A001F, value); }
+            get { return (string)GetProperty(ContactProps.PrimaryPhone); }
+            set { SetProperty(ContactProps.PrimaryPhone, value); }
         }
 
         /// <summary>
@@ -411,8 +411,8 @@ namespace DotMAPI
         /// </summary>
         public string RadioPhoneNumber
         {
-            get { return (string)GetProperty(0x3A1D001F); }
-            set { SetProperty(0x3A1D001F, value); }
+            get { return (string)GetProperty(ContactProps.RadioPhone); }
+            set { SetProperty(ContactProps.RadioPhone, value); }
         }
 
         /// <summary>
@@ -420,8 +420,8 @@ namespace DotMAPI
         /// </summary>
         public string TelexNumber
         {
-            get { return (string)GetProperty(0x3A2C001F); }
-            set { SetProperty(0x3A2C001F, value); }
+            get { return (string)GetProperty(ContactProps.Telex); }
+            set { SetProperty(ContactProps.Telex, value); }
         }
 
         /// <summary>
@@ -429,8 +429,8 @@ namespace DotMAPI
         /// </summary>
         public string TtyTddPhoneNumber
         {
-            get { return (string)GetProperty(0x3A4B001F); }
-            set { SetProperty(0x3A4B001F, value); }
+            get { return (string)GetProperty(ContactProps.TtyTdd); }
+            set { SetProperty(ContactProps.TtyTdd, value); }
         }
 
         /// <summary>
@@ -438,8 +438,8 @@ namespace DotMAPI
         /// </summary>
         public string PostalAddress
         {
-            get { return (string)GetProperty(0x3A15001F); }
-            set { SetProperty(0x3A15001F, value); }
+            get { return (string)GetProperty(ContactProps.PostalAddress); }
+            set { SetProperty(ContactProps.PostalAddress, value); }
         }
 
         /// <summary>
@@ -447,8 +447,8 @@ namespace DotMAPI
         /// </summary>
         public string Locality
         {
-            get { return (string)GetProperty(0x3A27001F); }
-            set { SetProperty(0x3A27001F, value); }
+            get { return (string)GetProperty(ContactProps.Locality); }
+            set { SetProperty(ContactProps.Locality, value); }
         }
 
         /// <summary>
@@ -456,8 +456,8 @@ namespace DotMAPI
         /// </summary>
         public string PostalCode
         {
-            get { return (string)GetProperty(0x3A2A001E); }
-            set { SetProperty(0x3A2A001E, value); }
+            get { return (string)GetProperty(ContactProps.PostalCode); }
+            set { SetProperty(ContactProps.PostalCode, value); }
         }
 
         /// <summary>
@@ -465,8 +465,8 @@ namespace DotMAPI
         /// </summary>
         public string State
         {
-            get { return (string)GetProperty(0x3A28001E); }
-            set { SetProperty(0x3A28001E, value); }
+            get { return (string)GetProperty(ContactProps.State); }
+            set { SetProperty(ContactProps.State, value); }
         }
 
         /// <summary>
@@ -474,8 +474,8 @@ namespace DotMAPI
         /// </summary>
         public string StreetAddress
         {
-            get { return (string)GetProperty(0x3A29001E); }
-            set { SetProperty(0x3A29001E, value); }
+            get { return (string)GetProperty(ContactProps.StreetAddress); }
+            set { SetProperty(ContactProps.StreetAddress, value); }
         }
 
         /// <summary>
@@ -483,8 +483,8 @@ namespace DotMAPI
         /// </summary>
         public string HomeCity
         {
-            get { return (string)GetProperty(0x3A59001E); }
-            set { SetProperty(0x3A59001E, value); }
+            get { return (string)GetProperty(ContactProps.HomeCity); }
+            set { SetProperty(ContactProps.HomeCity, value); }
         }
 
         /// <summary>
@@ -492,8 +492,8 @@ namespace DotMAPI
         /// </summary>
         public string HomeStreet
         {
-            get { return (string)GetProperty(0x3A5D001E); }
-            set { SetProperty(0x3A5D001E, value); }
+            get { return (string)GetProperty(ContactProps.HomeStreet); }
+            set { SetProperty(ContactProps.HomeStreet, value); }
         }
 
         /// <summary>
@@ -501,8 +501,8 @@ namespace DotMAPI
         /// </summary>
         public string HomeState
         {
-            get { return (string)GetProperty(0x3A5C001E); }
-            set { SetProperty(0x3A5C001E, value); }
+            get { return (string)GetProperty(ContactProps.HomeState); }
+            set { SetProperty(ContactProps.HomeState, value); }
         }
 
         /// <summary>
@@ -510,8 +510,8 @@ namespace DotMAPI
         /// </summary>
         public string HomeCountry
         {
-            get { return (string)GetProperty(0x3A5A001E); }
-            set { SetProperty(0x3A5A001E, value); }
+            get { return (string)GetProperty(ContactProps.HomeCountry); }
+            set { SetProperty(ContactProps.HomeCountry, value); }
         }
 
         /// <summary>
@@ -519,8 +519,8 @@ namespace DotMAPI
         /// </summary>
         public string HomePOBox
         {
-            get { return (string)GetProperty(0x3A5E001E); }
-            set { SetProperty(0x3A5E001E, value); }
+            get { return (string)GetProperty(ContactProps.HomePOBox); }
+            set { SetProperty(ContactProps.HomePOBox, value); }
         }
 
         /// <summary>
@@ -528,8 +528,8 @@ namespace DotMAPI
         /// </summary>
         public string HomePostalCode
         {
-            get { return (string)GetProperty(0x3A5B001E); }
-            set { SetProperty(0x3A5B001E, value); }
+            get { return (string)GetProperty(ContactProps.HomePostalCode); }
+            set { SetProperty(ContactProps.HomePostalCode, value); }
         }
 
         /// <summary>
@@ -537,8 +537,8 @@ namespace DotMAPI
         /// </summary>
         public string OtherCity
         {
-            get { return (string)GetProperty(0x3A5F001E); }
-            set { SetProperty(0x3A5F001E, value); }
+            get { return (string)GetProperty(ContactProps.OtherCity); }
+            set { SetProperty(ContactProps.OtherCity, value); }
         }
 
         /// <summary>
@@ -546,8 +546,8 @@ namespace DotMAPI
         /// </summary>
         public string OtherStreet
         {
-            get { return (string)GetProperty(0x3A63001E); }
-            set { SetProperty(0x3A63001E, value); }
+            get { return (string)GetProperty(ContactProps.OtherStreet); }
+            set { SetProperty(ContactProps.OtherStreet, value); }
         }
 
         /// <summary>
@@ -555,8 +555,8 @@ namespace DotMAPI
         /// </summary>
         public string OtherState
         {
-            get { return (string)GetProperty(0x3A62001E); }
-            set { SetProperty(0x3A62001E, value); }
+            get { return (string)GetProperty(ContactProps.OtherState); }
+            set { SetProperty(ContactProps.OtherState, value); }
         }
 
         /// <summary>
@@ -564,8 +564,8 @@ namespace DotMAPI
         /// </summary>
         public string OtherCountry
         {
-            get { return (string)GetProperty(0x3A60001E); }
-            set { SetProperty(0x3A60001E, value); }
+            get { return (string)GetProperty(ContactProps.OtherCountry); }
+            set { SetProperty(ContactProps.OtherCountry, value); }
         }
 
         /// <summary>
@@ -573,8 +573,8 @@ namespace DotMAPI
         /// </summary>
         public string OtherPostalCode
         {
-            get { return (string)GetProperty(0x3A61001E); }
-            set { SetProperty(0x3A61001E, value); }
+            get { return (string)GetProperty(ContactProps.OtherPostalCode); }
+            set { SetProperty(ContactProps.OtherPostalCode, value); }
         }
 
         /// <summary>
@@ -582,8 +582,8 @@ namespace DotMAPI
         /// </summary>
         public string OtherPOBox
         {
-            get { return (string)GetProperty(0x3A64001E); }
-            set { SetProperty(0x3A64001E, value); }
+            get { return (string)GetProperty(ContactProps.OtherPOBox); }
+            set { SetProperty(ContactProps.OtherPOBox, value); }
         }
 
         /// <summary>
@@ -672,8 +672,8 @@ namespace DotMAPI
         /// </summary>
         public string DepartmentName
         {
-            get { return (string)GetProperty(0x3A18001F); }
-            set { SetProperty(0x3A18001F, value); }
+            get { return (string)GetProperty(ContactProps.DeptName); }
+            set { SetProperty(ContactProps.DeptName, value); }
         }
 
         /// <summary>
@@ -681,8 +681,8 @@ namespace DotMAPI
         /// </summary>
         public string ManagerName
         {
-            get { return (string)GetProperty(0x3A4E001F); }
-            set { SetProperty(0x3A4E001F, value); }
+            get { return (string)GetProperty(ContactProps.MgrName); }
+            set { SetProperty(ContactProps.MgrName, value); }
         }
 
         /// <summary>
@@ -690,8 +690,8 @@ namespace DotMAPI
         /// </summary>
         public string OfficeLocation
         {
-            get { return (string)GetProperty(0x3A19001F); }
-            set { SetProperty(0x3A19001F, value); }
+            get { return (string)GetProperty(ContactProps.OfficeLocation); }
+            set { SetProperty(ContactProps.OfficeLocation, value); }
         }
 
         /// <summary>
@@ -699,8 +699,8 @@ namespace DotMAPI
         /// </summary>
         public string Assistant
         {
-            get { return (string)GetProperty(0x3A30001F); }
-            set { SetProperty(0x3A30001F, value); }
+            get { return (string)GetProperty(ContactProps.Assistant); }
+            set { SetProperty(ContactProps.Assistant, value); }
         }
 
         /// <summary>
@@ -708,8 +708,8 @@ namespace DotMAPI
         /// </summary>
         public string Profession
         {
-            get { return (string)GetProperty(0x3A46001F); }
-            set { SetProperty(0x3A46001F, value); }
+            get { return (string)GetProperty(ContactProps.Profession); }
+            set { SetProperty(ContactProps.Profession, value); }
         }
 
         /// <summary>
@@ -717,8 +717,8 @@ namespace DotMAPI
         /// </summary>
         public string NickName
         {
-            get { return (string)GetProperty(0x3A4F001F); }
-            set { SetProperty(0x3A4F001F, value); }
+            get { return (string)GetProperty(ContactProps.NickName); }
+            set { SetProperty(ContactProps.NickName, value); }
         }
 
         /// <summary>
@@ -726,8 +726,8 @@ namespace DotMAPI
         /// </summary>
         public DateTime Birthday
         {
-            get { return (DateTime)GetProperty(0x3A420040); }
-            set { SetProperty(0x3A420040, value); }
+            get { return (DateTime)GetProperty(ContactProps.Birthday); }
+            set { SetProperty(ContactProps.Birthday, value); }
         }
 
         /// <summary>
@@ -735,8 +735,8 @@ namespace DotMAPI
         /// </summary>
         public string SpouseName
         {
-            get { return (string)GetProperty(0x3A48001F); }
-            set { SetProperty(0x3A48001F, value); }
+            get { return (string)GetProperty(ContactProps.SpouseName); }
+            set { SetProperty(ContactProps.SpouseName, value); }
         }
 
         /// <summary>
@@ -744,8 +744,8 @@ namespace DotMAPI
         /// </summary>
         public DateTime WeddingAnniversary
         {
-            get { return (DateTime)GetProperty(0x3A410040); }
-            set { SetProperty(0x3A410040, value); }
+            get { return (DateTime)GetProperty(ContactProps.WeddingAnniversary); }
+            set { SetProperty(ContactProps.WeddingAnniversary, value); }
         }
 
         /// <summary>
@@ -753,8 +753,8 @@ namespace DotMAPI
         /// </summary>
         public string Account
         {
-            get { return (string)GetProperty(0x3A00001E); }
-            set { SetProperty(0x3A00001E, value); }
+            get { return (string)GetProperty(ContactProps.Account); }
+            set { SetProperty(ContactProps.Account, value); }
         }
 
         /// <summary>
@@ -762,8 +762,8 @@ namespace DotMAPI
         /// </summary>
         public string ComputerNetworkName
         {
-            get { return (string)GetProperty(0x3A49001E); }
-            set { SetProperty(0x3A49001E, value); }
+            get { return (string)GetProperty(ContactProps.ComputerNetworkName); }
+            set { SetProperty(ContactProps.ComputerNetworkName, value); }
         }
 
         /// <summary>
@@ -782,8 +782,8 @@ namespace DotMAPI
         /// </summary>
         public string CustomerId
         {
-            get { return (string)GetProperty(0x3A4A001E); }
-            set { SetProperty(0x3A4A001E, value); }
+            get { return (string)GetProperty(ContactProps.CustomerID); }
+            set { SetProperty(ContactProps.CustomerID, value); }
         }
 
         /// <summary>
@@ -792,8 +792,8 @@ namespace DotMAPI
         public Gender Gender
         {
             // This tag ends in 0002, a 16-bit integer type, so the value travels as a short.
-            get { return (Gender)(short)GetProperty(0x3A4D0002); }
-            set { SetProperty(0x3A4D0002, (short)value); }
+            get { return (Gender)(short)GetProperty(ContactProps.Gender); }
+            set { SetProperty(ContactProps.Gender, (short)value); }
         }
 
         /// <summary>
@@ -801,8 +801,8 @@ namespace DotMAPI
         /// </summary>
         public string GovermentIDNumber
         {
-            get { return (string)GetProperty(0x3A07001E); }
-            set { SetProperty(0x3A07001E, value); }
+            get { return (string)GetProperty(ContactProps.GovermentIDNumber); }
+            set { SetProperty(ContactProps.GovermentIDNumber, value); }
         }
 
         /// <summary>
@@ -810,8 +810,8 @@ namespace DotMAPI
         /// </summary>
         public String[] Hobbies
         {
-            get { return (String[])GetProperty(0x3A43101E); }
-            set { SetProperty(0x3A43101E, value); }
+            get { return (String[])GetProperty(ContactProps.Hobbies); }
+            set { SetProperty(ContactProps.Hobbies, value); }
         }
 
         /// <summary>
@@ -819,8 +819,8 @@ namespace DotMAPI
         /// </summary>
         public string Language
         {
-            get { return (string)GetProperty(0x3A0C001E); }
-            set { SetProperty(0x3A0C001E, value); }
+            get { return (string)GetProperty(ContactProps.Language); }
+            set { SetProperty(ContactProps.Language, value); }
         }
 
         /// <summary>
@@ -828,8 +828,8 @@ namespace DotMAPI
         /// </summary>
         public string Location
         {
-            get { return (string)GetProperty(0x3A0D001E); }
-            set { SetProperty(0x3A0D001E, value); }
+            get { return (string)GetProperty(ContactProps.Location); }
+            set { SetProperty(ContactProps.Location, value); }
         }
 
         /// <summary>
@@ -837,8 +837,8 @@ namespace DotMAPI
         /// </summary>
         public string OrgIDNumber
         {
-            get { return (string)GetProperty(0x3A10001E); }
-            set { SetProperty(0x3A10001E, value); }
+            get { return (string)GetProperty(ContactProps.OrgIDNumber); }
+            set { SetProperty(ContactProps.OrgIDNumber, value); }
         }
 
         /// <summary>
@@ -846,8 +846,8 @@ namespace DotMAPI
         /// </summary>
         public string ReferredBy
         {
-            get { return (string)GetProperty(0x3A47001E); }
-            set { SetProperty(0x3A47001E, value); }
+            get { return (string)GetProperty(ContactProps.ReferredBy); }
+            set { SetProperty(ContactProps.ReferredBy, value); }
         }
 
         /// <summary>

@@ -16,8 +16,8 @@ namespace DotMAPI
         /// </summary>
         public string DisplayName
         {
-            get { return (string)GetProperty(0x3001001F); }
-            set { SetProperty(0x3001001F, value); }
+            get { return (string)GetProperty(DistListProps.DisplayName); }
+            set { SetProperty(DistListProps.DisplayName, value); }
         }
 
 
@@ -39,8 +39,8 @@ namespace DotMAPI
         public string FullName
         {
             // Uses the same tag as DisplayName, so the two properties always hold the same value.
-            get { return (string)GetProperty(0x3001001F); }
-            set { SetProperty(0x3001001F, value); }
+            get { return (string)GetProperty(DistListProps.FullName); }
+            set { SetProperty(DistListProps.FullName, value); }
         }
     }
 }
