@@ -86,7 +86,7 @@ namespace DotMAPI
       nint hItemTable = IntPtr.Zero;
 
       int objType = (int)entryType;
-      Filter objTypeFilter = Filter.Value(0x0FFE0003u, PropOp.Eql, objType);
+      Filter objTypeFilter = Filter.Value(RecipientProps.ObjectType, PropOp.Eql, objType);
       // Passing null makes this filter the owner of the native allocations, so it must stay
       // undisposed until GetAddressEntries has used hFilter.
       nint hFilter = objTypeFilter.MarshalToNative(null);

@@ -71,20 +71,20 @@ namespace DotMAPI
 
     public string To
     {
-      get { return (string)GetProperty(0x0E04001Eu); }
-      set { SetProperty(0x0E04001Eu, value); }
+      get { return (string)GetProperty(MailProps.To); }
+      set { SetProperty(MailProps.To, value); }
     }
 
     public string Cc
     {
-      get { return (string)GetProperty(0x0E03001Eu); }
-      set { SetProperty(0x0E03001Eu, value); }
+      get { return (string)GetProperty(MailProps.Cc); }
+      set { SetProperty(MailProps.Cc, value); }
     }
 
     public string Bcc
     {
-      get { return (string)GetProperty(0x0E02001Eu); }
-      set { SetProperty(0x0E02001Eu, value); }
+      get { return (string)GetProperty(MailProps.Bcc); }
+      set { SetProperty(MailProps.Bcc, value); }
     }
 
     public string OptionalAttendees
@@ -158,14 +158,14 @@ namespace DotMAPI
     public string Resources
     {
       // Resources are the meeting's Bcc recipients, so this is their display names, as Bcc is.
-      get { return (string)GetProperty(0x0E02001Eu); }
-      set { SetProperty(0x0E02001Eu, value); }
+      get { return (string)GetProperty(AppointmentProps.Resources); }
+      set { SetProperty(AppointmentProps.Resources, value); }
     }
 
     public bool ResponseRequired
     {
-      get { return (bool)GetProperty(0x0063000Bu); }
-      set { SetProperty(0x0063000Bu, value); }
+      get { return (bool)GetProperty(AppointmentProps.ResponseRequired); }
+      set { SetProperty(AppointmentProps.ResponseRequired, value); }
     }
 
     public int ResponseStatus
@@ -214,12 +214,12 @@ namespace DotMAPI
       // If it has recipients... get the name the item was sent on behalf of.
       if (To != "")
       {
-        strRet = (string)GetProperty(0x0042001Eu);
+        strRet = (string)GetProperty(MailProps.SentOnBehalfOf);
         if (strRet == "")
         {
           // Some providers do not set the sent-representing property,
           // so fall back to the sender name.
-          strRet = (string)GetProperty(0x0C1A001Eu);
+          strRet = (string)GetProperty(MailProps.SenderName);
         }
       }
       return strRet;

@@ -66,8 +66,8 @@ namespace DotMAPI
 		/// </summary>
 		public string From {
 			// Same tag as SenderName, so setting either one changes both.
-			get { return (string) GetProperty(0x0C1A001Eu); }
-			set {SetProperty(0x0C1A001Eu, value);}
+			get { return (string) GetProperty(MailProps.From); }
+			set {SetProperty(MailProps.From, value);}
 		}
 
 		/// <summary>
@@ -161,23 +161,23 @@ namespace DotMAPI
 		/// Sender's address type.
 		/// </summary>
 		public string SenderEmailType {
-			get { return (string) GetProperty(0x0C1E001Eu); }
-			set { SetProperty(0x0C1E001Eu, value); }
+			get { return (string) GetProperty(MailProps.SenderEmailType); }
+			set { SetProperty(MailProps.SenderEmailType, value); }
 		}
 
 		/// <summary>
 		/// Original sender's visible name.
 		/// </summary>
 		public string SenderName {
-			get {return (string) GetProperty(0x0C1A001Eu);}
-			set {SetProperty(0x0C1A001Eu, value);}
+			get {return (string) GetProperty(MailProps.SenderName);}
+			set {SetProperty(MailProps.SenderName, value);}
 		}
 
 		/// <summary>
 		/// Single entry ID that represent the sender of this mail message.
 		/// </summary>
 		public byte[] SenderEntryId {
-			get { return (byte[]) GetProperty(0x0C190102u);}
+			get { return (byte[]) GetProperty(MailProps.SenderEntryId);}
 		}
 
 		/// <summary>

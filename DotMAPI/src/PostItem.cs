@@ -12,33 +12,33 @@ namespace DotMAPI
 
 		public DateTime ExpiryTime
 		{
-			get { return (DateTime)GetProperty(0x00150040u); }
-			set { SetProperty(0x00150040u, value); }
+			get { return (DateTime)GetProperty(PostProps.ExpiryTime); }
+			set { SetProperty(PostProps.ExpiryTime, value); }
 		}
 
 		public String HTMLBody
 		{
 			// The body is stored as UTF-8 bytes.
-			get { return Encoding.UTF8.GetString((byte[])GetProperty(0x10130102u)); }
-			set { SetProperty(0x10130102u, Encoding.UTF8.GetBytes(value)); }
+			get { return Encoding.UTF8.GetString((byte[])GetProperty(PostProps.HTMLBody)); }
+			set { SetProperty(PostProps.HTMLBody, Encoding.UTF8.GetBytes(value)); }
 		}
 
 		public String SenderEmailAddress
 		{
-			get { return (String)GetProperty(0x0C1F001Eu); }
-			set { SetProperty(0x0C1F001Eu, value); }
+			get { return (String)GetProperty(PostProps.SenderEmailAddress); }
+			set { SetProperty(PostProps.SenderEmailAddress, value); }
 		}
 
 		public String SenderEmailType
 		{
-			get { return (String)GetProperty(0x0C1E001Eu); }
-			set { SetProperty(0x0C1E001Eu, value); }
+			get { return (String)GetProperty(PostProps.SenderEmailType); }
+			set { SetProperty(PostProps.SenderEmailType, value); }
 		}
 
 		public String SenderName
 		{
-			get { return (String)GetProperty(0x0C1A001Eu); }
-			set { SetProperty(0x0C1A001Eu, value); }
+			get { return (String)GetProperty(PostProps.SenderName); }
+			set { SetProperty(PostProps.SenderName, value); }
 		}
 
 		public DateTime SentOn
