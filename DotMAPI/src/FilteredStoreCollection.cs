@@ -82,7 +82,7 @@ namespace DotMAPI
 				{
 					// This result ends the search with null. Any other failure leaves the loop and
 					// throws with that code.
-					if (hr == unchecked((int)0x8004010F))
+					if (hr == NSMapi.MAPI_E_NOT_FOUND)
 						return null;
 					break;
 				}
