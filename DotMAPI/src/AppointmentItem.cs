@@ -197,9 +197,7 @@ namespace DotMAPI
     private bool InDateRange(DateTime dtrStart, DateTime dtrEnd, DateTime dtaStart, DateTime dtaEnd)
     {
       // one event starts before the other ends, and ends after the other starts
-      bool retVal = dtaStart <= dtrEnd && dtaEnd >= dtrStart;
-
-      return retVal;
+      return dtaStart <= dtrEnd && dtaEnd >= dtrStart;
     }
 
     /// <summary>

@@ -24,8 +24,7 @@ namespace DotMAPI
       nint hAttach;
       int hr = FlatMAPI.AddItemAttach(parent.hItem, fileName, attachType, position, displayName, out hAttach);
       PropertyBag.HrCheck(hr, "Adding attachment");
-      Attachment attachment = new Attachment(store, hAttach);
-      return attachment;
+      return new Attachment(store, hAttach);
     }
 
     public bool Remove(Attachment item)

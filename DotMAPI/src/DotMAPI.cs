@@ -90,9 +90,7 @@ namespace DotMAPI
 			int hr = FlatMAPI.GetItemByIndex( hTable, index, out hAddrItem );
 			PropertyBag.HrCheck( hr, "Getting addritem by index=" + index );
 
-			AddressList item = new AddressList( store, hAddrItem );
-
-			return item;
+			return new AddressList( store, hAddrItem );
 		}
 
 		/// <summary>
@@ -127,8 +125,7 @@ namespace DotMAPI
 					// Item handles that do not match are not released here.
 					if ( accountName == name )
 					{
-						AddressList item = new AddressList( store, hAddrItem );
-						return item;
+						return new AddressList( store, hAddrItem );
 					}
 				}
 			}

@@ -47,44 +47,37 @@ namespace DotMAPI
 
     public static Filter And(params Filter[] filters)
     {
-      Filter f = new AndFilter(filters);
-      return f;
+      return new AndFilter(filters);
     }
 
     public static Filter Or(params Filter[] filters)
     {
-      Filter f = new OrFilter(filters);
-      return f;
+      return new OrFilter(filters);
     }
 
     public static Filter Not(Filter target)
     {
-      Filter f = new NotFilter(target);
-      return f;
+      return new NotFilter(target);
     }
 
     public static Filter Exists(uint propId)
     {
-      Filter f = new ExistsFilter(propId);
-      return f;
+      return new ExistsFilter(propId);
     }
 
     public static Filter Text(uint propId, TextMatch match, AnsiFlags flags, object value)
     {
-      Filter f = new TextFilter(propId, match, flags, value);
-      return f;
+      return new TextFilter(propId, match, flags, value);
     }
 
     public static Filter Value(uint propId1, PropOp op, object value)
     {
-      Filter f = new ValueFilter(propId1, op, value);
-      return f;
+      return new ValueFilter(propId1, op, value);
     }
 
     public static Filter Prop(uint propId1, PropOp op, uint propId2)
     {
-      Filter f = new PropFilter(propId1, op, propId2);
-      return f;
+      return new PropFilter(propId1, op, propId2);
     }
 
     public virtual nint MarshalToNative(List<nint> allocations)

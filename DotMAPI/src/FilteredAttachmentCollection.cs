@@ -106,8 +106,7 @@ namespace DotMAPI
       nint hAttach;
       int hr = FlatMAPI.GetItemByIndex(hAttachTable, index, out hAttach);
       PropertyBag.HrCheck(hr, "Getting attachment by index");
-      Attachment attachment = new Attachment(store, hAttach);
-      return attachment;
+      return new Attachment(store, hAttach);
     }
 
     /// <summary>

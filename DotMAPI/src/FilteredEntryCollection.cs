@@ -87,8 +87,7 @@ namespace DotMAPI
       nint hAddrItem;
       int hr = FlatMAPI.GetItemByIndex(hAddressItemTable, index, out hAddrItem);
       PropertyBag.HrCheck(hr, "Getting addritem by index=" + index);
-      Entry addrItem = Entry.CreateEntryWrapper(store, hAddrItem);
-      return addrItem;
+      return Entry.CreateEntryWrapper(store, hAddrItem);
     }
 
     public Entry Find(string name)
@@ -116,8 +115,7 @@ namespace DotMAPI
           string valName = (string)value;
           if (valName == name)
           {
-            Entry entry = Entry.CreateEntryWrapper(store, hEntry);
-            return entry;
+            return Entry.CreateEntryWrapper(store, hEntry);
           }
         }
 

@@ -106,8 +106,7 @@ namespace DotMAPI
       nint hItem;
       int hr = FlatMAPI.GetItemByIndex(hItemTable, index, out hItem);
       PropertyBag.HrCheck(hr, "Getting item by index");
-      Item item = DotMAPI.Item.CreateItemWrapper(store, hItem);
-      return item;
+      return DotMAPI.Item.CreateItemWrapper(store, hItem);
     }
 
     /// <summary>

@@ -63,8 +63,7 @@ namespace DotMAPI
 			IntPtr hStore;
 			int hr = FlatMAPI.GetItemByIndex(hStoreTable, index, out hStore);
 			PropertyBag.HrCheck(hr, "Getting store by index");
-			Store store = new Store(session, hStore);
-			return store;
+			return new Store(session, hStore);
 		}
 
 		public Store Find(string name)

@@ -576,8 +576,7 @@ namespace DotMAPI
             HrCheck(hr, "importing folder item from Doc file");
 
 			// The wrapper type is chosen by Item.CreateItemWrapper from the new item's handle.
-			Item item = Item.CreateItemWrapper(store, hResult);
-            return item;
+            return Item.CreateItemWrapper(store, hResult);
         }
 
 		/// <summary>
@@ -890,8 +889,7 @@ namespace DotMAPI
 			int hr = FlatMAPI.GetItemByIndex(hFolderTable, index, out hResult);
 			PropertyBag.HrCheck(hr, "Getting folder by index="+index);
 			// Each call returns a new Folder that the caller must dispose.
-			Folder folder = new Folder(store, hResult);
-			return (folder);
+			return (new Folder(store, hResult));
 		}
 
         /// <summary>

@@ -48,8 +48,7 @@ namespace DotMAPI
 			int hr = FlatMAPI.GetRecipients(hItem, out hList);
 			HrCheck(hr, "Getting Recipients");
 			// The returned list is bound to the session, not the store, and it owns hList.
-			RecipientList list = new RecipientList(this.Session, hList);
-			return list;
+			return new RecipientList(this.Session, hList);
 		}
 
 		//-------------------------------------------------------------------

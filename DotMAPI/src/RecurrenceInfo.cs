@@ -78,8 +78,7 @@ namespace DotMAPI
 
 			// Values are little-endian: bytes 0x34 0x12 give 0x1234. A high byte of 0x80 or more
 			// wraps to a negative short.
-			short retVal = (short)((b2 << 8) | b1);
-			return retVal;
+			return (short)((b2 << 8) | b1);
 		}
 
 		private int ReadInt(byte[] data, ref int index)
@@ -90,8 +89,7 @@ namespace DotMAPI
 			byte b4 = data[index++];
 
 			// Little-endian 32-bit read; bytes 01 00 00 00 give 1, and FF FF FF FF gives -1.
-			int retVal = (b4 << 24) | (b3 << 16) | (b2 << 8) | b1;
-			return retVal;
+			return (b4 << 24) | (b3 << 16) | (b2 << 8) | b1;
 		}
 
 		private void DecodeData(byte[] data)
@@ -486,8 +484,7 @@ namespace DotMAPI
 		{
 			// Both ends are inclusive, so an instance that touches the range boundary counts as
 			// inside it.
-			bool overlaps = (dtaStart <= dtrEnd) && (dtaEnd >= dtrStart);
-			return overlaps;
+			return (dtaStart <= dtrEnd) && (dtaEnd >= dtrStart);
 		}
 
 		public List<AppointInst> GetRecurInstancesInRange(DateTime dtStart, DateTime dtEnd)
@@ -596,8 +593,7 @@ namespace DotMAPI
 
 			TimeSpan diffSpan = dt - patStart;
 
-			int weeks = (int)(diffSpan.TotalDays / 7);
-			return weeks;
+			return (int)(diffSpan.TotalDays / 7);
 		}
 
 		private void GenWeekly(List<AppointInst> list, DateTime dtStart, DateTime dtEnd)

@@ -377,8 +377,7 @@ namespace DotMAPI
 			int hr = FlatMAPI.OpenStore(hSession, entryId, entryId.Length, out hStore);
 			PropertyBag.HrCheck(hr, "Opening Store object using EntryId");
 			
-			Store store = new Store(this, hStore);
-			return store;
+			return new Store(this, hStore);
 		}
 
 		/// <summary>
@@ -444,8 +443,7 @@ namespace DotMAPI
 			Store itemStore = GetItemStore(hItem);
 
 			// CreateItemWrapper chooses the concrete Item subclass for the opened handle.
-			Item item = Item.CreateItemWrapper(itemStore, hItem);
-			return item;
+			return Item.CreateItemWrapper(itemStore, hItem);
 		}
 
 		/// <summary>
@@ -472,8 +470,7 @@ namespace DotMAPI
 			int hr = FlatMAPI.GetPublicFolderStore(hSession, out hStore);
 			PropertyBag.HrCheck(hr, "Getting public folder store");
 
-			Store store = new Store(this, hStore);
-			return store;
+			return new Store(this, hStore);
 		}
 
 		/// <summary>
@@ -515,8 +512,7 @@ namespace DotMAPI
 			PropertyBag.HrCheck(hr, "Getting RootAddressList");
 
 			Store itemStore = GetItemStore(hAddrList);
-			AddressList addrList = new AddressList(itemStore, hAddrList);
-			return addrList;
+			return new AddressList(itemStore, hAddrList);
 		}
 
 		/// <summary>
@@ -530,8 +526,7 @@ namespace DotMAPI
 			PropertyBag.HrCheck(hr, "Getting PAB");
 
 			Store itemStore = GetItemStore(hAddrBook);
-			AddressList addrList = new AddressList(itemStore, hAddrBook);
-			return addrList;
+			return new AddressList(itemStore, hAddrBook);
 		}
 
 		/// <summary>
@@ -545,8 +540,7 @@ namespace DotMAPI
 			PropertyBag.HrCheck(hr, "calling GetDefaultAddressList");
 
 			Store itemStore = GetItemStore(hAddr);
-			AddressList addrList = new AddressList(itemStore, hAddr);
-			return addrList;
+			return new AddressList(itemStore, hAddr);
 		}
 
 		/// <summary>

@@ -106,8 +106,7 @@ namespace DotMAPI
 
         private bool GetIsPublicFolder() {
             // ProviderId must not be null, or CompareByteArrays throws.
-            bool result = CompareByteArrays(ProviderId, PublicFolderGuid);
-            return result;
+            return CompareByteArrays(ProviderId, PublicFolderGuid);
         }
 
         /// <summary>
