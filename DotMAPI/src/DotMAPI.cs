@@ -374,28 +374,28 @@ namespace DotMAPI
 			uint pType = propId & 0xffff;
 			switch ( pType )
 			{
-				case 0x0002: // PT_SHORT
+				case PropType.ShortProp: // PT_SHORT
 				// Each cast unboxes obj directly, so obj must be boxed as exactly the type named
 				// in its case. An Int32 passed for a short property throws InvalidCastException.
 				Marshal.WriteInt16( hVal, (Int16)obj );
 				break;
 
-				case 0x000B: // PT_BOOLEAN
+				case PropType.BooleanProp: // PT_BOOLEAN
 				Boolean bVal = (Boolean)obj;
 				Marshal.WriteInt16( hVal, BoolToShort( bVal ) );
 				break;
 
-				case 0x000D: // PT_OBJECT
+				case PropType.ObjectProp: // PT_OBJECT
 				throw new MapiException( "Embedded object property not supported" );
 
-				case 0x0001: // PT_NULL
-				case 0x0003: // PT_LONG
-				case 0x000A: // PT_ERROR
+				case PropType.NullProp: // PT_NULL
+				case PropType.IntProp: // PT_LONG
+				case PropType.ErrorProp: // PT_ERROR
 				Int32 val = (Int32)obj;
 				Marshal.WriteInt32( hVal, val );
 				break;
 
-				case 0x0004: // PT_R4
+				case PropType.FloatProp: // PT_R4
 				Single f = (Single)obj;
 				// This truncated integer is overwritten straight away by StructureToPtr, which
 				// writes the float's bit pattern.
@@ -403,40 +403,40 @@ namespace DotMAPI
 				Marshal.StructureToPtr( f, hVal, false );
 				break;
 
-				case 0x0006: // PT_CURRENCY
+				case PropType.CurrencyProp: // PT_CURRENCY
 				Marshal.WriteInt64( hVal, Decimal.ToOACurrency( (Decimal)obj ) );
 				break;
 
-				case 0x0005: // PT_DOUBLE
+				case PropType.DoubleProp: // PT_DOUBLE
 				Double d = (Double)obj;
 				Marshal.StructureToPtr( d, hVal, false );
 				break;
 
-				case 0x0014: // PT_I8
+				case PropType.Int64Prop: // PT_I8
 				Int64 l = (Int64)obj;
 				Marshal.WriteInt64( hVal, l );
 				break;
 
-				case 0x0040: // PT_SYSTIME
-				case 0x0007: // PT_APPTIME
+				case PropType.DateTimeProp: // PT_SYSTIME
+				case PropType.AppTimeProp: // PT_APPTIME
 				DateTime dt = (DateTime)obj;
 				// A PT_SYSTIME is a FILETIME, 100-nanosecond ticks since 1601 UTC (ToFileTime
 				// converts from local time, and it throws for dates before 1601); a PT_APPTIME is
 				// an OLE automation date, a double count of days since 1899-12-30.
-				Marshal.WriteInt64( hVal, pType == 0x0007 ? BitConverter.DoubleToInt64Bits( dt.ToOADate() ) : dt.ToFileTime() );
+				Marshal.WriteInt64( hVal, pType == PropType.AppTimeProp ? BitConverter.DoubleToInt64Bits( dt.ToOADate() ) : dt.ToFileTime() );
 				break;
 
-				case 0x001E: // PT_STRING8
+				case PropType.AnsiProp: // PT_STRING8
 				hAlloc = StringToAllocAnsi( (string)obj, allocations );
 				Marshal.WriteIntPtr( hVal, hAlloc );
 				break;
 
-				case 0x001F: // PT_UNICODE
+				case PropType.UnicodeProp: // PT_UNICODE
 				hAlloc = StringToAllocUni( (string)obj, allocations );
 				Marshal.WriteIntPtr( hVal, hAlloc );
 				break;
 
-				case 0x0048: // PT_CLSID
+				case PropType.GuidProp: // PT_CLSID
 				Guid guid = ( Guid )obj;
 				// A Guid marshals to 16 bytes. The union holds a pointer to it rather than the
 				// Guid itself.
@@ -445,7 +445,7 @@ namespace DotMAPI
 				Marshal.WriteIntPtr( hVal, hAlloc );
 				break;
 
-				case 0x0102: // PT_BINARY
+				case PropType.BinaryProp: // PT_BINARY
 				byte[] bin = (byte[])obj;
 				nElem = bin.Length;
 				hAlloc = Allocate( nElem, allocations );
@@ -456,7 +456,7 @@ namespace DotMAPI
 				Marshal.WriteIntPtr( hVal, 4, hAlloc );
 				break;
 
-				case 0x1002: // PT_MV_SHORT
+				case PropType.ShortArray: // PT_MV_SHORT
 				Int16[] shorts = (Int16[])obj;
 				nElem = shorts.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -468,7 +468,7 @@ namespace DotMAPI
 				}
 				break;
 
-				case 0x1003: // PT_MV_LONG
+				case PropType.IntArray: // PT_MV_LONG
 				Int32[] ints = (Int32[])obj;
 				nElem = ints.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -477,7 +477,7 @@ namespace DotMAPI
 				Marshal.Copy( ints, 0, hAlloc, nElem );
 				break;
 
-				case 0x1004: // PT_MV_R4
+				case PropType.FloatArray: // PT_MV_R4
 				Single[] singles = (Single[])obj;
 				nElem = singles.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -486,7 +486,7 @@ namespace DotMAPI
 				Marshal.Copy( singles, 0, hAlloc, nElem );
 				break;
 
-				case 0x1005: // PT_MV_DOUBLE
+				case PropType.DoubleArray: // PT_MV_DOUBLE
 				Double[] doubles = (Double[])obj;
 				nElem = doubles.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -495,9 +495,9 @@ namespace DotMAPI
 				Marshal.Copy( doubles, 0, hAlloc, nElem );
 				break;
 
-				case 0x1006: // PT_MV_CURRENCY
-				case 0x1014: // PT_MV_I8
-				Int64[] ints64 = pType == 0x1006 ? Array.ConvertAll( (Decimal[])obj, Decimal.ToOACurrency ) : (Int64[])obj;
+				case PropType.CurrencyArray: // PT_MV_CURRENCY
+				case PropType.Int64Array: // PT_MV_I8
+				Int64[] ints64 = pType == PropType.CurrencyArray ? Array.ConvertAll( (Decimal[])obj, Decimal.ToOACurrency ) : (Int64[])obj;
 				nElem = ints64.Length;
 				Marshal.WriteInt32( hVal, nElem );
 				hAlloc = Allocate( nElem*sizeof(Int64), allocations );
@@ -505,8 +505,8 @@ namespace DotMAPI
 				Marshal.Copy( ints64, 0, hAlloc, nElem );
 				break;
 
-				case 0x1007: // PT_MV_APPTIME
-				case 0x1040: // PT_MV_SYSTIME
+				case PropType.AppTimeArray: // PT_MV_APPTIME
+				case PropType.DateTimeArray: // PT_MV_SYSTIME
 				DateTime[] dates = ( DateTime[] )obj;
 				nElem = dates.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -514,11 +514,11 @@ namespace DotMAPI
 				Marshal.WriteIntPtr( hVal, 4, hAlloc );
 				for ( int j = 0; j < nElem; ++j )
 				{
-					Marshal.WriteInt64( hAlloc, j*sizeof(Int64), pType == 0x1007 ? BitConverter.DoubleToInt64Bits( dates[ j ].ToOADate() ) : dates[ j ].ToFileTime() );
+					Marshal.WriteInt64( hAlloc, j*sizeof(Int64), pType == PropType.AppTimeArray ? BitConverter.DoubleToInt64Bits( dates[ j ].ToOADate() ) : dates[ j ].ToFileTime() );
 				}
 				break;
 
-				case 0x101E: // PT_MV_STRING8
+				case PropType.AnsiArray: // PT_MV_STRING8
 				string[] strings = (string[])obj;
 				nElem = strings.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -534,7 +534,7 @@ namespace DotMAPI
 				}
 				break;
 
-				case 0x101F: // PT_MV_UNICODE
+				case PropType.UnicodeArray: // PT_MV_UNICODE
 				strings = (string[])obj;
 				nElem = strings.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -547,7 +547,7 @@ namespace DotMAPI
 				}
 				break;
 
-				case 0x1102: // PT_MV_BINARY
+				case PropType.BinaryArray: // PT_MV_BINARY
 				byte[][] arrbin = (byte[][])obj;
 				nElem = arrbin.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -568,7 +568,7 @@ namespace DotMAPI
 				}
 				break;
 
-				case 0x1048: // PT_MV_CLSID
+				case PropType.GuidArray: // PT_MV_CLSID
 				Guid[] guids = ( Guid[] )obj;
 				nElem = guids.Length;
 				Marshal.WriteInt32( hVal, nElem );
@@ -691,65 +691,65 @@ namespace DotMAPI
 			uint pType = rPropID & 0xffff;
 			switch ( pType )
 			{
-				case 0x0002: // PT_SHORT
+				case PropType.ShortProp: // PT_SHORT
 				obj = Marshal.ReadInt16( hVal );
 				break;
 
-				case 0x000B: // PT_BOOLEAN
+				case PropType.BooleanProp: // PT_BOOLEAN
 				obj = ShortToBool( Marshal.ReadInt16( hVal ) );
 				break;
 
-				case 0x000D: // PT_OBJECT
+				case PropType.ObjectProp: // PT_OBJECT
 				throw new MapiException( "Embedded object property not supported" );
 
-				case 0x0001: // PT_NULL
-				case 0x0003: // PT_LONG
-				case 0x000A: // PT_ERROR
+				case PropType.NullProp: // PT_NULL
+				case PropType.IntProp: // PT_LONG
+				case PropType.ErrorProp: // PT_ERROR
 				obj = Marshal.ReadInt32( hVal );
 				break;
 
-				case 0x0004: // PT_R4
+				case PropType.FloatProp: // PT_R4
 				obj = (Single)Marshal.PtrToStructure( hVal, typeof( Single ) );
 				break;
 				
-				case 0x0006: // PT_CURRENCY
+				case PropType.CurrencyProp: // PT_CURRENCY
 				obj = Decimal.FromOACurrency( Marshal.ReadInt64( hVal ) );
 				break;
 
-				case 0x0005: // PT_DOUBLE
+				case PropType.DoubleProp: // PT_DOUBLE
 				obj = (Double)Marshal.PtrToStructure( hVal, typeof( Double ) );
 				break;
 
-				case 0x0014: // PT_I8
+				case PropType.Int64Prop: // PT_I8
 				obj = Marshal.ReadInt64( hVal );
 				break;
 
-				case 0x0040: // PT_SYSTIME
-				case 0x0007: // PT_APPTIME
+				case PropType.DateTimeProp: // PT_SYSTIME
+				case PropType.AppTimeProp: // PT_APPTIME
 				val64 = Marshal.ReadInt64( hVal );
 				// FromFileTime returns local time, which inverts the ToFileTime used when writing;
 				// a PT_APPTIME holds an OLE automation date.
-				obj = pType == 0x0007 ? DateTime.FromOADate( BitConverter.Int64BitsToDouble( val64 ) ) : DateTime.FromFileTime( val64 );
+				obj = pType == PropType.AppTimeProp ? DateTime.FromOADate( BitConverter.Int64BitsToDouble( val64 ) ) : DateTime.FromFileTime( val64 );
 				break;
 
-				case 0x001E: // PT_STRING8
+				case PropType.AnsiProp: // PT_STRING8
 				hData = Marshal.ReadIntPtr( hVal );
 				obj = Marshal.PtrToStringAnsi( hData );
 				break;
 
-				case 0x001F: // PT_UNICODE
+				case PropType.UnicodeProp: // PT_UNICODE
 				hData = Marshal.ReadIntPtr( hVal );
 				obj = Marshal.PtrToStringUni( hData );
 				break;
 
-				case 0x0048: // PT_CLSID
+				case PropType.GuidProp: // PT_CLSID
 				buf = new byte[16];
 				hData = Marshal.ReadIntPtr( hVal );
 				Marshal.Copy( hData, buf, 0, 16 );
 				obj = new Guid( buf );
 				break;
 
-				case 0x0102: // PT_BINARY
+				case PropType.BinaryProp: // PT_BINARY
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				buf = new byte[nElem];
@@ -757,7 +757,7 @@ namespace DotMAPI
 				obj = buf;
 				break;
 
-				case 0x1002: // PT_MV_SHORT
+				case PropType.ShortArray: // PT_MV_SHORT
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				shorts = new Int16[nElem];
@@ -765,7 +765,7 @@ namespace DotMAPI
 				obj = shorts;
 				break;
 
-				case 0x1003: // PT_MV_LONG
+				case PropType.IntArray: // PT_MV_LONG
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				integers = new Int32[nElem];
@@ -773,7 +773,7 @@ namespace DotMAPI
 				obj = integers;
 				break;
 
-				case 0x1004: // PT_MV_R4
+				case PropType.FloatArray: // PT_MV_R4
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				singles = new Single[nElem];
@@ -781,7 +781,7 @@ namespace DotMAPI
 				obj = singles;
 				break;
 
-				case 0x1005: // PT_MV_DOUBLE
+				case PropType.DoubleArray: // PT_MV_DOUBLE
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				doubles = new Double[nElem];
@@ -789,29 +789,29 @@ namespace DotMAPI
 				obj = doubles;
 				break;
 
-				case 0x1006: // PT_MV_CURRENCY
-				case 0x1014: // PT_MV_I8
+				case PropType.CurrencyArray: // PT_MV_CURRENCY
+				case PropType.Int64Array: // PT_MV_I8
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				longs = new Int64[nElem];
 				Marshal.Copy( hData, longs, 0, nElem );
-				obj = pType == 0x1006 ? (object)Array.ConvertAll( longs, Decimal.FromOACurrency ) : longs;
+				obj = pType == PropType.CurrencyArray ? (object)Array.ConvertAll( longs, Decimal.FromOACurrency ) : longs;
 				break;
 
-				case 0x1040: // PT_MV_SYSTIME
-				case 0x1007: // PT_MV_APPTIME
+				case PropType.DateTimeArray: // PT_MV_SYSTIME
+				case PropType.AppTimeArray: // PT_MV_APPTIME
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				dates = new DateTime[nElem];
 				for ( j = 0; j < nElem; ++j )
 				{
 					val64 = Marshal.ReadInt64( hData, j * 8 );
-					dates[ j ] = pType == 0x1007 ? DateTime.FromOADate( BitConverter.Int64BitsToDouble( val64 ) ) : DateTime.FromFileTime( val64 );
+					dates[ j ] = pType == PropType.AppTimeArray ? DateTime.FromOADate( BitConverter.Int64BitsToDouble( val64 ) ) : DateTime.FromFileTime( val64 );
 				}
 				obj = dates;
 				break;
 
-				case 0x101E: // PT_MV_STRING8
+				case PropType.AnsiArray: // PT_MV_STRING8
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				strings = new string[nElem];
@@ -824,7 +824,7 @@ namespace DotMAPI
 				obj = strings;
 				break;
 
-				case 0x101F: // PT_MV_UNICODE
+				case PropType.UnicodeArray: // PT_MV_UNICODE
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				strings = new string[nElem];
@@ -836,7 +836,7 @@ namespace DotMAPI
 				obj = strings;
 				break;
 
-				case 0x1048: // PT_MV_CLSID
+				case PropType.GuidArray: // PT_MV_CLSID
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				guids = new Guid[ nElem ];
@@ -850,7 +850,7 @@ namespace DotMAPI
 				obj = guids;
 				break;
 
-				case 0x1102: // PT_MV_BINARY
+				case PropType.BinaryArray: // PT_MV_BINARY
 				nElem = Marshal.ReadInt32( hVal );
 				hData = Marshal.ReadIntPtr( hVal, 4 );
 				bins = new byte[ nElem ][];
@@ -887,79 +887,79 @@ namespace DotMAPI
 			object obj = null;
 			switch ( pType )
 			{
-				case 0x0002: // PT_SHORT
+				case PropType.ShortProp: // PT_SHORT
 				obj = (Int16)0;
 				break;
-				case 0x000B: // PT_BOOLEAN
+				case PropType.BooleanProp: // PT_BOOLEAN
 				obj = false;
 				break;
-				case 0x000D: // PT_OBJECT
+				case PropType.ObjectProp: // PT_OBJECT
 				break;
-				case 0x0001: // PT_NULL
-				case 0x0003: // PT_LONG
-				case 0x000A: // PT_ERROR
+				case PropType.NullProp: // PT_NULL
+				case PropType.IntProp: // PT_LONG
+				case PropType.ErrorProp: // PT_ERROR
 				obj = (Int32)0;
 				break;
-				case 0x0004: // PT_R4
+				case PropType.FloatProp: // PT_R4
 				obj = (Single)0;
 				break;
-				case 0x0006: // PT_CURRENCY
+				case PropType.CurrencyProp: // PT_CURRENCY
 				obj = (Decimal)0;
 				break;
-				case 0x0005: // PT_DOUBLE
+				case PropType.DoubleProp: // PT_DOUBLE
 				obj = (Double)0;
 				break;
-				case 0x0014: // PT_I8
+				case PropType.Int64Prop: // PT_I8
 				obj = (Int64)0;
 				break;
-				case 0x0040: // PT_SYSTIME
-				case 0x0007: // PT_APPTIME
+				case PropType.DateTimeProp: // PT_SYSTIME
+				case PropType.AppTimeProp: // PT_APPTIME
 				obj = new DateTime();
 				break;
-				case 0x001E: // PT_STRING8
+				case PropType.AnsiProp: // PT_STRING8
 				obj = "";
 				break;
-				case 0x001F: // PT_UNICODE
+				case PropType.UnicodeProp: // PT_UNICODE
 				obj = "";
 				break;
-				case 0x0048: // PT_CLSID
+				case PropType.GuidProp: // PT_CLSID
 				obj = Guid.Empty;
 				break;
-				case 0x0102: // PT_BINARY
+				case PropType.BinaryProp: // PT_BINARY
 				obj = new byte[0];
 				break;
-				case 0x1002: // PT_MV_SHORT
+				case PropType.ShortArray: // PT_MV_SHORT
 				obj = new Int16[0];
 				break;
-				case 0x1003: // PT_MV_LONG
+				case PropType.IntArray: // PT_MV_LONG
 				obj = new Int32[0];
 				break;
-				case 0x1004: // PT_MV_R4
+				case PropType.FloatArray: // PT_MV_R4
 				obj = new Single[0];
 				break;
-				case 0x1005: // PT_MV_DOUBLE
+				case PropType.DoubleArray: // PT_MV_DOUBLE
 				obj = new Double[0];
 				break;
-				case 0x1006: // PT_MV_CURRENCY
+				case PropType.CurrencyArray: // PT_MV_CURRENCY
 				obj = new Decimal[0];
 				break;
-				case 0x1014: // PT_MV_I8
+				case PropType.Int64Array: // PT_MV_I8
 				obj = new Int64[0];
 				break;
-				case 0x1007: // PT_MV_APPTIME
-				case 0x1040: // PT_MV_SYSTIME
+				case PropType.AppTimeArray: // PT_MV_APPTIME
+				case PropType.DateTimeArray: // PT_MV_SYSTIME
 				obj = new DateTime[0];
 				break;
-				case 0x101E: // PT_MV_STRING8
+				case PropType.AnsiArray: // PT_MV_STRING8
 				obj = new string[0];
 				break;
-				case 0x101F: // PT_MV_UNICODE
+				case PropType.UnicodeArray: // PT_MV_UNICODE
 				obj = new string[0];
 				break;
-				case 0x1048: // PT_MV_CLSID
+				case PropType.GuidArray: // PT_MV_CLSID
 				obj = new Guid[ 0 ];
 				break;
-				case 0x1102: // PT_MV_BINARY
+				case PropType.BinaryArray: // PT_MV_BINARY
 				obj = new byte[0][];
 				break;
 				default:
