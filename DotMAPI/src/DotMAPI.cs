@@ -108,7 +108,7 @@ namespace DotMAPI
 				hr = FlatMAPI.GetNextItem( hTable, out hAddrItem );
 				if ( hr != 0 )
 				{
-					if ( hr == NSMapi.MAPI_E_NOT_FOUND ) // MAPI_E_NOT_FOUND
+					if ( hr == NSMapi.MAPI_E_NOT_FOUND )
 					{
 						return null;
 					}
