@@ -254,9 +254,9 @@ namespace STClient
                 sui.Text = comment._comment;
                 // Record type 2 shows thumbs-up and 3 shows thumbs-down. Any other type shows only
                 // the text.
-                if (2 == comment._nRecTypeId)
+                if ((ushort)RECOMMEND_TYPES.rtTHUMBSUP == comment._nRecTypeId)
                     sui.ActionImage = ThumbsUpImage;
-                else if (3 == comment._nRecTypeId)
+                else if ((ushort)RECOMMEND_TYPES.rtTHUMBSDOWN == comment._nRecTypeId)
                     sui.ActionImage = ThumbsDownImage;
                 AddUserItem(sui);
             }
