@@ -406,7 +406,7 @@ namespace STClient {
 		/// </remarks>
 		public override void Handle_Browser_NewWindow3(ref object ppDisp, ref bool Cancel, uint dwFlags, string bstrUrlContext, string bstrUrl) {
 			// Stop updating while doing split searches (we don't want to break the reference to our webbrowser that Picker will use)
-			if (0x00020000 == dwFlags) {
+			if ((uint)NWMF.NWMF_FORCETAB == dwFlags) {
 				_formUpdateTimer.Stop();
 			}
 
