@@ -209,7 +209,7 @@ namespace STClient
                             // Add MESearchEngine Entry to the list
                             ComboBox ddl_searchEngines = (ComboBox)this.Controls["ddlSearchEngine" + controlIndex];
                             // Engine id 1 is used if the combo cannot be found by name.
-                            ushort nSelectedEngineId = 1;
+                            ushort nSelectedEngineId = (ushort)SearchUtils.SEARCH_ENGINE_IDS.LIVE_SE_ID;
                             if (null != ddl_searchEngines)
                             {
                                 nSelectedEngineId = Globals.g_rgSearchEngines[ddl_searchEngines.SelectedIndex].EngineId;
@@ -229,7 +229,7 @@ namespace STClient
                     // Row 0's engine is the default for the whole query, and it builds the URL the
                     // parent form opens.
                     ComboBox ddl_searchEngines = (ComboBox)this.Controls["ddlSearchEngine" + 0];
-                    ushort nDefaultEngineId = 1;
+                    ushort nDefaultEngineId = (ushort)SearchUtils.SEARCH_ENGINE_IDS.LIVE_SE_ID;
                     if (null != ddl_searchEngines)
                     {
                         nDefaultEngineId = Globals.g_rgSearchEngines[ddl_searchEngines.SelectedIndex].EngineId;

@@ -94,12 +94,12 @@ namespace STClient
             // Change the tooltip
             ActionToolTip = c_searchTypeStrings[(int)searchType];
 
-            // Entering Split always switches to the engine returned by Globals.GetSearchEngine(1);
+            // Entering Split always switches to the engine returned by Globals.GetSearchEngine(LIVE_SE_ID);
             // leaving Split restores the user's default engine. A change between Standard and
             // Multi-Engine keeps the current engine.
             if ( searchType == SearchType.Split )
             {
-                SelectedSearchEngine = Globals.GetSearchEngine(1);
+                SelectedSearchEngine = Globals.GetSearchEngine((ushort)SearchUtils.SEARCH_ENGINE_IDS.LIVE_SE_ID);
             }
             else if (oldSearchType == SearchType.Split )
             {
