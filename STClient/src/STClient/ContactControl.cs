@@ -388,14 +388,14 @@ namespace STClient
                     // Cleared even when the client follows someone else, so the button toggles
                     // back to follow.
                     follow = false;
-					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.StopFollow, ((User)Globals.g_oSTLogin.STUserInfo).Id, User.Id, Session.Id, null);
+					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.StopFollow, Globals.g_oSTLogin.STUserInfo.Id, User.Id, Session.Id, null);
 				}
 				else
 				{
 					// follow takes PeekUser's result, so a failed follow leaves the button in the
 					// off state.
 					follow = Client.PeekUser(SessionContact, true);
-					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.StartFollow, ((User)Globals.g_oSTLogin.STUserInfo).Id, User.Id, Session.Id, null);
+					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.StartFollow, Globals.g_oSTLogin.STUserInfo.Id, User.Id, Session.Id, null);
 				}
 			}
 		}
@@ -406,7 +406,7 @@ namespace STClient
 			if (User != null && Client != null)
 			{
 				Client.PeekUser(SessionContact, false);
-				Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.Peek, ((User)Globals.g_oSTLogin.STUserInfo).Id, User.Id, Session.Id, null);
+				Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.Peek, Globals.g_oSTLogin.STUserInfo.Id, User.Id, Session.Id, null);
 			}
 		}
 

@@ -91,7 +91,7 @@ namespace STClient {
 				if (MessageBox.Show("Warning: enabling \"peek\" and \"follow\" will allow the other " +
 					"members of this search session to view the current webpage that is active in your browser. " +
 					"Continue?", "SearchTogether Permissions", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes) {
-					Globals.g_oSTService.ST_SetPermissionAsync(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, (Byte)PermissionType.GetUrl, true);
+					Globals.g_oSTService.ST_SetPermissionAsync(_localSession.Id, Globals.g_oSTLogin.STUserInfo.Id, null, (Byte)PermissionType.GetUrl, true);
 					// The local permission cache is updated right away, without waiting for the
 					// asynchronous service call to finish.
 					_localSession.ApplicantPermissions[Globals.g_oSTLogin.STUserInfo, PermissionType.GetUrl] = true;
@@ -99,7 +99,7 @@ namespace STClient {
 				}
 			}
 			else {
-				Globals.g_oSTService.ST_SetPermissionAsync(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, (Byte)PermissionType.GetUrl, false);
+				Globals.g_oSTService.ST_SetPermissionAsync(_localSession.Id, Globals.g_oSTLogin.STUserInfo.Id, null, (Byte)PermissionType.GetUrl, false);
 				_localSession.ApplicantPermissions[Globals.g_oSTLogin.STUserInfo, PermissionType.GetUrl] = false;
 				allowPeekFollowToolStripMenuItem.Checked = false;
 			}
@@ -187,7 +187,7 @@ namespace STClient {
 			btnComment.Image = ((Icon)Globals.g_ResMgr.GetObject("Recommend")).ToBitmap().GetThumbnailImage(16, 16, null, IntPtr.Zero);
 
 			pbUserPhoto.SizeMode = PictureBoxSizeMode.StretchImage;
-			pbUserPhoto.Image = ((User)Globals.g_oSTLogin.STUserInfo).Image;
+			pbUserPhoto.Image = Globals.g_oSTLogin.STUserInfo.Image;
 
 			lblNickName.Text = "";
 		}
@@ -361,8 +361,8 @@ namespace STClient {
 			// Service calls and the SessionChanged event run after the lock is released, so
 			// subscribers can read LocalSession without blocking on _localSessionLock.
 			if (changed) {
-				Globals.g_oSTService.ST_UpdateLoginStatusAsync(Session.GetId(_localSession), ((User)Globals.g_oSTLogin.STUserInfo).Id, true);
-				Globals.g_oSTService.ST_AddLogItem(STUtils.STService.LogItemType.SessionChanged, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, Session.GetId(_localSession), null);
+				Globals.g_oSTService.ST_UpdateLoginStatusAsync(Session.GetId(_localSession), Globals.g_oSTLogin.STUserInfo.Id, true);
+				Globals.g_oSTService.ST_AddLogItem(STUtils.STService.LogItemType.SessionChanged, Globals.g_oSTLogin.STUserInfo.Id, null, Session.GetId(_localSession), null);
 				if (_sessionChanged != null) {
 					_sessionChanged(this, EventArgs.Empty);
 				}
@@ -453,7 +453,7 @@ namespace STClient {
 					// navigates, that's well and fine. If we messed it up and it was a peek, well,
 					// it removes ambiguity
 					if (User.IsValid(Globals.g_oSTLogin.STUserInfo)) {
-						Globals.g_oSTService.ST_AddHistoryItemAsync(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, (String)URL);
+						Globals.g_oSTService.ST_AddHistoryItemAsync(_localSession.Id, Globals.g_oSTLogin.STUserInfo.Id, (String)URL);
 					}
 
 					// Both flags are cleared once the page finishes loading, so they only affect
@@ -496,7 +496,7 @@ namespace STClient {
 				//Update the combo box only if the search is different
 				if (String.Compare(query, _searchActionCombo.Text.Trim(), true) != 0) {
 					_searchActionCombo.Text = query;
-					Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)STSearchType.eStdSearch, sei.EngineId, _localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, query);
+					Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)STSearchType.eStdSearch, sei.EngineId, _localSession.Id, Globals.g_oSTLogin.STUserInfo.Id, query);
 				}
 			}
 		}
@@ -562,13 +562,13 @@ namespace STClient {
 		}
 
 		public void UpdateUserInfo() {
-			pbUserPhoto.Image = ((User)Globals.g_oSTLogin.STUserInfo).Image;
+			pbUserPhoto.Image = Globals.g_oSTLogin.STUserInfo.Image;
 
-			if (string.IsNullOrEmpty(((User)Globals.g_oSTLogin.STUserInfo).NickName)) {
+			if (string.IsNullOrEmpty(Globals.g_oSTLogin.STUserInfo.NickName)) {
 				lblNickName.Text = null;
 			} else {
 				lblNickName.Text = string.Format("{0} ({1})",
-					((User)Globals.g_oSTLogin.STUserInfo).NickName,
+					Globals.g_oSTLogin.STUserInfo.NickName,
 					IsSignedIn ? "Online" : "Offline");
 			}
 		}
@@ -712,7 +712,7 @@ namespace STClient {
 								// The signed-in user's own control is added first so it appears at
 								// the top.
 								if (_localSession == session) {
-									SessionContact self = session.Contacts.FindById(((User)Globals.g_oSTLogin.STUserInfo).Id);
+									SessionContact self = session.Contacts.FindById(Globals.g_oSTLogin.STUserInfo.Id);
 									UpdateOrCreateContactControl(self);
 									foreach (SessionContact sContact in session.Contacts) {
 										if (sContact != self) {
@@ -856,7 +856,7 @@ namespace STClient {
 					} else {
 						NavigateInNewTab(url, true);
 					}
-					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.QueryItemClicked, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, _localSession.Id, sqi.QueryId);
+					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.QueryItemClicked, Globals.g_oSTLogin.STUserInfo.Id, null, _localSession.Id, sqi.QueryId);
 				}
 			}
 
@@ -894,7 +894,7 @@ namespace STClient {
 					idList.Add(sc.Contact.Id);
 				}
 
-				bool fSuccess = Globals.g_oSTService.ST_AddSSearchQuery((Byte)STSearchType.eSplitSearch, eng.EngineId, _localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, idList.ToArray(), query, ref splitPageNum, ref splitGroup);
+				bool fSuccess = Globals.g_oSTService.ST_AddSSearchQuery((Byte)STSearchType.eSplitSearch, eng.EngineId, _localSession.Id, Globals.g_oSTLogin.STUserInfo.Id, idList.ToArray(), query, ref splitPageNum, ref splitGroup);
 				if (fSuccess) {
 					_searchActionCombo.Text = "";
 
@@ -924,7 +924,7 @@ namespace STClient {
 				mesp.ShowDialog(this);
 
 				// The picker dialog sets SearchUrl. A null value means the user cancelled.
-				if ((object)mesp.SearchUrl != null) {
+				if (mesp.SearchUrl != null) {
 					Navigate(mesp.SearchUrl);
 				}
 				mesp.Dispose();
@@ -942,7 +942,7 @@ namespace STClient {
 					_nPrevSearchEngine = sei;
 					_localSession.SessionQuery = query;
 					if (query.Length > 0) {
-						Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)STSearchType.eStdSearch, sei.EngineId, Globals.g_oSTSession.ActiveSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, query);
+						Globals.g_oSTService.ST_AddSearchQueryAsync((Byte)STSearchType.eStdSearch, sei.EngineId, Globals.g_oSTSession.ActiveSession.Id, Globals.g_oSTLogin.STUserInfo.Id, query);
 						Globals.g_fFormEventTriggered = true;
 						Navigate(sei.Url + HttpUtility.UrlEncode(query));
 					}
@@ -1056,7 +1056,7 @@ namespace STClient {
 						// every 5 seconds. A counter of 0 passes every gate, so the first pass
 						// after start or reset does all of the work.
 						if (_nUpdateCounter % 10 == 0) {
-							Globals.g_oSTService.ST_UpdateLoginStatusAsync(nSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, true);
+							Globals.g_oSTService.ST_UpdateLoginStatusAsync(nSession.Id, Globals.g_oSTLogin.STUserInfo.Id, true);
 							nSession.LoadPermissionsAsync(Globals.g_oSTLogin.STUserInfo);
 							RefreshContactControls();
 						}
@@ -1144,8 +1144,8 @@ namespace STClient {
 		private void UpdateInSessionUserInfos() {
 			Session nLocSession = _localSession;
 			// Nothing is fetched until the active session's contact list has loaded.
-			if (Session.IsValid(nLocSession) && Globals.g_oSTSession.ActiveSession.Contacts.IsReady && User.IsValid((IUserInfo)Globals.g_oSTLogin.STUserInfo)) {
-				System.Data.DataSet ds = Globals.g_oSTService.ST_GetSessionsUsersUpdate(nLocSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id);
+			if (Session.IsValid(nLocSession) && Globals.g_oSTSession.ActiveSession.Contacts.IsReady && User.IsValid(Globals.g_oSTLogin.STUserInfo)) {
+				System.Data.DataSet ds = Globals.g_oSTService.ST_GetSessionsUsersUpdate(nLocSession.Id, Globals.g_oSTLogin.STUserInfo.Id);
 				if (ds != null) {
 					foreach (System.Data.DataRow dr in ds.Tables[0].Rows) {
 						int id = Convert.ToInt32(dr[0]);
@@ -1222,7 +1222,7 @@ namespace STClient {
 				RefreshUI();
 
 				if (Session.IsValid(_localSession)) {
-					Globals.g_oSTService.ST_UpdateLoginStatusAsync(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id, true);
+					Globals.g_oSTService.ST_UpdateLoginStatusAsync(_localSession.Id, Globals.g_oSTLogin.STUserInfo.Id, true);
 				}
 			} catch (System.Exception) {
 			}
@@ -1246,7 +1246,7 @@ namespace STClient {
 				if (fSignIn) {
 					// A user id of 0 means no profile exists yet. The profile dialog is forced
 					// (marked dirty) before sessions are loaded.
-					if (((User)Globals.g_oSTLogin.STUserInfo).Id == 0) {
+					if (Globals.g_oSTLogin.STUserInfo.Id == 0) {
 						FormUserProfile ofrmUserProfile = new FormUserProfile();
 						ofrmUserProfile.SetDirty(true);
 						ofrmUserProfile.ShowDialog();
@@ -1296,7 +1296,7 @@ namespace STClient {
 
 					bool fSignedIn = SignInOrOut(true);
 					if (fSignedIn) {
-						Globals.g_oSTService.ST_AddLogItem(STUtils.STService.LogItemType.LoggedIn, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, null, null);
+						Globals.g_oSTService.ST_AddLogItem(STUtils.STService.LogItemType.LoggedIn, Globals.g_oSTLogin.STUserInfo.Id, null, null, null);
 						SignInMisc();
 					}
 				} catch (Exception) {
@@ -1323,7 +1323,7 @@ namespace STClient {
 				if (!Globals.g_fSignedOut) {
 					Globals.g_fSignedOut = true;
 					ChangeActiveSession(null);
-					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.LoggedOut, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, null, null);
+					Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.LoggedOut, Globals.g_oSTLogin.STUserInfo.Id, null, null, null);
 				} else {
 					ChangeLocalSession(null);
 				}
@@ -1353,7 +1353,7 @@ namespace STClient {
 			ChangeLocalSession(Globals.g_oSTSession.ActiveSession);
 
 			if (!string.IsNullOrEmpty(Globals.g_oSTLogin.UserName)) {
-				((User)Globals.g_oSTLogin.STUserInfo).Updated += new EventHandler(STUserInfo_Updated);
+				Globals.g_oSTLogin.STUserInfo.Updated += new EventHandler(STUserInfo_Updated);
 				if (_searchActionCombo.SelectedSearchEngine == null) {
 					if (Globals.SearchEngine == null) {
 						Globals.SearchEngine = Globals.g_oSTLogin.STUserInfo.DefaultSearchEngine;
@@ -1473,7 +1473,7 @@ namespace STClient {
 					Uri uriItem = new Uri(item.Url.Url);
 					if (!uriItem.IsFile) {
 						Navigate(item.Url.Url);
-						Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.SummaryItemClicked, ((User)Globals.g_oSTLogin.STUserInfo).Id, null, _localSession.Id, item.Url.UrlId);
+						Globals.g_oSTService.ST_AddLogItemAsync(STUtils.STService.LogItemType.SummaryItemClicked, Globals.g_oSTLogin.STUserInfo.Id, null, _localSession.Id, item.Url.UrlId);
 					}
 				}
 			} catch (Exception) {
@@ -1506,7 +1506,7 @@ namespace STClient {
 					// A rating is always sent, even with empty text. A plain comment is sent only
 					// when it has text.
 					if (!string.IsNullOrEmpty(comment) || commentType != RECOMMEND_TYPES.rtNONE) {
-						commentId = Globals.g_oSTService.ST_AddClickedUrl(((User)Globals.g_oSTLogin.STUserInfo).Id, _localSession.Id, (byte)STUtils.STService.CUrlFlags.SentUsingAnnotator, (Int16)commentType, strCurrentUrl, strTitle, sUrlToAnnotate, comment, urlHash, titleHash);
+						commentId = Globals.g_oSTService.ST_AddClickedUrl(Globals.g_oSTLogin.STUserInfo.Id, _localSession.Id, (byte)STUtils.STService.CUrlFlags.SentUsingAnnotator, (Int16)commentType, strCurrentUrl, strTitle, sUrlToAnnotate, comment, urlHash, titleHash);
 					}
 
 					// The box is cleared once the server returns a positive id, or when it was
@@ -1583,7 +1583,7 @@ namespace STClient {
 
 				if (selectedSessionIndex > 0) {
 					//Delete the session
-					Globals.g_oSTService.ST_DeleteSession(_localSession.Id, ((User)Globals.g_oSTLogin.STUserInfo).Id);
+					Globals.g_oSTService.ST_DeleteSession(_localSession.Id, Globals.g_oSTLogin.STUserInfo.Id);
 					Globals.g_sessions.RemoveAt(selectedSessionIndex);
 					ddlExistingSessions.SelectedIndex = 0;
 				}
