@@ -1154,16 +1154,16 @@ namespace STClient {
 						string nickname = Convert.ToString(dr[3]);
 						byte[] imgBytes = ((byte[])dr[4]);
 						//get the session contact by the user id
-						SessionContact session = null;
+						SessionContact sessionContact = null;
 						// Rows for users who are not contacts in this session are ignored.
-						bool userExistsInSession = nLocSession.Contacts.TryGetSessionContact(id, out session);
-						if (userExistsInSession && session != null) {
-							session.Contact.EmailAddress = emailAddr;
-							session.Contact.NickName = nickname;
-							session.IsLoggedIn = isLoggedIn;
+						bool userExistsInSession = nLocSession.Contacts.TryGetSessionContact(id, out sessionContact);
+						if (userExistsInSession && sessionContact != null) {
+							sessionContact.Contact.EmailAddress = emailAddr;
+							sessionContact.Contact.NickName = nickname;
+							sessionContact.IsLoggedIn = isLoggedIn;
 							// Images of one byte or less leave the current picture unchanged.
 							if (imgBytes.Length > 1) {
-								session.Contact.Image = Globals.GetImageFromBytes(imgBytes);
+								sessionContact.Contact.Image = Globals.GetImageFromBytes(imgBytes);
 							}
 						}
 					}
