@@ -901,7 +901,7 @@ namespace STClient {
 					string url;
 					// Navigation happens only if the service accepted the split search and a
 					// result page URL came back. The box is cleared only on success.
-					_localSession.SearchData.FetSSearchResultPage(query, splitPageNum, splitGroup, out url);
+					_localSession.SearchData.FetchSSearchResultPage(query, splitPageNum, splitGroup, out url);
 
 					if (url != null) {		// Navigate to Split Search Page
 						Navigate(url);

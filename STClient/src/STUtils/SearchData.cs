@@ -199,7 +199,7 @@ namespace STUtils {
 		/// Return the path that we should use for split search results. This combines 
 		/// the users appData path and the ID of the search result requested
 		/// </summary>
-		public Boolean FetSSearchResultPage(string query, Int32 nId, Int32 nSSId, out string url) {
+		public Boolean FetchSSearchResultPage(string query, Int32 nId, Int32 nSSId, out string url) {
 			string fname = "";
 			try {
 				fname = GetSearchResultFileName(true, nSSId);
