@@ -698,34 +698,28 @@ namespace STClient {
 		}
 
 		void RefreshContactControls() {
-			MethodInvoker method = null;
-			{
-				Session session = _localSession;
-				if (Session.IsValid(session)) {
-					session.Contacts.Load();
+			Session session = _localSession;
+			if (Session.IsValid(session)) {
+				session.Contacts.Load();
 
-					if (method == null) {
-						method = delegate {
-							lock (_localSessionLock) {
-								// The delegate may run after the session has changed. It only
-								// builds controls if the captured session is still the local one.
-								// The signed-in user's own control is added first so it appears at
-								// the top.
-								if (_localSession == session) {
-									SessionContact self = session.Contacts.FindById(Globals.g_oSTLogin.STUserInfo.Id);
-									UpdateOrCreateContactControl(self);
-									foreach (SessionContact sContact in session.Contacts) {
-										if (sContact != self) {
-											UpdateOrCreateContactControl(sContact);
-										}
-									}
+				Invoke((MethodInvoker)delegate {
+					lock (_localSessionLock) {
+						// The delegate may run after the session has changed. It only
+						// builds controls if the captured session is still the local one.
+						// The signed-in user's own control is added first so it appears at
+						// the top.
+						if (_localSession == session) {
+							SessionContact self = session.Contacts.FindById(Globals.g_oSTLogin.STUserInfo.Id);
+							UpdateOrCreateContactControl(self);
+							foreach (SessionContact sContact in session.Contacts) {
+								if (sContact != self) {
+									UpdateOrCreateContactControl(sContact);
 								}
-
 							}
-						};
+						}
+
 					}
-					Invoke(method);
-				}
+				});
 			}
 		}
 
