@@ -653,7 +653,7 @@ namespace GalvoTor
       // translated.
       if (this.PreProcessMessages(ref lpMsg) == true)
       {
-        return (int)HResults.S_OK; // return S_OK
+        return (int)HResults.S_OK;
       }
 
       // Only messages from WM_KEYDOWN through WM_KEYLAST are inspected, and of those only
